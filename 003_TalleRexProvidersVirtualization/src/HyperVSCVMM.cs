@@ -258,7 +258,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
         public override PortProfile[] GetPortProfiles()
         {
             using (var mng = CreateScVmmPsManager())
-                return new ScvmmkManager(mng).GetPortrProfiles();
+                return new ScvmmkManager(mng).GetPortProfiles();
         }
 
         public override void SetVirtualNetwork(string customer, string vmId)

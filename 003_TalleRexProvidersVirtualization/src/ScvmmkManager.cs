@@ -112,7 +112,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
             }
         }        
 
-        public PortProfile[] GetPortrProfiles()
+        public PortProfile[] GetPortProfiles()
         {
             return _cmd.GetNativeUplinkPortProfiles();
         }
@@ -177,8 +177,8 @@ namespace TalleRex.Providers.Virtualization.HyperV
         {
             // The VM is placed on the host's last configured VM path. LastOrDefault yields null
             // when the host has no paths.
-            string[] vmpa = (_cmd.GetVmHost(server).GetProperty("VMPaths")) as string[];
-            _cmd.NewVirtualMachine(server, vm.Name, vmpa.LastOrDefault(),_cmd.GetVmTemplate(vm.ScvmmTemplateId));
+            string[] vmPaths = (_cmd.GetVmHost(server).GetProperty("VMPaths")) as string[];
+            _cmd.NewVirtualMachine(server, vm.Name, vmPaths.LastOrDefault(),_cmd.GetVmTemplate(vm.ScvmmTemplateId));
         }
     }
 }

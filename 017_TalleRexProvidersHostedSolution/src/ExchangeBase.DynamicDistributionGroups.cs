@@ -204,8 +204,8 @@ namespace TalleRex.Providers.HostedSolution
                 }
                 // Results are limited to the organization's own unit, passed in canonical-name
                 // form, so groups of other tenants are not listed.
-                string ouCanonsicalName = ConvertADPathToCanonicalName(organizationDistinguishedName);
-                cmd.Parameters.Add("OrganizationalUnit", ouCanonsicalName);
+                string ouCanonicalName = ConvertADPathToCanonicalName(organizationDistinguishedName);
+                cmd.Parameters.Add("OrganizationalUnit", ouCanonicalName);
                 Collection<PSObject> objs = ExecuteShellCommand(runspace, cmd);
                 if (objs != null)
                 {

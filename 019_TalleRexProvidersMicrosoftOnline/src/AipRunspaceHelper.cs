@@ -45,7 +45,7 @@ namespace TalleRex.Providers.MicrosoftOnline
 
       // Errors from New-PSSession come back through the out parameter; the caller must check them,
       // because on failure the runspace is returned without an import.
-      Collection<PSObject> existingousers = ExecuteShellCommand(runspace, command, false, out errors);
+      Collection<PSObject> sessions = ExecuteShellCommand(runspace, command, false, out errors);
 
       if (errors.Length > 0)
         return runspace;
@@ -53,7 +53,7 @@ namespace TalleRex.Providers.MicrosoftOnline
       Command policyCommand = new Command("Import-PSSession");
       // The session is the first object New-PSSession returned; importing it brings the remote
       // compliance commands into this runspace.
-      policyCommand.Parameters.Add("Session", existingousers.FirstOrDefault());
+      policyCommand.Parameters.Add("Session", sessions.FirstOrDefault());
       policyCommand.Parameters.Add("DisableNameChecking");
 
       // Import failures are reported only through errors, which overwrite those from

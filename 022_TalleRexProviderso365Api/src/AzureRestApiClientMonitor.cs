@@ -441,29 +441,29 @@ namespace TalleRex.Providers.o365.Api
 
             var logAlertActionList = new List<LogAlertAction>();
 
-            var analyticsWorksapces = GetResources("resourceType eq 'Microsoft.OperationalInsights/workspaces'");
+            var analyticsWorkspaces = GetResources("resourceType eq 'Microsoft.OperationalInsights/workspaces'");
 
-            foreach(var analyticsWorksapce in analyticsWorksapces)
+            foreach(var analyticsWorkspace in analyticsWorkspaces)
             {
                 // Unlike the per-name GetSchedules, a workspace id without a resource-group
                 // segment throws here and ends the whole listing. A failing actions request does
                 // the same.
-                var resourceGroup = analyticsWorksapce.Id.Split('/')[4];
+                var resourceGroup = analyticsWorkspace.Id.Split('/')[4];
                 {
-                    foreach (var savedSearch in from savedSearch in GetSavedSearches(resourceGroup, analyticsWorksapce.Name)
+                    foreach (var savedSearch in from savedSearch in GetSavedSearches(resourceGroup, analyticsWorkspace.Name)
                                                 where savedSearch.Properties.Category == "AlertIbiza"
                                                 select savedSearch)
                     {
                         // GetSchedules returns an empty array on failure, so a search whose
                         // schedules cannot be read contributes no actions instead of throwing.
-                        foreach (var schedule in GetSchedules(resourceGroup, analyticsWorksapce.Name, savedSearch.Name))
+                        foreach (var schedule in GetSchedules(resourceGroup, analyticsWorkspace.Name, savedSearch.Name))
                         {
                             var rules = Task.Run(async () => await RequestManager.Get<LogAlertActionsList>("subscriptions/" +
                                                                                                            SubscriptionId +
                                                                                                            "/resourcegroups/" +
                                                                                                            resourceGroup + "/" +
                                                                                                            "providers/Microsoft.OperationalInsights/workspaces/" +
-                                                                                                           analyticsWorksapce.Name +
+                                                                                                           analyticsWorkspace.Name +
                                                                                                            "/savedSearches/" +
                                                                                                            savedSearch.Name +
                                                                                                            "/schedules/" +

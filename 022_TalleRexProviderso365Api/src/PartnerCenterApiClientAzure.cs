@@ -69,7 +69,7 @@ namespace TalleRex.Providers.o365.Api
         public IEnumerable<UtilizationRecord> GetAzureUtilizationRecordsWorkaroundApiBug(string customerId, string subscriptionId, DateTime startTimeUtc, DateTime endTimeUtc, UtilizationGranularity granularity = UtilizationGranularity.Daily)
         {
             var returnValue = new List<UtilizationRecord>();
-            var agregatedRecordCheck = new Dictionary<Tuple<string, DateTime, DateTime, string>, bool>(); // ResourceId, StartDate, EndDate, ResourceUri
+            var aggregatedRecordCheck = new Dictionary<Tuple<string, DateTime, DateTime, string>, bool>(); // ResourceId, StartDate, EndDate, ResourceUri
             var aggregatePartner = UserPartnerOperations;
             var startTime = startTimeUtc;
             var maxEndTime = startTimeUtc;
@@ -96,12 +96,12 @@ namespace TalleRex.Providers.o365.Api
                     maxEndTime = item.UsageEndTime.UtcDateTime;
                     var key = new Tuple<string, DateTime, DateTime, string>(item.Resource.Id, item.UsageStartTime.UtcDateTime,
                         item.UsageEndTime.UtcDateTime, GetResourceUri(item));
-                    if (agregatedRecordCheck.ContainsKey(key))
+                    if (aggregatedRecordCheck.ContainsKey(key))
                         continue;
 
                     var utilizationRecord = Convert(item);
                     returnValue.Add(utilizationRecord);
-                    agregatedRecordCheck.Add(key, true);
+                    aggregatedRecordCheck.Add(key, true);
                 }
                 // A page with fewer rows than the page size is taken to be the last one.
                 if(filter.TotalCount < _pageSizeForAzureUtilizationRecords)

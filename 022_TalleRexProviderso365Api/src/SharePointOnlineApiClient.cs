@@ -17,7 +17,7 @@ namespace TalleRex.Providers.o365.Api
     {
         private static readonly string sharepointOnlineUrlTemplate = "https://{0}.sharepoint.com";
         private static readonly string microsoftDomainTemplate = ".onmicrosoft.com";
-        private static readonly string readPermitionName = "Read";
+        private static readonly string readPermissionName = "Read";
 
         private readonly ClientContext _siteContext;
         private readonly string _adminName;
@@ -413,7 +413,7 @@ namespace TalleRex.Providers.o365.Api
                 {
                     // Collects members holding a role named exactly "Read"; a null or empty
                     // collection gives an empty list.
-                    if (ra.RoleDefinitionBindings.Any(r => r.Name.Equals(readPermitionName)))
+                    if (ra.RoleDefinitionBindings.Any(r => r.Name.Equals(readPermissionName)))
                     {
                         rgs.Add(ra.Member.Title);
                     }

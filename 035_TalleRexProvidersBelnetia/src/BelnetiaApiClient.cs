@@ -950,11 +950,11 @@ namespace TalleRex.Providers.Belnetia
         }
 
         /// <summary>
-        /// Gets the dammy.
+        /// Gets the dummy agents.
         /// </summary>
         /// <param name="pageSize">Size of the page.</param>
         /// <returns>array of devices.</returns>
-        private static Endpoint[] GetDammyAgents(int pageSize = 145)
+        private static Endpoint[] GetDummyAgents(int pageSize = 145)
         {
             // A page size of 1000 is replaced by 145 devices; any other size gives that many.
             // Every third device is seen today and the rest 26 days ago.

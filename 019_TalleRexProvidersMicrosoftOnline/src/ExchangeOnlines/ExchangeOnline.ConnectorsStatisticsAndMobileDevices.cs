@@ -471,15 +471,15 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
                 // Get-MailboxFolderStatistics - FolderScope RecoverableItems - Properties to retrieve:
                 if (litigationHoldEnabled)
                 {
-                    var getMailboxFolderStaticticsRecoverableItemsCommand = "Get-MailboxFolderStatistics -FolderScope RecoverableItems";
-                    AddIdentityParameterIfNotNull(ref getMailboxFolderStaticticsRecoverableItemsCommand, mailboxName);
-                    AddSelectParameterIfNotNull(ref getMailboxFolderStaticticsRecoverableItemsCommand, new List<string> { "FolderAndSubfolderSize" });
+                    var getMailboxFolderStatisticsRecoverableItemsCommand = "Get-MailboxFolderStatistics -FolderScope RecoverableItems";
+                    AddIdentityParameterIfNotNull(ref getMailboxFolderStatisticsRecoverableItemsCommand, mailboxName);
+                    AddSelectParameterIfNotNull(ref getMailboxFolderStatisticsRecoverableItemsCommand, new List<string> { "FolderAndSubfolderSize" });
 
-                    var munfolderstatsr = EoRunspacePool.Instance.ExecuteShellCommandsWithCatchErrors(credentials, getMailboxFolderStaticticsRecoverableItemsCommand).FirstOrDefault();
+                    var recoverableItemsStatistics = EoRunspacePool.Instance.ExecuteShellCommandsWithCatchErrors(credentials, getMailboxFolderStatisticsRecoverableItemsCommand).FirstOrDefault();
 
-                    if (munfolderstatsr != null)
+                    if (recoverableItemsStatistics != null)
                     {
-                        usage.LitigationSizeInBytes = ParseMailboxByteQuantifiedSizeProperty(munfolderstatsr, "FolderAndSubfolderSize");
+                        usage.LitigationSizeInBytes = ParseMailboxByteQuantifiedSizeProperty(recoverableItemsStatistics, "FolderAndSubfolderSize");
                     }
                 }
             }

@@ -42,12 +42,12 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             // the personal and address details through Set-Contact, so one contact update runs two
             // remote commands in this order; if the second fails, the first has already been
             // applied.
-            var uptateBuilder = new EoRunspaceCommand<ExchangeOnlineContact>("Set-MailContact")
+            var updateBuilder = new EoRunspaceCommand<ExchangeOnlineContact>("Set-MailContact")
                          .AddIdentity(identity)
                          .AddParameter(x => x.HiddenFromAddressLists, contact.HiddenFromAddressLists)
                          .AddParameter(x => x.UseMapiRichTextFormat, contact.UseMapiRichTextFormat);
 
-            executor.Execute(uptateBuilder);
+            executor.Execute(updateBuilder);
 
             var builder = new EoRunspaceCommand<ExchangeOnlineContact>("Set-Contact")
                 .AddIdentity(identity)

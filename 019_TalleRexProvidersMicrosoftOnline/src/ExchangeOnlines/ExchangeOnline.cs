@@ -227,12 +227,12 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
         {
             credentials = this.GetExchangeOnlineCredentials(credentials);
             
-            string cmdSetMillboxCmd = string.Format ("Get-Mailbox -Identity '{0}' | Set-Mailbox -Alias '{1}' -DisplayName '{2}' -HiddenFromAddressListsEnabled ${3}",
+            string cmdSetMailboxCmd = string.Format ("Get-Mailbox -Identity '{0}' | Set-Mailbox -Alias '{1}' -DisplayName '{2}' -HiddenFromAddressListsEnabled ${3}",
             EscapeSingleQuoted(mailboxName), EscapeSingleQuoted(generalInformation.Alias), EscapeSingleQuoted(generalInformation.DisplayName), generalInformation.HideFromAdressBook);
             string cmdSetUserCmd = string.Format("Get-Mailbox -Identity '{0}' | Get-User | Set-User -FirstName '{1}' -LastName '{2}' -Initials '{3}'",
                 EscapeSingleQuoted(mailboxName), EscapeSingleQuoted(generalInformation.FirstName), EscapeSingleQuoted(generalInformation.LastName), EscapeSingleQuoted(generalInformation.Initials));
 
-            var cmd = new List<string> { cmdSetMillboxCmd, cmdSetUserCmd };
+            var cmd = new List<string> { cmdSetMailboxCmd, cmdSetUserCmd };
             EoRunspacePool.Instance.ExecuteShellCommandsWithCatchErrors(credentials, cmd);
         }
 
