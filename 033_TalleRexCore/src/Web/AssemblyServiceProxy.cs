@@ -90,20 +90,20 @@ namespace TalleRex.Core.Web {
 				serviceHandler = ServiceType.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy);
 				ProxyMethod = ParentProxy.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy);
 
-				var ssh = from a
+				var serviceHeaderNames = from a
 						in serviceHandler.GetCustomAttributes(true).OfType<SoapHeaderAttribute>()
 						select a.MemberName;
 
-				SoapHeaders = (from p in ssh
+				SoapHeaders = (from p in serviceHeaderNames
 							   select ServiceType.GetProperty(p, BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy)
 							   as MemberInfo ?? ServiceType.GetField(p, BindingFlags.Instance | BindingFlags.Public | BindingFlags.FlattenHierarchy)).ToArray();
 
-				var phsh = from a
+				var proxyHeaderNames = from a
 						   in ProxyMethod.GetCustomAttributes(true).OfType<SoapHeaderAttribute>()
 						   select a.MemberName;
 				// Proxy headers are keyed by member type, so a proxy method with two header
 				// members of the same type makes ToDictionary throw.
-				var proxySoapHeaders = (from p in phsh
+				var proxySoapHeaders = (from p in proxyHeaderNames
 									   select ProxyMethod.DeclaringType.GetProperty(p, BindingFlags.Instance | BindingFlags.Public) 
 									   as MemberInfo ?? ProxyMethod.DeclaringType.GetField(p, BindingFlags.Instance | BindingFlags.Public))
 									   .ToDictionary(p => (p as PropertyInfo)?.PropertyType ?? (p as FieldInfo)?.FieldType);
