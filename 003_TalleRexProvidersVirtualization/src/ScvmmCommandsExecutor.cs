@@ -25,8 +25,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			var cmd = new Command("Get-SCLogicalNetwork");
 			cmd.Parameters.Add("Name", name);
 
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 		public PSObject NewLogicalNetwork(string name)
 		{
@@ -39,8 +38,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			cmd.Parameters.Add("UseGRE", false);
 			cmd.Parameters.Add("IsPVLAN", false);
 
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 
 		public PSObject GetHostGroup(string name)
@@ -48,8 +46,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			var cmd = new Command("Get-SCVMHostGroup");
 			cmd.Parameters.Add("Name", name);
 
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 
 		public PSObject NewSubnetVLan(string subnet, int vlan)
@@ -58,8 +55,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			cmd.Parameters.Add("Subnet", subnet);
 			cmd.Parameters.Add("VLanID", vlan);
 
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 
 		public PSObject GetLogicalNetworkDefinition(string name)
@@ -67,8 +63,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			var cmd = new Command("Get-SCLogicalNetworkDefinition");
 			cmd.Parameters.Add("Name", name);
 
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 		public PSObject NewLogicalNetworkDefinition(string name, PSObject logicalNetwork, ICollection<PSObject> subnetVlan, ICollection<PSObject> hostGroup)
 		{
@@ -78,8 +73,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			cmd.Parameters.Add("SubnetVLan", subnetVlan);
 			cmd.Parameters.Add("VMHostGroup", hostGroup);
 
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 
 		public PSObject SetLogicalNetworkDefinition(PSObject networkDefinition, ICollection<PSObject> subnetVlan)
@@ -88,8 +82,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			cmd.Parameters.Add("LogicalnetworkDefinition", networkDefinition);
 			cmd.Parameters.Add("SubnetVLan", subnetVlan);
 
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 
 		public PSObject RemoveLogicalNetworkDefinition(PSObject networkDefinition)
@@ -97,8 +90,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			var cmd = new Command("Remove-SCLogicalNetworkDefinition");
 			cmd.Parameters.Add("LogicalnetworkDefinition", networkDefinition);
 
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 
 		public PSObject RemoveLogicalNetwork(PSObject network)
@@ -106,8 +98,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			var cmd = new Command("Remove-SCLogicalNetwork");
 			cmd.Parameters.Add("LogicalNetwork", network);
 
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 
 		public PortProfile[] GetNativeUplinkPortProfiles()
@@ -121,8 +112,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			var cmd = new Command("Get-SCNativeUplinkPortProfile");
 			cmd.Parameters.Add("Id", id);
 
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 
 		/// <summary>
@@ -138,8 +128,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			if (removeNetworkDefinition != null)
 				cmd.Parameters.Add("RemoveLogicalNetworkDefinition", removeNetworkDefinition);
 
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 
 		public PSObject GetVMNetwork(string name)
@@ -147,8 +136,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			var cmd = new Command("Get-SCVMNetwork");
 			cmd.Parameters.Add("Name", name);
 
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 
 		public PSObject NewVMNetwork(string name, PSObject logicalNetwork)
@@ -159,8 +147,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			cmd.Parameters.Add("Name", name);
 			cmd.Parameters.Add("LogicalNetwork", logicalNetwork);
 			cmd.Parameters.Add("Description", string.Empty);
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 
 		public PSObject RemoveVMNetwork(PSObject network)
@@ -168,8 +155,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			var cmd = new Command("Remove-SCVMNetwork");
 			cmd.Parameters.Add("VMNetwork", network);
 
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 
 		/// <summary>
@@ -180,8 +166,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 		{
 			var cmd = new Command("Get-SCVirtualMachine");
 			
-			var result = _psManager.Execute(cmd).FirstOrDefault(o => string.Equals(Convert.ToString(o.GetProperty("VmId")), vmId, StringComparison.OrdinalIgnoreCase));
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault(o => string.Equals(Convert.ToString(o.GetProperty("VmId")), vmId, StringComparison.OrdinalIgnoreCase));
 		}
 
 		/// <summary>
@@ -193,8 +178,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			var cmd = new Command("Get-SCVirtualNetworkAdapter");
 			cmd.Parameters.Add("VM", vm);
 
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 
 		/// <summary>
@@ -205,8 +189,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			var cmd = new Command("New-SCVirtualNetworkAdapter");
 			cmd.Parameters.Add("VM", vm);
 			
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 
 		public PSObject SetVirtualNetworkAdapter(PSObject adapter, PSObject vmNetwork)
@@ -215,24 +198,21 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			cmd.Parameters.Add("VirtualNetworkAdapter", adapter);
 			cmd.Parameters.Add("VMNetwork", vmNetwork);
 
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 
 		public PSObject[] GetLogicalNetworkDefinitions()
 		{
 			var cmd = new Command("Get-SCLogicalNetworkDefinition");
 
-			var result = _psManager.Execute(cmd).ToArray();
-			return result;
+			return _psManager.Execute(cmd).ToArray();
 		}
 
 		public PSObject[] GetVmTemplates()
 		{
 			var cmd = new Command("Get-SCVMTemplate");
 
-			var result = _psManager.Execute(cmd).ToArray();
-			return result;
+			return _psManager.Execute(cmd).ToArray();
 		}
 
 		public PSObject GetVmTemplate(string id)
@@ -240,8 +220,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
 			var cmd = new Command("Get-SCVMTemplate");
 			cmd.Parameters.Add("ID", id);
 
-			var result = _psManager.Execute(cmd).FirstOrDefault();
-			return result;
+			return _psManager.Execute(cmd).FirstOrDefault();
 		}
 
 		/// <summary>
@@ -266,8 +245,7 @@ namespace TalleRex.Providers.Virtualization.HyperV
             var cmd = new Command("Get-SCVMHost");
             cmd.Parameters.Add("ComputerName", computerName);
 
-            var result = _psManager.Execute(cmd).FirstOrDefault();
-            return result;
+            return _psManager.Execute(cmd).FirstOrDefault();
         }
     }
 }

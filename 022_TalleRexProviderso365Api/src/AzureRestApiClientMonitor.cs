@@ -404,9 +404,7 @@ namespace TalleRex.Providers.o365.Api
         /// </summary>
         public static string GetActionGroupName(Entities.AzureRestApi.Monitor.ActionGroup actionGroup)
         {
-            var mailActionGroupName = $"EmailActionGroup{actionGroup.Id}";
-
-            return mailActionGroupName;
+            return $"EmailActionGroup{actionGroup.Id}";
         }
 
         public LogAlertAction[] GetLogAlertActions(string workspaceResourceGroup, string workspaceName,

@@ -18,8 +18,7 @@ namespace TalleRex.Providers.o365.Api
             HeaderParameters headers = GetRequiredHeaders();
             // The double slash in the path is part of the request as sent. Both calls target the
             // policy named default.
-            SecurityPolicy securityPolicy = Task.Run(async () => await RequestManager.Get<SecurityPolicy>($"subscriptions/{SubscriptionId}//providers/microsoft.Security/policies/default?api-version=2015-06-01-preview", "application/json", headers)).Result;
-            return securityPolicy;
+            return Task.Run(async () => await RequestManager.Get<SecurityPolicy>($"subscriptions/{SubscriptionId}//providers/microsoft.Security/policies/default?api-version=2015-06-01-preview", "application/json", headers)).Result;
         }
 
         public SecurityPolicy UpdateSecurityPolicy(SecurityPolicy securityPolicy)
@@ -27,8 +26,7 @@ namespace TalleRex.Providers.o365.Api
             HeaderParameters headers = GetRequiredHeaders();
             // PUT replaces the whole policy, so the argument should start from a GetSecurityPolicy
             // result with only the wanted fields changed.
-            SecurityPolicy result = Task.Run(async () => await RequestManager.Put<SecurityPolicy>($"subscriptions/{SubscriptionId}//providers/microsoft.Security/policies/default?api-version=2015-06-01-preview", "application/json", headers, securityPolicy)).Result;
-            return result;
+            return Task.Run(async () => await RequestManager.Put<SecurityPolicy>($"subscriptions/{SubscriptionId}//providers/microsoft.Security/policies/default?api-version=2015-06-01-preview", "application/json", headers, securityPolicy)).Result;
         }
     }
 }

@@ -355,8 +355,7 @@ namespace TalleRex.Providers.o365.Api
 
         Microsoft.Store.PartnerCenter.Models.Customers.Customer GetCustomerDetails(string customerId)
         {
-            var profile = UserPartnerOperations.Customers.ById(customerId).Get();
-            return profile;
+            return UserPartnerOperations.Customers.ById(customerId).Get();
         }
         /// <summary>
         /// Проверка возможности доступа провайдера к tenant компании-клиента из нашего о365 CloudMonitor Service
@@ -500,9 +499,7 @@ namespace TalleRex.Providers.o365.Api
             var createdUpgradeLocation = UserPartnerOperations.ProductUpgrades.Create(productUpgradesRequest);
             // The id is the second segment of the returned location split on "/", so
             // "productUpgrades/abc" gives "abc". A location with no "/" makes the index throw.
-            var upgradeRequestId = Regex.Split(createdUpgradeLocation, "/")[1];
-
-            return upgradeRequestId;
+            return Regex.Split(createdUpgradeLocation, "/")[1];
         }
 
         public bool CheckStatusProductUpgradeRequest(string tenantId, string upgradeId)

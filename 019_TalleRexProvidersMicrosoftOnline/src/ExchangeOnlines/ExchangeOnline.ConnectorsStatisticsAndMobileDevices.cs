@@ -80,8 +80,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines
             {               
                 // Any error, including a missing mailbox, is swallowed and reported as null, the
                 // same as an empty result.
-                ExchangeOnlineMailboxStatistics statistics = powershellExecutor.Execute<ExchangeOnlineMailboxStatistics>(builder).FirstOrDefault();
-                return statistics;
+                return powershellExecutor.Execute<ExchangeOnlineMailboxStatistics>(builder).FirstOrDefault();
             }
             catch
             {

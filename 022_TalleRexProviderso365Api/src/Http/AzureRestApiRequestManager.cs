@@ -106,9 +106,7 @@ namespace TalleRex.Providers.o365.Api.Http
                     HandleErrorResponse(encodedContent);
                 }
 
-                var content = await encodedContent.Content.ReadAsAsync<T>();
-
-                return content;
+                return await encodedContent.Content.ReadAsAsync<T>();
             }
         }
 

@@ -32,9 +32,7 @@ namespace TalleRex.Providers.o365.Api.Http
 
                 encodedContent.EnsureSuccessStatusCode();
 
-                var content = await encodedContent.Content.ReadAsAsync<T>();
-
-                return content;
+                return await encodedContent.Content.ReadAsAsync<T>();
             }
         }
         public async Task<T> Post<T>(string uriRequest, string contentType, HeaderParameters headerParameters, T bodyObject)
@@ -47,9 +45,7 @@ namespace TalleRex.Providers.o365.Api.Http
 
                 encodedContent.EnsureSuccessStatusCode();
 
-                var content = await encodedContent.Content.ReadAsAsync<T>();
-
-                return content;
+                return await encodedContent.Content.ReadAsAsync<T>();
             }
         }
         public async Task<T> Post<T>(string uriRequest, string contentType, HeaderParameters headerParameters, FormUrlEncodedContent encodedContent)
@@ -62,9 +58,7 @@ namespace TalleRex.Providers.o365.Api.Http
 
                 response.EnsureSuccessStatusCode();
 
-                var content = await response.Content.ReadAsAsync<T>();
-
-                return content;
+                return await response.Content.ReadAsAsync<T>();
             }
         }
         public async Task<T> Get<T>(string uriRequest, string contentType, HeaderParameters headerParameters)
@@ -77,9 +71,7 @@ namespace TalleRex.Providers.o365.Api.Http
 
                 encodedContent.EnsureSuccessStatusCode();
 
-                var content = await encodedContent.Content.ReadAsAsync<T>();
-
-                return content;
+                return await encodedContent.Content.ReadAsAsync<T>();
             }
         }
 

@@ -147,9 +147,7 @@ namespace TalleRex.Providers.o365.Api.Http
         }
         private static async Task<string> ProcessErrorResponseAsync(HttpResponseMessage response)
         {
-            var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-
-            return content;
+            return await response.Content.ReadAsStringAsync().ConfigureAwait(false);
         }
     }
 }

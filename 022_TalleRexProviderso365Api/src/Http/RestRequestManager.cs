@@ -40,9 +40,7 @@ namespace TalleRex.Providers.o365.Api.Http
                     HandleErrorResponse(encodedContent);
                 }
 
-                var content = await encodedContent.Content.ReadAsAsync<T>();
-
-                return content;
+                return await encodedContent.Content.ReadAsAsync<T>();
             }
         }
         public async Task<T> Patch<T>(string uriRequest, string contentType, HeaderParameters headerParameters, T bodyObject)
@@ -58,9 +56,7 @@ namespace TalleRex.Providers.o365.Api.Http
                     HandleErrorResponse(encodedContent);
                 }
 
-                var content = await encodedContent.Content.ReadAsAsync<T>();
-
-                return content;
+                return await encodedContent.Content.ReadAsAsync<T>();
             }
         }
 
@@ -77,9 +73,7 @@ namespace TalleRex.Providers.o365.Api.Http
                     HandleErrorResponse(encodedContent);
                 }
 
-                var content = await encodedContent.Content.ReadAsAsync<T>();
-
-                return content;
+                return await encodedContent.Content.ReadAsAsync<T>();
             }
         }
 
@@ -103,9 +97,7 @@ namespace TalleRex.Providers.o365.Api.Http
 
                 var jsonSer = new DataContractJsonSerializer(typeof(T), new []{typeof(Incident)});
 
-                var content = (T)jsonSer.ReadObject(await encodedContent.Content.ReadAsStreamAsync());
-
-                return content;
+                return (T)jsonSer.ReadObject(await encodedContent.Content.ReadAsStreamAsync());
             }
         }
 
@@ -125,9 +117,7 @@ namespace TalleRex.Providers.o365.Api.Http
                     HandleErrorResponse(response);
                 }
 
-                var content = await response.Content.ReadAsAsync<T>();
-
-                return content;
+                return await response.Content.ReadAsAsync<T>();
             }
         }
         public async Task<T> Get<T>(string uriRequest, string contentType, HeaderParameters headerParameters)
@@ -143,9 +133,7 @@ namespace TalleRex.Providers.o365.Api.Http
                     HandleErrorResponse(encodedContent);
                 }
 
-                var content = await encodedContent.Content.ReadAsAsync<T>();
-
-                return content;
+                return await encodedContent.Content.ReadAsAsync<T>();
             }
         }
 

@@ -138,8 +138,7 @@ namespace TalleRex.Core.Web {
 									select parameters[op.Position];
 					// The result array follows the SOAP proxy layout: return value at index 0,
 					// then out values, e.g. f(a, out b) gives { result, b }.
-					var ret = new [] { result }.Concat(outValues).ToArray();
-					return ret;
+					return new [] { result }.Concat(outValues).ToArray();
 				}
 			} else {
 				throw new NotSupportedException("Method or Service could not be found.");

@@ -122,8 +122,7 @@ namespace TalleRex.Core.Web
             Dirty = dirty;
             M.Position = 0;
 
-            var info = Load(R) ?? new ServerConnectionInfoInstance();
-            return info;
+            return Load(R) ?? new ServerConnectionInfoInstance();
         }
 
         [IgnoreMember, IgnoreDataMember]

@@ -137,9 +137,7 @@ namespace TalleRex.Core.Web
         {
             if (BinaryProtocol || Encrypted)
             {
-                XmlDictionaryReader rd = Xml.Reader(message.Stream, System.IO.Hosts.Client, Encrypted, BinaryProtocol);
-
-                return rd;
+                return Xml.Reader(message.Stream, System.IO.Hosts.Client, Encrypted, BinaryProtocol);
             }
             else return base.GetReaderForMessage(message, bufferSize);
         }
@@ -149,8 +147,7 @@ namespace TalleRex.Core.Web
             if (BinaryProtocol || Encrypted)
             {
                 NetworkCredential cred = this.Credentials?.GetCredential(new Uri(message.Url), "Basic");
-                XmlWriter w = Xml.Writer(message.Stream, System.IO.Hosts.Client, Encrypted, BinaryProtocol);
-                return w;
+                return Xml.Writer(message.Stream, System.IO.Hosts.Client, Encrypted, BinaryProtocol);
             }
             else return base.GetWriterForMessage(message, bufferSize);
         }

@@ -49,8 +49,7 @@ namespace TalleRex.Core.Web
 
             if (BinaryProtocol || Encrypted) // optimized binary protocol
             {
-                XmlWriter w = Xml.Writer(message.Stream, System.IO.Hosts.Server, Encrypted, BinaryProtocol);
-                return w;
+                return Xml.Writer(message.Stream, System.IO.Hosts.Server, Encrypted, BinaryProtocol);
             }
             else return base.GetWriterForMessage(message, bufferSize);
         }

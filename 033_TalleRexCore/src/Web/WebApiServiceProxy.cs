@@ -145,9 +145,7 @@ namespace TalleRex.Core.Web
                 }
             }
             outType = methodReflection.ReturnType;
-            var request = this.CreateRequest(parameters, methodReflection);
-
-            return request;
+            return this.CreateRequest(parameters, methodReflection);
         }
 
         public WebRequest CreateRequest(object[] parameters, MethodReflection methodReflection)

@@ -24,8 +24,7 @@ namespace TalleRex.Providers.Base.Common.Runspace
 		{
 			var exp = func.Body as MemberExpression;
 			var attribute = exp.Member.GetCustomAttributes(typeof(PsObjectPropertyNameAttribute), false).FirstOrDefault() as PsObjectPropertyNameAttribute;
-			string propertyName = attribute?.Name ?? exp.Member.Name;
-			return propertyName;
+			return attribute?.Name ?? exp.Member.Name;
 		}
 
 		/// <summary>
@@ -185,9 +184,7 @@ namespace TalleRex.Providers.Base.Common.Runspace
 				return default(R);
 
 			var propertyType = (exp.Member as PropertyInfo).PropertyType;
-			R result = (R)GetPropertyValue(item, propertyType, propertyName, attribute);
-
-			return result;
+			return (R)GetPropertyValue(item, propertyType, propertyName, attribute);
 		}
 
 		public object GetPsObjectProperty(PSObject obj, string name)

@@ -23,9 +23,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.RunspacesHelpers.In
             var command = new EoRunspaceCommand("Get-Recipient").AddIdentity(value.ToString());
             // Only the first match is kept; when nothing matches the result is null rather than an
             // exception.
-            var account = this._executor.Execute<ExchangeOnlineAccount>(command).FirstOrDefault();
-
-            return account;
+            return this._executor.Execute<ExchangeOnlineAccount>(command).FirstOrDefault();
         }
     }
 }

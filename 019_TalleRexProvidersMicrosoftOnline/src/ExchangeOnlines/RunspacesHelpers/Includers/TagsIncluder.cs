@@ -23,9 +23,7 @@ namespace TalleRex.Providers.MicrosoftOnline.ExchangeOnlines.RunspacesHelpers.In
             var command = new EoRunspaceCommand("Get-RetentionPolicyTag").AddIdentity(value.ToString());
 
             // Only the first match is kept; when no tag matches, null is returned.
-            var tag = this._executor.Execute<ExchangeOnlineRetentionPolicyTag>(command).FirstOrDefault();
-
-            return tag;
+            return this._executor.Execute<ExchangeOnlineRetentionPolicyTag>(command).FirstOrDefault();
         }
     }
 }
