@@ -390,7 +390,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 				// The arguments are passed in the same order as the web method's parameters.
 				// Manager and object ids are forwarded as given, so empty values are interpreted
 				// only by the provider.
-				var synhUserResult = MicrosoftOnlineProvider.CreateO365User(
+				var syncUserResult = MicrosoftOnlineProvider.CreateO365User(
 					 orgSettings,
 					 userPrincipalName,
 					 azureObjectId,
@@ -400,7 +400,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 					 passwordNeverExpired,
 					 organizationUser);
 				Log.WriteEnd("'{0}' SynchronizeUserWithO365", ProviderSettings.ProviderName);
-				return synhUserResult;
+				return syncUserResult;
 			}
 			catch (Exception ex)
 			{
@@ -482,9 +482,9 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 				// The log entries for user removal are named DesynchronizeUserWithO365, not
 				// RemoveO365User.
 				Log.WriteStart("'{0}' DesynchronizeUserWithO365", ProviderSettings.ProviderName);
-				var desynhUserResult = MicrosoftOnlineProvider.RemoveO365User(orgSettings, userPrincipalName, azureObjectId);
+				var desyncUserResult = MicrosoftOnlineProvider.RemoveO365User(orgSettings, userPrincipalName, azureObjectId);
 				Log.WriteEnd("'{0}' DesynchronizeUserWithO365", ProviderSettings.ProviderName);
-				return desynhUserResult;
+				return desyncUserResult;
 			}
 			catch (Exception ex)
 			{
