@@ -37,7 +37,7 @@ namespace TalleRex.Providers.HostedSolution
         // 019's GetO365UsersRoles hands each account's Office 365 roles back in this.
         public TalleRex.Providers.Base.MicrosoftOnlineServices.Office365.O365UserRoles AzureRole { get; set; }
 
-        // Set when the account has no Azure AD user (MicrosoftOnlineServicesController.42 hands it on).
+        // Set when the account has no Azure AD user (MicrosoftOnlineServicesController.GetUsersO365RolesWithNotFound hands it on).
         public bool UserNotFoundInAzure { get; set; }
     }
 

@@ -43,7 +43,7 @@ namespace TalleRex.Providers.HostedSolution
         public bool RealPasswordNeverExpires { get; set; }
         /// <summary>Names of the locations this user manages.</summary>
         public System.Collections.Generic.List<string> Locations { get; set; }
-        /// <summary>The user's directory roles as text (MicrosoftOnlineServicesController.44's missing-user ticket shows them).</summary>
+        /// <summary>The user's directory roles as text (the missing-user ticket of MicrosoftOnlineServicesController.BuildMissingO365UserDescription shows them).</summary>
         public string Roles { get; set; }
         /// <summary>MosMissingO365UserNotificationTask's outcome for a missing user (imported, skipped and why, error), shown in its report.</summary>
         public string ImportStatus { get; set; }

@@ -62,7 +62,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices
 		[DataMember]
 		public bool IsRenewing { get; set; }
 
-		// Until when the subscription may still be cancelled (MicrosoftOnlineServicesController.52); null when unknown.
+		// Until when the subscription may still be cancelled (MicrosoftOnlineServicesController.CancelSoftwareSubscriptionCore); null when unknown.
 		[DataMember]
 		public DateTime? CancellationAllowedUntilDate { get; set; }
 

@@ -126,7 +126,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
     public enum O365AgreementType
     {
         Corporate, Government, Academic,
-        // The new-commerce import's agreement kinds (MicrosoftOnlineServicesController.38): trial or monthly.
+        // The new-commerce import's agreement kinds (MicrosoftOnlineServicesController.ImportNewCommerceOffers): trial or monthly.
         FreeTrial, MonthToMonth
     }
 }

@@ -344,7 +344,7 @@ namespace TalleRex.Providers.Base.HostedSolution
         }
 
         // A plain OrganizationUser with the same property values as the given one (of this type or a derived one):
-        // MicrosoftOnlineServicesController.46 hands the changed AD users on as plain users.
+        // MicrosoftOnlineServicesController.SyncUsersFromAdToEntraId hands the changed AD users on as plain users.
         public OrganizationUser(OrganizationUser source) : this()
         {
             if (source == null)

@@ -10,7 +10,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
     public class BprtTokenResult
     {
         // The bulk enrollment token, its expiry and the package account it was made for
-        // (MicrosoftOnlineServicesController.49 stores them as the organization's AzureBulkToken).
+        // (MicrosoftOnlineServicesController.GenerateBprt stores them as the organization's AzureBulkToken).
         public string Token { get; set; }
         public DateTime ExpirationDate { get; set; }
         public string PackageUserUpn { get; set; }

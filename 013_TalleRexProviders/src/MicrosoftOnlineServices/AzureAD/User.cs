@@ -79,7 +79,7 @@ namespace TalleRex.Providers.MicrosoftOnlineServices.AzureAD
         [DataMember]
         public DateTime? HireDate { get; set; }
 
-        // Set when the delta read reports the user's manager removed (MicrosoftOnlineServicesController.47 clears it in AD).
+        // Set when the delta read reports the user's manager removed (MicrosoftOnlineServicesController.UpdateAdUserAttributes clears it in AD).
         [DataMember]
         public bool ManagerRemoved { get; set; }
     }

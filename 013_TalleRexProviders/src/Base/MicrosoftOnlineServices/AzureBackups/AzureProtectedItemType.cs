@@ -1,4 +1,4 @@
-// The enterprise server (015 Data/AzureDataProvider.cs, MicrosoftOnlineServices/MicrosoftOnlineServicesController.15.cs)
+// The enterprise server (015 Data/AzureDataProvider.cs, MicrosoftOnlineServicesController.GenerateBackupReportNotificationsLetterBytes)
 // stores the value as an int (AzureBackupsProtectedItems.Type).
 namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
 {

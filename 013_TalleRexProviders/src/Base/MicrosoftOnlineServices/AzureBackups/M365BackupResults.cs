@@ -19,7 +19,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureBackups
         public bool CanProceed { get; set; }
 
         /// <summary>
-        /// The pre-flight's outcome in one line (MicrosoftOnlineServicesController.43 records it as the refusal reason):
+        /// The pre-flight's outcome in one line (MicrosoftOnlineServicesController.RunM365BackupTakeover records it as the refusal reason):
         /// the provider's message when it gave one.
         /// </summary>
         public string Describe() =>

@@ -21,7 +21,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365
 
         public DateTime EffectiveEndDate { get; set; }
 
-        // MicrosoftOnlineServicesController.38 (ImportNewCommerceOffers) copies these onto the offer's prices.
+        // MicrosoftOnlineServicesController.ImportNewCommerceOffers copies these onto the offer's prices.
         public string Currency { get; set; }
 
         public decimal ErpPrice { get; set; }

@@ -19,7 +19,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP
         public bool PublicExploit { get; set; }
         public bool ExploitVerified { get; set; }
         public bool ExploitInKit { get; set; }
-        // The recommendation the vulnerability was read for and its last change (MicrosoftOnlineServicesController.62).
+        // The recommendation the vulnerability was read for and its last change (MicrosoftOnlineServicesController.SyncAzureDefenderRecommendationVulnerabilities).
         public string RecommendationId { get; set; }
         public DateTime LastModifiedOn { get; set; }
     }
