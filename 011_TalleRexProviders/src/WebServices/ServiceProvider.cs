@@ -13,7 +13,7 @@ namespace TalleRex.Providers.WebServices
     {
         private TalleRex.Providers.IHostingServiceProvider ServiceProviderProvider
         {
-            get { return (TalleRex.Providers.IHostingServiceProvider)Provider; }
+            get { return Provider; }
         }
 
         public string[] Install()

@@ -45,7 +45,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 // The start entry is written before the provider call, so a failure always has a
                 // start entry before its error entry.
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, quotaMethodName);
-                ((IExchangeOnlineServer)MicrosoftOnlineProvider).SetMailBoxCustomAttributes(credentials, mailboxName, attributes);
+                MicrosoftOnlineProvider.SetMailBoxCustomAttributes(credentials, mailboxName, attributes);
                 // The end entry is written only when the provider call returns without throwing.
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, quotaMethodName);
             }
@@ -76,9 +76,9 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, quotaMethodName);
-                // The cast throws InvalidCastException if the configured provider does not
-                // implement IExchangeOnlineServer. The catch below logs and rethrows that as well.
-                var result = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailBoxMailTip(credentials, mailboxName);
+                // MicrosoftOnlineProvider's cast throws InvalidCastException if the configured provider does not
+                // implement IMicrosoftOnlineServices. The catch below logs and rethrows that as well.
+                var result = MicrosoftOnlineProvider.GetMailBoxMailTip(credentials, mailboxName);
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, quotaMethodName);
                 // The result is returned only after the end entry is written, so a logged end
                 // means the provider returned.
@@ -106,7 +106,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, quotaMethodName);
-                ((IExchangeOnlineServer)MicrosoftOnlineProvider).SetMailBoxMailTip(credentials, mailboxName, mailtip);
+                MicrosoftOnlineProvider.SetMailBoxMailTip(credentials, mailboxName, mailtip);
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, quotaMethodName);
             }
             catch (Exception ex)
@@ -136,7 +136,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(actionLogSource);
-                ((IExchangeOnlineServer)MicrosoftOnlineProvider).SetMailboxType(identity, accountType, credentials);
+                MicrosoftOnlineProvider.SetMailboxType(identity, accountType, credentials);
                 Log.WriteEnd(actionLogSource);
             }
             catch (Exception ex)
@@ -167,7 +167,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(actionLogSource);
-                ((IExchangeOnlineServer)MicrosoftOnlineProvider).SetForwardingAddress(accountName, enableForwarding, forwardingAccountName, forwardingSmtpAddress, forwardToBoth, credentials);
+                MicrosoftOnlineProvider.SetForwardingAddress(accountName, enableForwarding, forwardingAccountName, forwardingSmtpAddress, forwardToBoth, credentials);
                 Log.WriteEnd(actionLogSource);
             }
             catch (Exception ex)
@@ -194,7 +194,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
-                var result = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxEmailAddress(credentials, identity);
+                var result = MicrosoftOnlineProvider.GetMailboxEmailAddress(credentials, identity);
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
                 return result;
             }
@@ -220,7 +220,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
-                ((IExchangeOnlineServer)MicrosoftOnlineProvider).SetMailBoxAddresses(credentials, identity, addresses);
+                MicrosoftOnlineProvider.SetMailBoxAddresses(credentials, identity, addresses);
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
             }
             catch (Exception ex)
@@ -240,7 +240,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [WebInvoke(Method = "POST")]
         public void AddMailBoxAddress(ExchangeOnlineCredentials credentials, string identity, string address, ExchangeOnlineRecipientType recipientType)
         {
-            ((IExchangeOnlineServer)MicrosoftOnlineProvider).AddMailBoxAddress(credentials, identity, address, recipientType);
+            MicrosoftOnlineProvider.AddMailBoxAddress(credentials, identity, address, recipientType);
         }
         #endregion
         #region MAILBOX ORGANIZATION
@@ -259,7 +259,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
-                var result = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxOrganization(credentials, mailboxName);
+                var result = MicrosoftOnlineProvider.GetMailboxOrganization(credentials, mailboxName);
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
                 return result;
             }
@@ -286,7 +286,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
-                ((IExchangeOnlineServer)MicrosoftOnlineProvider).SetMailboxOrganization(credentials, mailboxName, organization);
+                MicrosoftOnlineProvider.SetMailboxOrganization(credentials, mailboxName, organization);
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
             }
             catch (Exception ex)
@@ -311,7 +311,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
-                var usage = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxUsage(credentials, mailboxName);
+                var usage = MicrosoftOnlineProvider.GetMailboxUsage(credentials, mailboxName);
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
                 return usage;
             }
@@ -341,7 +341,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
-                var usage = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxesUsage(credentials, mailboxesNames);
+                var usage = MicrosoftOnlineProvider.GetMailboxesUsage(credentials, mailboxesNames);
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
                 return usage;
             }
@@ -368,7 +368,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
-                var result = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxDelegation(credentials, mailboxName);
+                var result = MicrosoftOnlineProvider.GetMailboxDelegation(credentials, mailboxName);
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
                 return result;
             }
@@ -393,7 +393,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
-                ((IExchangeOnlineServer)MicrosoftOnlineProvider).SetMailboxDelegation(credentials, mailboxName, delegation);
+                MicrosoftOnlineProvider.SetMailboxDelegation(credentials, mailboxName, delegation);
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
             }
             catch (Exception ex)
@@ -421,7 +421,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
-                var groups = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetExchangeOnlineDistributionGroups(credentials);
+                var groups = MicrosoftOnlineProvider.GetExchangeOnlineDistributionGroups(credentials);
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
                 return groups;
             }
@@ -446,7 +446,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
-                var result = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxMemberOf(credentials, mailboxName);
+                var result = MicrosoftOnlineProvider.GetMailboxMemberOf(credentials, mailboxName);
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
                 return result;
             }
@@ -471,7 +471,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
-                ((IExchangeOnlineServer)MicrosoftOnlineProvider).SetMailboxMemberOf(credentials, mailboxName, memberOfList);
+                MicrosoftOnlineProvider.SetMailboxMemberOf(credentials, mailboxName, memberOfList);
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
             }
             catch (Exception ex)
@@ -500,7 +500,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
-                var result = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxFeatures(credentials, mailboxName);
+                var result = MicrosoftOnlineProvider.GetMailboxFeatures(credentials, mailboxName);
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
                 return result;
             }
@@ -526,7 +526,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
-                ((IExchangeOnlineServer)MicrosoftOnlineProvider).SetMailboxFeatures(credentials, mailboxName, features);
+                MicrosoftOnlineProvider.SetMailboxFeatures(credentials, mailboxName, features);
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
             }
             catch (Exception ex)
@@ -556,7 +556,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(actionLogSource);
-                ((IExchangeOnlineServer)MicrosoftOnlineProvider).CreateDistributionGroup(credentials, newDistributionGroup);
+                MicrosoftOnlineProvider.CreateDistributionGroup(credentials, newDistributionGroup);
                 Log.WriteEnd(actionLogSource);
             }
             catch (Exception ex)
@@ -581,7 +581,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(actionLogSource);
-                ((IExchangeOnlineServer)MicrosoftOnlineProvider).DeleteDistributionGroup(credentials, identity);
+                MicrosoftOnlineProvider.DeleteDistributionGroup(credentials, identity);
                 Log.WriteEnd(actionLogSource);
             }
             catch (Exception ex)
@@ -606,7 +606,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(actionLogSource);
-                var result = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetDistributionGroupGeneralSettings(credentials, identity);
+                var result = MicrosoftOnlineProvider.GetDistributionGroupGeneralSettings(credentials, identity);
                 Log.WriteEnd(actionLogSource);
                 return result;
             }
@@ -634,7 +634,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(actionLogSource);
-                ((IExchangeOnlineServer)MicrosoftOnlineProvider).SetDistributionGroupGeneralSettings(credentials, newSettings);
+                MicrosoftOnlineProvider.SetDistributionGroupGeneralSettings(credentials, newSettings);
                 Log.WriteEnd(actionLogSource);
             }
             catch (Exception ex)

@@ -29,7 +29,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logFormatName);
-                Providers.Base.ExchangeOnlineServices.ExchangeOnlineMobileDevice value = ((Providers.ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetMobileDevice(credentials, id);
+                Providers.Base.ExchangeOnlineServices.ExchangeOnlineMobileDevice value = MicrosoftOnlineProvider.GetMobileDevice(credentials, id);
                 Log.WriteEnd(logFormatName);
                 return value;
             }
@@ -53,7 +53,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logFormatName);
-                ((Providers.ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).WipeDataFromDevice(credentials, id);
+                MicrosoftOnlineProvider.WipeDataFromDevice(credentials, id);
                 Log.WriteEnd(logFormatName);
             }
             catch (Exception ex)
@@ -76,7 +76,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logFormatName);
-                ((Providers.ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).CancelRemoteWipeRequest(credentials, id);
+                MicrosoftOnlineProvider.CancelRemoteWipeRequest(credentials, id);
                 Log.WriteEnd(logFormatName);
             }
             catch (Exception ex)
@@ -98,7 +98,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logFormatName);
-                ((Providers.ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).RemoveDevice(credentials, id);
+                MicrosoftOnlineProvider.RemoveDevice(credentials, id);
                 Log.WriteEnd(logFormatName);
             }
             catch (Exception ex)
@@ -121,7 +121,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logFormatName);
-                Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxStorageUsageDetailed usage = ((Providers.ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxStorageUsageDetailed(credentials, mailboxName, archiveDatabase, litigationHoldEnabled);
+                Providers.Base.ExchangeOnlineServices.ExchangeOnlineMailboxStorageUsageDetailed usage = MicrosoftOnlineProvider.GetMailboxStorageUsageDetailed(credentials, mailboxName, archiveDatabase, litigationHoldEnabled);
                 Log.WriteEnd(logFormatName);
                 return usage;
             }
@@ -391,7 +391,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [SoapHeader("Settings")]
         public Guid? CreateCSPBillingUsageApplicationForTenant(Providers.HostedSolution.OrganizationO365Settings o365Settings)
         {
-            return ((Providers.MicrosoftOnlineServices.AzureAD.IAzureService)MicrosoftOnlineProvider).CreateCSPBillingUsageApplicationForTenant(o365Settings);
+            return MicrosoftOnlineProvider.CreateCSPBillingUsageApplicationForTenant(o365Settings);
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings")]
@@ -400,7 +400,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [SoapHeader("Settings")]
         public Providers.Common.BoolResult AssignSubscriptionsContributorRoleToTenantAdmin(Providers.HostedSolution.OrganizationO365Settings o365Settings)
         {
-            return ((Providers.MicrosoftOnlineServices.AzureAD.IAzureService)MicrosoftOnlineProvider).AssignSubscriptionsContributorRoleToTenantAdmin(o365Settings);
+            return MicrosoftOnlineProvider.AssignSubscriptionsContributorRoleToTenantAdmin(o365Settings);
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings")]
@@ -409,7 +409,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [SoapHeader("Settings")]
         public Providers.Common.BoolResult RemoveCSPBillingUsageApplicationFromTenant(Providers.HostedSolution.OrganizationO365Settings o365Settings)
         {
-            return ((Providers.MicrosoftOnlineServices.AzureAD.IAzureService)MicrosoftOnlineProvider).RemoveCSPBillingUsageApplicationFromTenant(o365Settings);
+            return MicrosoftOnlineProvider.RemoveCSPBillingUsageApplicationFromTenant(o365Settings);
         }
 
         #endregion AzureAD
@@ -430,7 +430,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logFormatName);
-                ((Providers.ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).SetMailboxSignature(identity, signatureHtml, signatureText, credentials);
+                MicrosoftOnlineProvider.SetMailboxSignature(identity, signatureHtml, signatureText, credentials);
                 Log.WriteEnd(logFormatName);
             }
             catch (Exception ex)
@@ -449,7 +449,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
         public Providers.MicrosoftOnlineServices.Skype4BOnline.SkypeOnlineUser[] GetSkypeOnlineUsers(Providers.HostedSolution.OrganizationO365Settings o365Settings)
         {
-            return ((Providers.MicrosoftOnlineServices.Skype4BOnline.ISkypeOnlineService)MicrosoftOnlineProvider).GetSkypeOnlineUsers(o365Settings);
+            return MicrosoftOnlineProvider.GetSkypeOnlineUsers(o365Settings);
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings")]
@@ -458,7 +458,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [SoapHeader("Settings")]
         public Providers.MicrosoftOnlineServices.Skype4BOnline.SkypeOnlineUser[] GetSkypeOnlineUser(Providers.HostedSolution.OrganizationO365Settings o365Settings, string userPrincipalName, string objectId)
         {
-            return ((Providers.MicrosoftOnlineServices.Skype4BOnline.ISkypeOnlineService)MicrosoftOnlineProvider).GetSkypeOnlineUser(o365Settings, userPrincipalName, objectId);
+            return MicrosoftOnlineProvider.GetSkypeOnlineUser(o365Settings, userPrincipalName, objectId);
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings")]
@@ -467,7 +467,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [SoapHeader("Settings")]
         public Providers.Common.BoolResult SetSkypeOnlineUserPlan(Providers.HostedSolution.OrganizationO365Settings o365Settings, string organizationId, string userPrincipalName, string azureObjectId, Providers.MicrosoftOnlineServices.Skype4BOnline.SkypeOnlineUserPlan plan)
         {
-            return ((Providers.MicrosoftOnlineServices.Skype4BOnline.ISkypeOnlineService)MicrosoftOnlineProvider).SetSkypeOnlineUserPlan(o365Settings, organizationId, userPrincipalName, azureObjectId, plan);
+            return MicrosoftOnlineProvider.SetSkypeOnlineUserPlan(o365Settings, organizationId, userPrincipalName, azureObjectId, plan);
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings")]
@@ -476,7 +476,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [SoapHeader("Settings")]
         public string[] GetSkypeOnlinePolicyList(Providers.HostedSolution.OrganizationO365Settings o365Settings, HostedSolution.LyncPolicyType type, string name)
         {
-            return ((Providers.MicrosoftOnlineServices.Skype4BOnline.ISkypeOnlineService)MicrosoftOnlineProvider).GetSkypeOnlinePolicyList(o365Settings, type, name);
+            return MicrosoftOnlineProvider.GetSkypeOnlinePolicyList(o365Settings, type, name);
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings")]
@@ -485,7 +485,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [SoapHeader("Settings")]
         public Providers.MicrosoftOnlineServices.Skype4BOnline.SkypeOnlineUser GetSkypeOnlineUserGeneralSettings(Providers.HostedSolution.OrganizationO365Settings o365Settings, string organizationId, string userPrincipalName, string azureObjectId)
         {
-            return ((Providers.MicrosoftOnlineServices.Skype4BOnline.ISkypeOnlineService)MicrosoftOnlineProvider).GetSkypeOnlineUserGeneralSettings(o365Settings, organizationId, userPrincipalName, azureObjectId);
+            return MicrosoftOnlineProvider.GetSkypeOnlineUserGeneralSettings(o365Settings, organizationId, userPrincipalName, azureObjectId);
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings")]
@@ -494,7 +494,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [SoapHeader("Settings")]
         public Providers.MicrosoftOnlineServices.Skype4BOnline.TenantFederationSettings GetFederationSettings(Providers.HostedSolution.OrganizationO365Settings o365Settings)
         {
-            return ((Providers.MicrosoftOnlineServices.Skype4BOnline.ISkypeOnlineService)MicrosoftOnlineProvider).GetFederationSettings(o365Settings);
+            return MicrosoftOnlineProvider.GetFederationSettings(o365Settings);
         }
 
         [WebMethod, System.Web.Services.Protocols.SoapHeader("Settings")]
@@ -503,7 +503,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [SoapHeader("Settings")]
         public Providers.MicrosoftOnlineServices.Skype4BOnline.TenantFederationSettings SetFederationSettings(Providers.HostedSolution.OrganizationO365Settings o365Settings, Providers.MicrosoftOnlineServices.Skype4BOnline.TenantFederationSettings federationSettings)
         {
-            return ((Providers.MicrosoftOnlineServices.Skype4BOnline.ISkypeOnlineService)MicrosoftOnlineProvider).SetFederationSettings(o365Settings, federationSettings);
+            return MicrosoftOnlineProvider.SetFederationSettings(o365Settings, federationSettings);
         }
         #endregion Skype for Business OnlineTenants
 

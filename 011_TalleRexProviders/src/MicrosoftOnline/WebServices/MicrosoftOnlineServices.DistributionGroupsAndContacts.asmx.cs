@@ -46,10 +46,10 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logHeader);
-                // The cast runs inside the try. If MicrosoftOnlineProvider does not implement
-                // IExchangeOnlineServer, the InvalidCastException is logged like any provider
+                // The cast runs inside the try. If the provider does not implement
+                // IMicrosoftOnlineServices, the InvalidCastException is logged like any provider
                 // failure and then rethrown.
-                ExchangeOnlineMailbox mailbox = ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).GetExchangeOnlineMailbox(credentials, identity);
+                ExchangeOnlineMailbox mailbox = this.MicrosoftOnlineProvider.GetExchangeOnlineMailbox(credentials, identity);
                 // The end entry is written only when the provider call returns. A failed call
                 // leaves a start entry followed by an error entry and no end entry.
                 Log.WriteEnd(logHeader);
@@ -79,7 +79,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             {
                 Log.WriteStart(logHeader);
                 // A null or empty list from the provider is returned as is, with no substitution.
-                List<ExchangeOnlineEmailAddress> addresses = ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).GetDistributionGroupEmailAdresses(credentials, identity);
+                List<ExchangeOnlineEmailAddress> addresses = this.MicrosoftOnlineProvider.GetDistributionGroupEmailAdresses(credentials, identity);
                 Log.WriteEnd(logHeader);
 
                 return addresses;
@@ -106,7 +106,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 // Setters have no return value, so the end entry is the only sign in the log that
                 // the provider accepted the change.
                 Log.WriteStart(logHeader);
-                ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).SetDistributionGroupEmailAdresses(credentials, identity, addresses);
+                this.MicrosoftOnlineProvider.SetDistributionGroupEmailAdresses(credentials, identity, addresses);
                 Log.WriteEnd(logHeader);
             }
             catch (Exception ex)
@@ -131,7 +131,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logHeader);
                 // The provider's answer is passed straight through. Nothing here decides
                 // availability.
-                bool result = ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).CheckEmailAdressesAvailability(credentials, address);
+                bool result = this.MicrosoftOnlineProvider.CheckEmailAdressesAvailability(credentials, address);
                 Log.WriteEnd(logHeader);
 
                 return result;
@@ -156,7 +156,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logHeader);
-                ExchangeOnlineDistributionGroup dGroup = ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).GetExchangeOnlineDistributionGroup(credentials, identity);
+                ExchangeOnlineDistributionGroup dGroup = this.MicrosoftOnlineProvider.GetExchangeOnlineDistributionGroup(credentials, identity);
                 Log.WriteEnd(logHeader);
 
                 return dGroup;
@@ -183,7 +183,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 // The updates object is forwarded without any check, so a null value reaches the
                 // provider unchanged.
                 Log.WriteStart(logHeader);
-                ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).UpdateDistributionGroupMemberOf(credentials, identity, updates);
+                this.MicrosoftOnlineProvider.UpdateDistributionGroupMemberOf(credentials, identity, updates);
                 Log.WriteEnd(logHeader);
             }
             catch (Exception ex)
@@ -206,7 +206,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logHeader);
-                ExchangeOnlineDistributionGroupPermissions permissions = ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).GetDistributionGroupPermissions(credentials, identity);
+                ExchangeOnlineDistributionGroupPermissions permissions = this.MicrosoftOnlineProvider.GetDistributionGroupPermissions(credentials, identity);
                 Log.WriteEnd(logHeader);
 
                 return permissions;
@@ -231,7 +231,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logHeader);
-                ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).SetDistributionGroupPermissions(credentials, identity, permissions);
+                this.MicrosoftOnlineProvider.SetDistributionGroupPermissions(credentials, identity, permissions);
                 Log.WriteEnd(logHeader);
             }
             catch (Exception ex)
@@ -260,7 +260,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart("'{0}' {1}", this.ProviderSettings.ProviderName, methodName);
                 // This call takes no credentials. It depends only on the provider's own
                 // configuration.
-                bool result = ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).TestConnection();
+                bool result = this.MicrosoftOnlineProvider.TestConnection();
                 Log.WriteEnd("'{0}' {1}", this.ProviderSettings.ProviderName, methodName);
 
                 return result;
@@ -289,7 +289,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 // Enabling a mailbox is a state change, yet the method is marked WebGet. The
                 // attribute only affects the WCF binding, not what the provider does.
                 Log.WriteStart(logHeader);
-                ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).EnableMailbox(credentials, identity);
+                this.MicrosoftOnlineProvider.EnableMailbox(credentials, identity);
                 Log.WriteEnd(logHeader);
             }
             catch (Exception ex)
@@ -314,7 +314,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 // Disabling mirrors EnableMailbox. Both take only the identity and return nothing,
                 // so the outcome is known only from whether an exception is thrown.
                 Log.WriteStart(logHeader);
-                ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).DisableMailbox(credentials, identity);
+                this.MicrosoftOnlineProvider.DisableMailbox(credentials, identity);
                 Log.WriteEnd(logHeader);
             }
             catch (Exception ex)
@@ -339,7 +339,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logHeader);
                 // Out-of-office settings are returned as the provider builds them, and a null is
                 // passed back unchanged.
-                ExchangeOnlineOutOfOffice settings = ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).GetMailboxOofSettings(credentials, identity);
+                ExchangeOnlineOutOfOffice settings = this.MicrosoftOnlineProvider.GetMailboxOofSettings(credentials, identity);
                 Log.WriteEnd(logHeader);
 
                 return settings;
@@ -366,7 +366,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 // The settings object is sent whole to the provider through a PATCH binding. What
                 // counts as a partial update is decided by the provider, not here.
                 Log.WriteStart(logHeader);
-                ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).SetMailboxOofSettings(credentials, identity, settings);
+                this.MicrosoftOnlineProvider.SetMailboxOofSettings(credentials, identity, settings);
                 Log.WriteEnd(logHeader);
             }
             catch (Exception ex)
@@ -390,7 +390,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             {
                 Log.WriteStart(logHeader);
                 // The mail flow object is returned unchanged from the provider.
-                ExchangeOnlineDistributionGroupMailFlow mailFlow = ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).GetDistributionGroupMailFlow(credentials, identity);
+                ExchangeOnlineDistributionGroupMailFlow mailFlow = this.MicrosoftOnlineProvider.GetDistributionGroupMailFlow(credentials, identity);
                 Log.WriteEnd(logHeader);
 
                 return mailFlow;
@@ -417,7 +417,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 // The mail flow settings are forwarded as a single object. Nothing here merges
                 // them with current values.
                 Log.WriteStart(logHeader);
-                ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).SetDistributionGroupMailFlow(credentials, identity, mailFlow);
+                this.MicrosoftOnlineProvider.SetDistributionGroupMailFlow(credentials, identity, mailFlow);
                 Log.WriteEnd(logHeader);
             }
             catch (Exception ex)
@@ -442,7 +442,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logHeader);
                 // The account lookup is a pass-through. A missing identity surfaces as whatever
                 // the provider returns or throws.
-                ExchangeOnlineAccount account = ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).GetAccount(credentials, identity);
+                ExchangeOnlineAccount account = this.MicrosoftOnlineProvider.GetAccount(credentials, identity);
                 Log.WriteEnd(logHeader);
 
                 return account;
@@ -471,7 +471,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logHeader);
                 // The email is passed as given. Any trimming or case handling is up to the
                 // provider.
-                bool result = ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).ContactExistWithEmail(credentials, email);
+                bool result = this.MicrosoftOnlineProvider.ContactExistWithEmail(credentials, email);
                 Log.WriteEnd(logHeader);
 
                 return result;
@@ -499,7 +499,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             {
                 Log.WriteStart(logHeader);
                 // The full result list is returned in one response, with no paging at this layer.
-                System.Collections.Generic.List<ExchangeOnlineContactsTableItem> results = ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).GetMailContacts(credentials, filter);
+                System.Collections.Generic.List<ExchangeOnlineContactsTableItem> results = this.MicrosoftOnlineProvider.GetMailContacts(credentials, filter);
                 Log.WriteEnd(logHeader);
 
                 return results;
@@ -526,7 +526,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 // Removal is bound to DELETE for WCF. A failure is logged and rethrown, so the
                 // caller sees it.
                 Log.WriteStart(logHeader);
-                ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).RemoveContact(credentials, identity);
+                this.MicrosoftOnlineProvider.RemoveContact(credentials, identity);
                 Log.WriteEnd(logHeader);
             }
             catch (Exception ex)
@@ -551,7 +551,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 // Creation is bound to POST. The new contact object goes to the provider
                 // unchanged, and nothing is returned to say what was created.
                 Log.WriteStart(logHeader);
-                ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).CreateContact(credentials, newContact);
+                this.MicrosoftOnlineProvider.CreateContact(credentials, newContact);
                 Log.WriteEnd(logHeader);
             }
             catch (Exception ex)
@@ -575,7 +575,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             {
                 Log.WriteStart(logHeader);
                 // The contact is returned as read from the provider, with no filtering of fields.
-                ExchangeOnlineContact contact = ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).GetContact(credentials, identity);
+                ExchangeOnlineContact contact = this.MicrosoftOnlineProvider.GetContact(credentials, identity);
                 Log.WriteEnd(logHeader);
 
                 return contact;
@@ -603,7 +603,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 // Identity and contact are separate arguments and are not checked against each
                 // other.
                 Log.WriteStart(logHeader);
-                ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).SetContact(credentials, identity, contact);
+                this.MicrosoftOnlineProvider.SetContact(credentials, identity, contact);
                 Log.WriteEnd(logHeader);
             }
             catch (Exception ex)
@@ -628,7 +628,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logHeader);
                 // Contact mail flow is read independently of GetContact, so two calls are needed
                 // for the full picture.
-                ExchangeOnlineContactMailFlow contactFlow = ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).GetContactMailFlow(credentials, identity);
+                ExchangeOnlineContactMailFlow contactFlow = this.MicrosoftOnlineProvider.GetContactMailFlow(credentials, identity);
                 Log.WriteEnd(logHeader);
 
                 return contactFlow;
@@ -654,7 +654,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             {
                 // The contact flow object is forwarded as is under a PATCH binding.
                 Log.WriteStart(logHeader);
-                ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).SetContactMailFlow(credentials, identity, contactFlow);
+                this.MicrosoftOnlineProvider.SetContactMailFlow(credentials, identity, contactFlow);
                 Log.WriteEnd(logHeader);
             }
             catch (Exception ex)
@@ -679,7 +679,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logHeader);
                 // Mailbox mail flow is returned as the provider gives it. This file has no
                 // matching setter for it.
-                ExchangeOnlineMailboxMailFlow mailFlow = ((IExchangeOnlineServer)this.MicrosoftOnlineProvider).GetMailboxMailFlow(credentials, identity);
+                ExchangeOnlineMailboxMailFlow mailFlow = this.MicrosoftOnlineProvider.GetMailboxMailFlow(credentials, identity);
                 Log.WriteEnd(logHeader);
 
                 return mailFlow;

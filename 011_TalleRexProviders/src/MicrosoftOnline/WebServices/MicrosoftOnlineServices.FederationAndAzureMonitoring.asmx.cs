@@ -40,10 +40,10 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [WebInvoke(Method = "PATCH")]
         public FederationDomain[] SetFederationExternalAccessType(OrganizationO365Settings o365Settings, FederationExternalAccessType accessType)
         {
-            // The cast to ISkypeOnlineService is checked at run time, so a provider that lacks
+            // The cast to IMicrosoftOnlineServices is checked at run time, so a provider that lacks
             // this interface only fails when the call is made, with InvalidCastException. The
             // updated domain array is returned as the provider gives it.
-            return ((ISkypeOnlineService)MicrosoftOnlineProvider).SetFederationExternalAccessType(o365Settings, accessType);
+            return MicrosoftOnlineProvider.SetFederationExternalAccessType(o365Settings, accessType);
         }
         /// <summary>
         /// Attribute order does not matter here; this block and the other reordered blocks declare
@@ -56,7 +56,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [System.Web.Services.Protocols.SoapHeader("Settings")]
         public void SetFederationAllowPublicUsers(OrganizationO365Settings o365Settings, bool allowPublicUsers)
         {
-            ((ISkypeOnlineService)MicrosoftOnlineProvider).SetFederationAllowPublicUsers(o365Settings, allowPublicUsers);
+            MicrosoftOnlineProvider.SetFederationAllowPublicUsers(o365Settings, allowPublicUsers);
         }
         /// <summary>
         /// WebGet puts this call on HTTP GET, so REST callers pass o365Settings through the request
@@ -70,7 +70,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         public FederationDomain[] GetFederationDomains(OrganizationO365Settings o365Settings)
         {
             // The provider handles the query; this method adds no filtering or caching.
-            return ((ISkypeOnlineService)MicrosoftOnlineProvider).GetFederationDomains(o365Settings);
+            return MicrosoftOnlineProvider.GetFederationDomains(o365Settings);
         }
         /// <summary>
         /// POST, so every call is a new add and is not treated as idempotent. The provider decides
@@ -85,7 +85,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         {
             // Returns the domain list as the provider gives it after the add, so callers do not
             // need to make a second GetFederationDomains call.
-            return ((ISkypeOnlineService)MicrosoftOnlineProvider).AddFederationDomain(o365Settings, domainName);
+            return MicrosoftOnlineProvider.AddFederationDomain(o365Settings, domainName);
         }
         /// <summary>
         /// The whole FederationDomain object is passed, not just a name, so the provider gets every
@@ -99,7 +99,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         public FederationDomain[] RemoveFederationDomain(OrganizationO365Settings o365Settings, FederationDomain domain)
         {
             // Returns the domain list that the provider gives back after the removal.
-            return ((ISkypeOnlineService)MicrosoftOnlineProvider).RemoveFederationDomain(o365Settings, domain);
+            return MicrosoftOnlineProvider.RemoveFederationDomain(o365Settings, domain);
         }
         /// <summary>
         /// ChangeFederationDomain is on WebGet, so REST callers send domainOld, domainNew and
@@ -114,7 +114,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         {
             // The provider takes both the old and the new name in one call, so a rename is a
             // single request to this service.
-            return ((ISkypeOnlineService)MicrosoftOnlineProvider).ChangeFederationDomain(o365Settings, domainOld, domainNew, status);
+            return MicrosoftOnlineProvider.ChangeFederationDomain(o365Settings, domainOld, domainNew, status);
         }
         /// <summary>
         /// The ten string parameters are passed by position, and several are next to each other
@@ -157,7 +157,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             ExchangeOnlineAccount[] members,
             Base.Common.Enums.UpdateType updateType)
         {
-            ((IExchangeOnlineServer)MicrosoftOnlineProvider).UpdateDistributionGroupMembers(credentials, identity, members, updateType);
+            MicrosoftOnlineProvider.UpdateDistributionGroupMembers(credentials, identity, members, updateType);
         }
         /// <summary>
         /// When removeVirtualNetworkAndResourceGroup is true, the provider is also asked to remove
@@ -589,7 +589,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [WebGet]
         public bool VerifySharePointOnlineSiteAvailability(OrganizationO365Settings o365Settings)
         {
-            return ((ISharePointOnlineService)MicrosoftOnlineProvider).VerifySharePointOnlineSiteAvailability(o365Settings);
+            return MicrosoftOnlineProvider.VerifySharePointOnlineSiteAvailability(o365Settings);
         }
         [SoapHeader("Settings")]
         [WebGet]
@@ -600,7 +600,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         {
             // ToArray turns the provider's collection into an array for serialization. If the
             // provider returns null, this call throws instead of returning null.
-            return ((ISharePointOnlineService)MicrosoftOnlineProvider).GetAllSharePointOnlineSiteCollections(o365Settings, withDetails).ToArray();
+            return MicrosoftOnlineProvider.GetAllSharePointOnlineSiteCollections(o365Settings, withDetails).ToArray();
         }
         /// <summary>
         /// The returned ints are given to the caller exactly as the provider returns them.
@@ -612,7 +612,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [WebGet]
         public int[] GetSharePointOnlineSupportedLanguages(OrganizationO365Settings o365Settings)
         {
-            return ((ISharePointOnlineService)MicrosoftOnlineProvider).GetSharePointOnlineSupportedLanguages(o365Settings);
+            return MicrosoftOnlineProvider.GetSharePointOnlineSupportedLanguages(o365Settings);
         }
     }
 }

@@ -51,7 +51,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 				// Written before the provider call, so a hang inside the provider still shows up
 				// as a start entry with no end entry.
 				Log.WriteStart(logStart);
-				((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).SetMailboxMailFlow(credentials, identity, mailFlow);
+				MicrosoftOnlineProvider.SetMailboxMailFlow(credentials, identity, mailFlow);
 				// WriteEnd runs only when the provider returns normally. A failed call leaves a
 				// start entry followed by an error entry and no end entry.
 				Log.WriteEnd(logStart);
@@ -82,7 +82,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logStart);
                 // The list is passed through unchanged. Whether an empty tenant yields an empty
                 // list or null depends on the provider.
-                List<Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag> ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetRetentionPolicyTags(credentials);
+                List<Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag> ret = MicrosoftOnlineProvider.GetRetentionPolicyTags(credentials);
                 // The result is held in ret so that the end is logged only after the provider has
                 // returned it.
                 Log.WriteEnd(logStart);
@@ -103,7 +103,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logStart);
-                Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetRetentionPolicyTag(credentials, identity);
+                Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicyTag ret = MicrosoftOnlineProvider.GetRetentionPolicyTag(credentials, identity);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -130,7 +130,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 // Unlike CreateRetentionPolicy, this returns a ResultObject, so the provider can
                 // report a failure either in the result or by throwing. Both paths reach the
                 // caller.
-                ResultObject ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).CreateRetentionPolicyTag(credentials, tag);
+                ResultObject ret = MicrosoftOnlineProvider.CreateRetentionPolicyTag(credentials, tag);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -152,7 +152,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logStart);
                 // The tag carries its own identity. No separate identity parameter is passed,
                 // unlike UpdateJournalingRule.
-                ResultObject ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).UpdateRetentionPolicyTag(credentials, tag);
+                ResultObject ret = MicrosoftOnlineProvider.UpdateRetentionPolicyTag(credentials, tag);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -172,7 +172,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logStart);
-                ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).RemoveRetentionPolicyTag(credentials, identity);
+                MicrosoftOnlineProvider.RemoveRetentionPolicyTag(credentials, identity);
                 Log.WriteEnd(logStart);
             }
             catch (Exception ex)
@@ -190,7 +190,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logStart);
-                List<Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy> ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetRetentionPolicies(credentials);
+                List<Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy> ret = MicrosoftOnlineProvider.GetRetentionPolicies(credentials);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -209,7 +209,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logStart);
-                Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetRetentionPolicy(credentials, identity);
+                Base.ExchangeOnlineServices.Retentions.ExchangeOnlineRetentionPolicy ret = MicrosoftOnlineProvider.GetRetentionPolicy(credentials, identity);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -229,7 +229,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logStart);
-                ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).CreateRetentionPolicy(credentials, policy);
+                MicrosoftOnlineProvider.CreateRetentionPolicy(credentials, policy);
                 Log.WriteEnd(logStart);
             }
             catch (Exception ex)
@@ -248,7 +248,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logStart);
-                ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).UpdateRetentionPolicy(credentials, policy);
+                MicrosoftOnlineProvider.UpdateRetentionPolicy(credentials, policy);
                 Log.WriteEnd(logStart);
             }
             catch (Exception ex)
@@ -267,7 +267,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logStart);
-                ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).RemoveRetentionPolicy(credentials, identity);
+                MicrosoftOnlineProvider.RemoveRetentionPolicy(credentials, identity);
                 Log.WriteEnd(logStart);
             }
             catch (Exception ex)
@@ -287,7 +287,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logStart);
                 // The transport config is read as a single object for the tenant. Only credentials
                 // select which tenant is read.
-                Base.ExchangeOnlineServices.Journaling.ExchangeOnlineTransportConfig ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetTransportConfig(credentials);
+                Base.ExchangeOnlineServices.Journaling.ExchangeOnlineTransportConfig ret = MicrosoftOnlineProvider.GetTransportConfig(credentials);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -311,7 +311,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logStart);
-                ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).SetAlternateJournalingAddress(credentials, account);
+                MicrosoftOnlineProvider.SetAlternateJournalingAddress(credentials, account);
                 Log.WriteEnd(logStart);
             }
             catch (Exception ex)
@@ -329,7 +329,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logStart);
-                List<Base.ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRule> ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetJournalingRules(credentials);
+                List<Base.ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRule> ret = MicrosoftOnlineProvider.GetJournalingRules(credentials);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -348,7 +348,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logStart);
-                Base.ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRule ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetJournalingRule(credentials, identity);
+                Base.ExchangeOnlineServices.Journaling.ExchangeOnlineJournalingRule ret = MicrosoftOnlineProvider.GetJournalingRule(credentials, identity);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -368,7 +368,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logStart);
-                ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).CreateJournalingRule(credentials, rule);
+                MicrosoftOnlineProvider.CreateJournalingRule(credentials, rule);
                 Log.WriteEnd(logStart);
             }
             catch (Exception ex)
@@ -387,7 +387,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logStart);
-                ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).UpdateJournalingRule(credentials, identity, rule);
+                MicrosoftOnlineProvider.UpdateJournalingRule(credentials, identity, rule);
                 Log.WriteEnd(logStart);
             }
             catch (Exception ex)
@@ -406,7 +406,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logStart);
-                ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).RemoveJournalingRule(credentials, identity);
+                MicrosoftOnlineProvider.RemoveJournalingRule(credentials, identity);
                 Log.WriteEnd(logStart);
             }
             catch (Exception ex)
@@ -426,7 +426,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logStart);
                 // Statistics come for a single mailbox. Use GetMailboxesStatistics when several
                 // mailboxes are needed in one call.
-                Base.ExchangeOnlineServices.ExchangeOnlineMailboxStatistics ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxStatistics(credentials, identity);
+                Base.ExchangeOnlineServices.ExchangeOnlineMailboxStatistics ret = MicrosoftOnlineProvider.GetMailboxStatistics(credentials, identity);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -447,7 +447,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logStart);
                 // The identities array is forwarded as given, including null, empty or duplicate
                 // entries. How many results come back, and in what order, is left to the provider.
-                Base.ExchangeOnlineServices.ExchangeOnlineMailboxStatistics[] ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxesStatistics(credentials, identities);
+                Base.ExchangeOnlineServices.ExchangeOnlineMailboxStatistics[] ret = MicrosoftOnlineProvider.GetMailboxesStatistics(credentials, identities);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -468,7 +468,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logStart);
                 // Outbound connectors are exposed from the Journaling namespace types, so they
                 // share the journaling model rather than a separate connector model.
-                List<Base.ExchangeOnlineServices.Journaling.ExchangeOnlineOutboundConnector> ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetOutboundConnectorList(credentials);
+                List<Base.ExchangeOnlineServices.Journaling.ExchangeOnlineOutboundConnector> ret = MicrosoftOnlineProvider.GetOutboundConnectorList(credentials);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -487,7 +487,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logStart);
-                Base.ExchangeOnlineServices.Journaling.ExchangeOnlineOutboundConnector ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetOutboundConnector(credentials, identity);
+                Base.ExchangeOnlineServices.Journaling.ExchangeOnlineOutboundConnector ret = MicrosoftOnlineProvider.GetOutboundConnector(credentials, identity);
                 Log.WriteEnd(logStart);
                 return ret;
             }
@@ -507,7 +507,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logStart);
-                ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).SetOutboundConnector(credentials, connector);
+                MicrosoftOnlineProvider.SetOutboundConnector(credentials, connector);
                 Log.WriteEnd(logStart);
             }
             catch (Exception ex)
@@ -526,7 +526,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logStart);
-                ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).RemoveOutboundConnector(credentials, identity);
+                MicrosoftOnlineProvider.RemoveOutboundConnector(credentials, identity);
                 Log.WriteEnd(logStart);
             }
             catch (Exception ex)
@@ -546,7 +546,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(logStart);
                 // The device lookup is keyed by accountName rather than identity. The value is
                 // passed to the provider without change.
-                Base.ExchangeOnlineServices.ExchangeOnlineMobileDevice[] ret = ((ExchangeOnlineServices.IExchangeOnlineServer)MicrosoftOnlineProvider).GetMobileDevices(credentials, accountName);
+                Base.ExchangeOnlineServices.ExchangeOnlineMobileDevice[] ret = MicrosoftOnlineProvider.GetMobileDevices(credentials, accountName);
                 Log.WriteEnd(logStart);
                 return ret;
             }

@@ -36,7 +36,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [SoapHeader("Settings")]
         public void CreateSharePointOnlineSiteCollection(SharePointOnlineSiteCollection siteProps, OrganizationO365Settings settings)
         {
-            ((ISharePointOnlineService)this.MicrosoftOnlineProvider).CreateSharePointOnlineSiteCollection(siteProps, settings);
+            this.MicrosoftOnlineProvider.CreateSharePointOnlineSiteCollection(siteProps, settings);
         }
 
         [WebMethod]
@@ -46,7 +46,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [SoapHeader("Settings")]
         public void DeleteSharePointOnlineSiteCollection(SharePointOnlineSiteCollection siteProps, OrganizationO365Settings settings)
         {
-            ((ISharePointOnlineService)this.MicrosoftOnlineProvider).DeleteSharePointOnlineSiteCollection(siteProps, settings);
+            this.MicrosoftOnlineProvider.DeleteSharePointOnlineSiteCollection(siteProps, settings);
         }
 
         [WebMethod]
@@ -56,7 +56,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         [SoapHeader("Settings")]
         public void UpdateSharePointOnlineStorageQuotas(SharePointOnlineSiteCollection siteProps, OrganizationO365Settings settings)
         {
-            ((ISharePointOnlineService)this.MicrosoftOnlineProvider).UpdateSharePointOnlineStorageQuotas(siteProps, settings);
+            this.MicrosoftOnlineProvider.UpdateSharePointOnlineStorageQuotas(siteProps, settings);
         }
 
         [WebMethod]
@@ -67,7 +67,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         public SharePointOnlineSiteDiskSpace[] GetSharePointOnlineSitesDiskSpaces(OrganizationO365Settings settings)
         {
             // The provider's array is returned without copying or filtering.
-            return ((ISharePointOnlineService)this.MicrosoftOnlineProvider).GetSharePointOnlineSitesDiskSpaces(settings);
+            return this.MicrosoftOnlineProvider.GetSharePointOnlineSitesDiskSpaces(settings);
         }
 
         [WebMethod]
@@ -79,7 +79,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         {
             // The method name GetSiteCollecion is part of the ISharePointOnlineService contract
             // and of the published operation name. Renaming it here alone would break both.
-            return ((ISharePointOnlineService)this.MicrosoftOnlineProvider).GetSiteCollecion(siteId, settings);
+            return this.MicrosoftOnlineProvider.GetSiteCollecion(siteId, settings);
         }
 
         [WebMethod]
@@ -90,7 +90,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         public double GetAvailableUsage(OrganizationO365Settings settings)
         {
             // The double is passed through unchanged. No unit conversion or rounding is done here.
-            return ((ISharePointOnlineService)this.MicrosoftOnlineProvider).GetAvailableUsage(settings);
+            return this.MicrosoftOnlineProvider.GetAvailableUsage(settings);
         }
 
         [WebMethod]
@@ -101,7 +101,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         public double GetTenantStorageQuota(OrganizationO365Settings settings)
         {
             // The quota is passed through unchanged, like GetAvailableUsage.
-            return ((ISharePointOnlineService)this.MicrosoftOnlineProvider).GetTenantStorageQuota(settings);
+            return this.MicrosoftOnlineProvider.GetTenantStorageQuota(settings);
         }
 
         [WebMethod]
@@ -113,7 +113,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
         {
             // The user type is written out in full with its namespace, so this member needs no
             // using directive for the Office365 namespace.
-            return ((ISharePointOnlineService)this.MicrosoftOnlineProvider).GetCompanyAdministrators(settings);
+            return this.MicrosoftOnlineProvider.GetCompanyAdministrators(settings);
         }
         #endregion
 
@@ -444,10 +444,10 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(procName);
-                // The explicit cast throws InvalidCastException when the configured provider does
-                // not implement IExchangeOnlineServer. That exception is logged below and passed
+                // MicrosoftOnlineProvider's cast throws InvalidCastException when the configured provider does
+                // not implement IMicrosoftOnlineServices. That exception is logged below and passed
                 // on like any other failure.
-                var result = ((TalleRex.Providers.ExchangeOnlineServices.IExchangeOnlineServer)this.MicrosoftOnlineProvider).RemoveMailboxRule(credentials, organizationId, accountName, identity);
+                var result = this.MicrosoftOnlineProvider.RemoveMailboxRule(credentials, organizationId, accountName, identity);
                 // WriteEnd is reached only when the provider call returns, so a start entry with
                 // no matching end entry marks a failed call.
                 Log.WriteEnd(procName);
@@ -480,7 +480,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 Log.WriteStart(procName);
                 // The rule object and the identity are passed on unchanged, in the order the
                 // provider interface declares them.
-                var result = ((TalleRex.Providers.ExchangeOnlineServices.IExchangeOnlineServer)this.MicrosoftOnlineProvider).UpdateMailboxRule(credentials, organizationId, accountName, rule, identity);
+                var result = this.MicrosoftOnlineProvider.UpdateMailboxRule(credentials, organizationId, accountName, rule, identity);
                 Log.WriteEnd(procName);
                 return result;
             }
@@ -505,7 +505,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(procName);
-                var result = ((TalleRex.Providers.ExchangeOnlineServices.IExchangeOnlineServer)this.MicrosoftOnlineProvider).MoveMailboxRule(credentials, organizationId, accountName, identity, moveUp);
+                var result = this.MicrosoftOnlineProvider.MoveMailboxRule(credentials, organizationId, accountName, identity, moveUp);
                 Log.WriteEnd(procName);
                 return result;
             }
@@ -533,7 +533,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(procName);
-                var result = ((TalleRex.Providers.ExchangeOnlineServices.IExchangeOnlineServer)this.MicrosoftOnlineProvider).CreateMailboxRule(credentials, organizationId, accountName, rule);
+                var result = this.MicrosoftOnlineProvider.CreateMailboxRule(credentials, organizationId, accountName, rule);
                 Log.WriteEnd(procName);
                 return result;
             }
@@ -558,7 +558,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(procName);
-                var result = ((TalleRex.Providers.ExchangeOnlineServices.IExchangeOnlineServer)this.MicrosoftOnlineProvider).GetMessageClassification(credentials);
+                var result = this.MicrosoftOnlineProvider.GetMessageClassification(credentials);
                 Log.WriteEnd(procName);
                 return result;
             }
@@ -583,7 +583,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(procName);
-                var result = ((TalleRex.Providers.ExchangeOnlineServices.IExchangeOnlineServer)this.MicrosoftOnlineProvider).GetMailboxRules(credentials, organizationid, accountName, identity);
+                var result = this.MicrosoftOnlineProvider.GetMailboxRules(credentials, organizationid, accountName, identity);
                 Log.WriteEnd(procName);
                 return result;
             }
@@ -608,7 +608,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(procName);
-                var result = ((TalleRex.Providers.ExchangeOnlineServices.IExchangeOnlineServer)this.MicrosoftOnlineProvider).EnableMailboxRule(credentials, accountName, identity);
+                var result = this.MicrosoftOnlineProvider.EnableMailboxRule(credentials, accountName, identity);
                 Log.WriteEnd(procName);
                 return result;
             }
@@ -633,7 +633,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(procName);
-                var result = ((TalleRex.Providers.ExchangeOnlineServices.IExchangeOnlineServer)this.MicrosoftOnlineProvider).DisableMailboxRule(credentials, accountName, identity);
+                var result = this.MicrosoftOnlineProvider.DisableMailboxRule(credentials, accountName, identity);
                 Log.WriteEnd(procName);
                 return result;
             }

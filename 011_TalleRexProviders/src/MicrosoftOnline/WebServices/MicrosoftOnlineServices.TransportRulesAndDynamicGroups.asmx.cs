@@ -54,11 +54,11 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
                 // The start entry is written before the provider call, so it appears even when the
                 // provider throws.
                 Log.WriteStart(logProvider);
-                // The provider is cast to IExchangeOnlineServer rather than called directly. If
+                // The provider is cast to IMicrosoftOnlineServices by MicrosoftOnlineProvider. If
                 // the configured provider does not implement that interface, the cast throws
                 // InvalidCastException, which is logged and rethrown like any provider error. The
                 // return value is passed through unchanged and is not logged.
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetTransportRules(credentials, identity, getOnlyBasicInfo);
+                var ret = MicrosoftOnlineProvider.GetTransportRules(credentials, identity, getOnlyBasicInfo);
                 // The end entry is reached only when the provider returns without throwing.
                 Log.WriteEnd(logProvider);
                 return ret;
@@ -88,7 +88,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).CreateTransportRule(credentials, rule);
+                var ret = MicrosoftOnlineProvider.CreateTransportRule(credentials, rule);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -112,7 +112,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).UpdateTransportRule(credentials, rule);
+                var ret = MicrosoftOnlineProvider.UpdateTransportRule(credentials, rule);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -137,7 +137,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).RemoveTransportRule(credentials, identity);
+                var ret = MicrosoftOnlineProvider.RemoveTransportRule(credentials, identity);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -162,7 +162,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).EnableTransportRule(credentials, identity);
+                var ret = MicrosoftOnlineProvider.EnableTransportRule(credentials, identity);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -186,7 +186,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).DisableTransportRule(credentials, identity);
+                var ret = MicrosoftOnlineProvider.DisableTransportRule(credentials, identity);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -212,7 +212,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             {
                 Log.WriteStart(logProvider);
                 // The identity and the priority are both passed straight through.
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).UpdateTransportRulePriority(credentials, identity, priority);
+                var ret = MicrosoftOnlineProvider.UpdateTransportRulePriority(credentials, identity, priority);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -242,7 +242,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetExchangeOnlineDynamicDistributionGroups(credentials, identity);
+                var ret = MicrosoftOnlineProvider.GetExchangeOnlineDynamicDistributionGroups(credentials, identity);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -266,7 +266,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).CreateExchangeOnlineDynamicDistributionGroup(credentials, group);
+                var ret = MicrosoftOnlineProvider.CreateExchangeOnlineDynamicDistributionGroup(credentials, group);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -290,7 +290,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).UpdateExchangeOnlineDynamicDistributionGroup(credentials, group);
+                var ret = MicrosoftOnlineProvider.UpdateExchangeOnlineDynamicDistributionGroup(credentials, group);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -314,7 +314,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).RemoveExchangeOnlineDynamicDistributionGroup(credentials, identity);
+                var ret = MicrosoftOnlineProvider.RemoveExchangeOnlineDynamicDistributionGroup(credentials, identity);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -340,7 +340,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetDynamicDistributionGroupMailTip(credentials, identity);
+                var ret = MicrosoftOnlineProvider.GetDynamicDistributionGroupMailTip(credentials, identity);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -365,7 +365,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).UpdateDynamicDistributionGroupMailTip(credentials, group);
+                var ret = MicrosoftOnlineProvider.UpdateDynamicDistributionGroupMailTip(credentials, group);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -386,7 +386,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetDynamicDistributionGroupDeliveryManagement(credentials, identity);
+                var ret = MicrosoftOnlineProvider.GetDynamicDistributionGroupDeliveryManagement(credentials, identity);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -410,7 +410,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).UpdateDynamicDistributionGroupDeliveryManagement(credentials, group);
+                var ret = MicrosoftOnlineProvider.UpdateDynamicDistributionGroupDeliveryManagement(credentials, group);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -431,7 +431,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetDynamicDistributionGroupDelegation(credentials, identity);
+                var ret = MicrosoftOnlineProvider.GetDynamicDistributionGroupDelegation(credentials, identity);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -456,7 +456,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).UpdateDynamicDistributionGroupDelegation(credentials, group);
+                var ret = MicrosoftOnlineProvider.UpdateDynamicDistributionGroupDelegation(credentials, group);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -477,7 +477,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetDynamicDistributionGroupMessageApproval(credentials, identity);
+                var ret = MicrosoftOnlineProvider.GetDynamicDistributionGroupMessageApproval(credentials, identity);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -501,7 +501,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).UpdateDynamicDistributionGroupMessageApproval(credentials, group);
+                var ret = MicrosoftOnlineProvider.UpdateDynamicDistributionGroupMessageApproval(credentials, group);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -522,7 +522,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetDynamicDistributionGroupEmailOptions(credentials, identity);
+                var ret = MicrosoftOnlineProvider.GetDynamicDistributionGroupEmailOptions(credentials, identity);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -546,7 +546,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).UpdateDynamicDistributionGroupEmailOptions(credentials, group);
+                var ret = MicrosoftOnlineProvider.UpdateDynamicDistributionGroupEmailOptions(credentials, group);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -577,9 +577,8 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                // The call goes straight to MicrosoftOnlineProvider without the
-                // IExchangeOnlineServer cast, because GetAllDevices is not an Exchange Online
-                // member.
+                // The call goes straight to MicrosoftOnlineProvider, though GetAllDevices is not an
+                // Exchange Online member.
                 var ret = MicrosoftOnlineProvider.GetAllDevices(o365Setting);
                 Log.WriteEnd(logProvider);
                 return ret;
@@ -611,7 +610,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             {
                 Log.WriteStart(logProvider);
                 // The two identities are forwarded in the same order they were received.
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).AddMailboxPermissionFullAccess(credentials, accessForIdentity, accessByIdentity, automapping);
+                var ret = MicrosoftOnlineProvider.AddMailboxPermissionFullAccess(credentials, accessForIdentity, accessByIdentity, automapping);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -636,7 +635,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).IsMailboxPermissionFullAccessExist(credentials, accessForIdentity, accessByIdentity);
+                var ret = MicrosoftOnlineProvider.IsMailboxPermissionFullAccessExist(credentials, accessForIdentity, accessByIdentity);
                 Log.WriteEnd(logProvider);
                 return ret;
             }
@@ -662,7 +661,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             try
             {
                 Log.WriteStart(logProvider);
-                var ret = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetExchangeOnlineMailboxUsageAndLimitOnly(credentials, mailboxName);
+                var ret = MicrosoftOnlineProvider.GetExchangeOnlineMailboxUsageAndLimitOnly(credentials, mailboxName);
                 Log.WriteEnd(logProvider);
                 return ret;
             }

@@ -469,10 +469,10 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
 
-                // This casts the provider to IExchangeOnlineServer, because the Exchange Online
-                // calls belong to that interface. If the configured provider does not implement
+                // MicrosoftOnlineProvider casts the provider to IMicrosoftOnlineServices, to which
+                // the Exchange Online calls belong. If the configured provider does not implement
                 // it, the cast throws InvalidCastException, which is logged and rethrown.
-                bool result = ((IExchangeOnlineServer)MicrosoftOnlineProvider).CheckAccountCredentials(username, password);
+                bool result = MicrosoftOnlineProvider.CheckAccountCredentials(username, password);
 
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
                 return result;
@@ -505,7 +505,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
                 // The credentials are passed through unchanged. Only the provider name and the
                 // method name go to the log.
-                List<ExchangeOnlineMailboxTableItem> result = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetExchangeOnlineMailBoxes(credentials, userPrincipalName);
+                List<ExchangeOnlineMailboxTableItem> result = MicrosoftOnlineProvider.GetExchangeOnlineMailBoxes(credentials, userPrincipalName);
 
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
                 return result;
@@ -530,7 +530,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
 
-                List<ExchangeOnlinePublicFolder> result = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetExchangeOnlinePublicFolders(credentials);
+                List<ExchangeOnlinePublicFolder> result = MicrosoftOnlineProvider.GetExchangeOnlinePublicFolders(credentials);
 
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
                 return result;
@@ -558,7 +558,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
                 // The mailbox is named by a string, which the provider interprets. This service
                 // does not check it.
-                ExchangeOnlineMailboxGeneral result = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailboxGeneralInformation(credentials, mailboxName);
+                ExchangeOnlineMailboxGeneral result = MicrosoftOnlineProvider.GetMailboxGeneralInformation(credentials, mailboxName);
 
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
                 return result;
@@ -586,7 +586,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
                 // The password for the new mailbox is passed through. Only the provider name and
                 // method name are logged, never the password.
-                ResultObject result = ((IExchangeOnlineServer)MicrosoftOnlineProvider).CreateMailbox(credentials, mailboxName, password, generalInformation);
+                ResultObject result = MicrosoftOnlineProvider.CreateMailbox(credentials, mailboxName, password, generalInformation);
 
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
                 return result;
@@ -611,7 +611,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
 
-                ((IExchangeOnlineServer)MicrosoftOnlineProvider).SetMailboxGeneralInformation(credentials, mailboxName, generalInformation);
+                MicrosoftOnlineProvider.SetMailboxGeneralInformation(credentials, mailboxName, generalInformation);
 
                 // The end entry is written only if the provider call returned without throwing.
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
@@ -638,7 +638,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
 
                 // The result is returned exactly as the provider gave it. Null handling is up to
                 // the provider.
-                ExchangeOnlineMailboxContactInformation result = ((IExchangeOnlineServer)MicrosoftOnlineProvider).GetMailBoxContactInformation(credentials, mailboxName);
+                ExchangeOnlineMailboxContactInformation result = MicrosoftOnlineProvider.GetMailBoxContactInformation(credentials, mailboxName);
 
                 Log.WriteEnd("'{0}' {1}", ProviderSettings.ProviderName, methodName);
                 return result;
@@ -663,7 +663,7 @@ namespace TalleRex.Providers.MicrosoftOnline.WebServices
             {
                 Log.WriteStart("'{0}' {1}", ProviderSettings.ProviderName, methodName);
 
-                ((IExchangeOnlineServer)MicrosoftOnlineProvider).SetMailBoxContactInformation(credentials, mailboxName, contactInformation);
+                MicrosoftOnlineProvider.SetMailBoxContactInformation(credentials, mailboxName, contactInformation);
 
                 // The end entry is written only after the provider applies the change, so a start
                 // entry without an end entry marks a failed update.
