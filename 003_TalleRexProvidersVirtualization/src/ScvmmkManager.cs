@@ -169,8 +169,8 @@ namespace TalleRex.Providers.Virtualization.HyperV
             // Template IDs are returned as strings.
             return _cmd.GetVmTemplates().Select(o=> new ScvmmVmTemplate()
             {
-                Id = ((object)o.GetProperty("ID")).ToString(),
-                Name = ((object)o.GetProperty("Name")).ToString(),
+                Id = o.GetProperty("ID").ToString(),
+                Name = o.GetProperty("Name").ToString(),
             }).ToArray();
         }
         public void NewVirtualMachine(string server, VirtualMachine vm)

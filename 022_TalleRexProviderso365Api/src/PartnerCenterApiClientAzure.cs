@@ -141,7 +141,7 @@ namespace TalleRex.Providers.o365.Api
                     PartNumber = azureUtilizationRecord.InstanceData?.PartNumber ?? "",
                     OrderNumber = azureUtilizationRecord.InstanceData?.OrderNumber ?? "",
                     Tags = azureUtilizationRecord.InstanceData?.Tags?.Select(t => new NameAndValue { Name = t.Key, Value = t.Value }).ToList(),
-                    AttributesObjectType = ((Microsoft.Store.PartnerCenter.Models.ResourceBase)azureUtilizationRecord).Attributes.ObjectType,
+                    AttributesObjectType = azureUtilizationRecord.Attributes.ObjectType,
                 };
 
                 // Устранение нередко встречавшиехся несоответсвей записей утилизации.

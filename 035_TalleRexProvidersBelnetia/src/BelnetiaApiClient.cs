@@ -637,7 +637,7 @@ namespace TalleRex.Providers.Belnetia
             {
                 // The group response is cast to the groups response type before conversion, so the
                 // call depends on that cast being valid for the returned object.
-                return ConvertCentre.Get((GetGSMSiteGroupsResponse)Task.Run(async () => await this.GetGroupAsync(consoleClient, request)).Result);
+                return ConvertCentre.Get(Task.Run(async () => await this.GetGroupAsync(consoleClient, request)).Result);
             }
             catch (Exception ex)
             {
@@ -935,7 +935,7 @@ namespace TalleRex.Providers.Belnetia
                 // The single-endpoint response is cast to the endpoints response type before
                 // conversion, so the call depends on that cast being valid for the returned
                 // object.
-                return ConvertCentre.Get((GetGSMSiteEndpointsResponse)Task.Run(async () => await this.GetGSMSiteEndpointAsync(consoleClient, request)).Result);
+                return ConvertCentre.Get(Task.Run(async () => await this.GetGSMSiteEndpointAsync(consoleClient, request)).Result);
             }
             catch (Exception ex)
             {

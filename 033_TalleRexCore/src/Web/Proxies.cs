@@ -59,7 +59,7 @@ namespace TalleRex.Core.Web {
 
 			ParameterReflection = new List<ParameterReflection>();
 			for (int a = 0; a < parameters.Length; a++) {
-				var p = new ParameterReflection {Info = (ParameterInfo) parameters[a], ParamType = ParamType.Body};
+				var p = new ParameterReflection {Info = parameters[a], ParamType = ParamType.Body};
 				ParameterReflection.Add(p);
 			}
 

@@ -505,7 +505,7 @@ namespace TalleRex.Core.Web
             get
             {
                 // Once a binding is chosen it is reused until something sets it back to 0.
-                if (binding != (Bindings)0)
+                if (binding != Bindings.None)
                     return binding;
                 // When encryption is required, only the secure list is tried. Otherwise public
                 // bindings come first and secure ones after. The candidates are matched against

@@ -144,7 +144,7 @@ namespace TalleRex.Core.Web {
 
     public static Bindings DisabledClientBindings
       => PermanentDisabledBindings | (Runtime.IsMono ? Bindings.CustomBinding_HTTPS | Bindings.CustomBinding_HTTP : Runtime.IsNet40 ? Bindings.WebApi_HTTPS | Bindings.WebApi_HTTP : PermanentDisabledBindings) | 
-         (Bindings) ~Server.AvailableBindings & ~Bindings.System3 & ~Bindings.System4;
+         ~Server.AvailableBindings & ~Bindings.System3 & ~Bindings.System4;
 
     public static Bindings DisabledBindings
       => DisabledClientBindings | (HasHttpsCertificate ? 0 : Bindings.BasicBinding_HTTPS | Bindings.CustomBinding_HTTPS | Bindings.WSHttpBinding_HTTPS | Bindings.WebApi_HTTPS)
@@ -152,7 +152,7 @@ namespace TalleRex.Core.Web {
          | (AllowHttps ? 0 : Bindings.BasicBinding_HTTPS | Bindings.CustomBinding_HTTPS | Bindings.WSHttpBinding_HTTPS | Bindings.WebApi_HTTPS)
          | (AllowNetTcp ? 0 : Bindings.NetTcpBinding) | (AllowNetPipe ? 0 : Bindings.NetPipeBinding) | (HasContext && RequireEncryption ? PermanentDisabledBindings : 0);
 
-    public static Bindings AvailableBindings => Bindings.System3 | (Bindings)(Bindings.WSHttpBinding_HTTPS | Bindings.WSHttpBinding_HTTP | Bindings.BasicBinding_HTTPS | Bindings.BasicBinding_HTTP | Bindings.CustomBinding_HTTPS | Bindings.CustomBinding_HTTP | Bindings.WebApi_HTTPS | Bindings.WebApi_HTTP) & ~DisabledBindings;
+    public static Bindings AvailableBindings => Bindings.System3 | (Bindings.WSHttpBinding_HTTPS | Bindings.WSHttpBinding_HTTP | Bindings.BasicBinding_HTTPS | Bindings.BasicBinding_HTTP | Bindings.CustomBinding_HTTPS | Bindings.CustomBinding_HTTP | Bindings.WebApi_HTTPS | Bindings.WebApi_HTTP) & ~DisabledBindings;
 
     public static bool CanAny(Bindings bindings) => (AvailableBindings & bindings) != 0;
 
