@@ -64,11 +64,9 @@ namespace TalleRex.WebPortal.Controllers.AzureDashboards {
                                        }
                                    }
                                  };
-                var result = new { config, Title = "", chartTitle = BuildChartTitle(needForecast, chartData, id) };
-                return result;
+                return new { config, Title = "", chartTitle = BuildChartTitle(needForecast, chartData, id) };
             } catch (Exception exception) {
-                var result = new { Config = "", Title = exception.Message, Client = "" };
-                return result;
+                return new { Config = "", Title = exception.Message, Client = "" };
             }
         }
 

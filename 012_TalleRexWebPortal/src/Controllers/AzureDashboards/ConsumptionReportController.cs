@@ -67,12 +67,9 @@ namespace TalleRex.WebPortal.Controllers.AzureDashboards {
                     return r;
                 }).ToArray();
 
-                var result = JsonResultData<object>.Build(new { Data = data }, Request);
-
-                return result;
+                return JsonResultData<object>.Build(new { Data = data }, Request);
             } catch(Exception exception) {
-                var result = JsonResultData<object>.Build(new { Error = exception.Message }, Request);
-                return result;
+                return JsonResultData<object>.Build(new { Error = exception.Message }, Request);
             }
         }
     }

@@ -37,9 +37,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
                 }
 
                 var model = _dataManager.GetAuditLogRecordsPaged(filter);
-                var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-                return dataModel;
+                return JsonResultData<PageDataTableModel>.Build(model, Request);
             }
             catch (Exception exception)
             {

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
         public IHttpActionResult GetEnterpriseDriveMapsPaged([FromUri]EnterpriseStorageDriveMapsFilter filter)
         {
             var model = _dataManager.GetEnterpriseDriveMapsPaged(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

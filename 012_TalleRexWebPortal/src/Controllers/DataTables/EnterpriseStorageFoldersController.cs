@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
         public IHttpActionResult GetEnterpriseFoldersPaged([FromUri]EnterpriseStorageFoldersFilter filter)
         {
             var model = _dataManager.GetEnterpriseFoldersPaged(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
         public IHttpActionResult GetPersonalFoldersPaged([FromUri]EnterpriseStoragePersonalFoldersFilter filter)
         {
             var model = _dataManager.GetPersonalFoldersPaged(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
         public IHttpActionResult GetExchangeDomainNames()
         {
             var model = _dataManager.GetExchangeDomainNames();
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
 
         [Authorize]
@@ -29,9 +27,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
         public IHttpActionResult GetOrganizationDomainNames()
         {
             var model = _dataManager.GetOrganizationDomainNames();
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
         public IHttpActionResult GetGuestUsers([FromUri]GuestUsersFilter filter)
         {
             var model = _dataManager.GetGuestUsersPage(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

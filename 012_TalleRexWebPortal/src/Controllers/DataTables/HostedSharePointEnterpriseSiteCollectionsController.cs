@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
         public IHttpActionResult GetSharePointEnterpriseSiteCollectionPaged([FromUri]HostedSharePointEnterpriseSiteCollectionsFilter filter)
         {
             var model = _dataManager.GetSharePointEnterpriseSiteCollectionPaged(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
         public IHttpActionResult GetSharePointEnterpriseDataUsage([FromUri]HostedSharePointEnterpriseStorageUsageFilter filter)
         {
             var model = _dataManager.GetSharePointEnterpriseDataUsage(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
         public IHttpActionResult GetOrganizationLocationIpAddresses([FromUri]PackageIPAddressesFilter filter)
         {
             var model = _dataManager.GetOrganizationLocationIpAddresses(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
         public IHttpActionResult GetOrganizationDeletedUsersPaged([FromUri]OrganizationDeletedUsersFilter filter)
         {
             var model = _dataManager.GetOrganizationDeletedUsersPaged(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
         public IHttpActionResult GetOrganizationsPaged([FromUri]OrganizationsFilter filter)
         {
             var model = _dataManager.GetOrganizationsPaged(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
         public IHttpActionResult GetSharePointOnlineDataUsage([FromUri]SharePointOnlineSiteCollectionsFilter filter)
         {
             var model = _dataManager.GetSharePointOnlineDataUsage(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

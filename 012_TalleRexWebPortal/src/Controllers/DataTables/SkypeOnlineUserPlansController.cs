@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
         public IHttpActionResult GetSkypeOnlineUserPlans([FromUri]LyncUserPlansFilter filter)
         {
             var model = _dataManager.GetSkypeOnlineUserPlans(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -18,9 +18,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables
         public IHttpActionResult GetUserSpaces()
         {
             var model = _dataManager.GetMyPackages();
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -23,9 +23,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.Belnetia
         {
             var model = _dataManager.GetBelnetiaGsmSitesPaged(filter);
 
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

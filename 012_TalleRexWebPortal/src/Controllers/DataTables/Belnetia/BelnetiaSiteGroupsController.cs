@@ -20,9 +20,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.Belnetia
         {
             var model = _dataManager.GetSiteGroupsPaged(filter);
 
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

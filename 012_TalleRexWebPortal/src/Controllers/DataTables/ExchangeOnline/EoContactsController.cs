@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.ExchangeOnline
         public IHttpActionResult GetContactsPaged([FromUri]EoContactsFilter filter)
         {
             var model = _dataManager.GetContactsPaged(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

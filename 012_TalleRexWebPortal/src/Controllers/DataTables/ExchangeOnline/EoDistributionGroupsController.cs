@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.ExchangeOnline
         public IHttpActionResult GetDistributionGroupsPaged([FromUri]EoDistributionGroupsFilter filter)
         {
             var model = _dataManager.GetDistributionGroupsPaged(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

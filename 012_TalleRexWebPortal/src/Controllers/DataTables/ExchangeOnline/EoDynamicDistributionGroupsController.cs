@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.ExchangeOnline
         public IHttpActionResult GetExchangeOnlineDynamicDistributionGroups([FromUri]EoDynamicDistributionGroupsFilter filter)
         {
             var model = _dataManager.GetExchangeOnlineDynamicDistributionGroups(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.ExchangeOnline
         public IHttpActionResult GetData([FromUri]ExchangeOnlineAccountListPopupSinglFilter filter)
         {
             var model = _dataManager.GetData(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.ExchangeOnline
         public IHttpActionResult GetExchangeOnlineMailboxRules()
         {
             var model = _dataManager.GetExchangeOnlineMailboxRules();
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.ExchangeOnline
         public IHttpActionResult GetExchangeOnlineTransportRules([FromUri]ExchangeOnlineTransportRulesFilter filter)
         {
             var model = _dataManager.GetExchangeOnlineTransportRules(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.ExchangeServer
         public IHttpActionResult GetCloudFoldersDashboardPaged([FromUri]EnterpriseStorageFoldersFilter filter)
         {
             var model = _dataManager.GetCloudFoldersDashboardPaged(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.ExchangeServer
         public IHttpActionResult GetDevicesGrid([FromUri]DevicesGridFilter filter)
         {
             var model = _dataManager.GetDevicesGridPage(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.ExchangeServer
         public IHttpActionResult GetExchangeDynamicDistributionGroups([FromUri]ExchangeDynamicDistributionGroupsFilter filter)
         {
             var model = _dataManager.GetExchangeDynamicDistributionGroups(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

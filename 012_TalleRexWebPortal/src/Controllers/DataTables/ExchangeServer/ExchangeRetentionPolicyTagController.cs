@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.ExchangeServer
         public IHttpActionResult GetExchangeRetentionPolicyTags([FromUri]ExchangeRetentionPolicyTagFilter filter)
         {
             var model = _dataManager.GetExchangeRetentionPolicyTags(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.ExchangeServer
         public IHttpActionResult GetExchangeTransportRules([FromUri]ExchangeTransportRulesFilter filter)
         {
             var model = _dataManager.GetExchangeTransportRules(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.ExchangeServer
         public IHttpActionResult GetUnallocatedIPAddresses([FromUri]UnallocatedIPAddressesCommentsDataTableFilter filter)
         {
             var model = _dataManager.GetUnallocatedIPAddresses(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -20,9 +20,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.StorageSpaces
         {
             var model = _dataManager.GetStorageSpaceLevelsPaged(filter);
 
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
 
         }
     }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.StorageSpaces
         public IHttpActionResult GetStorageVolumePaged([FromUri]StorageSpacesListFilter filter)
         {
             var model = _dataManager.GetStorageSpacePaged(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
 
         }
     }

@@ -20,9 +20,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.TalleRex
         {
             var model = _dataManager.GetPackagesDiskspacePaged(filter);
 
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -55,8 +55,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.TalleRex
                 Visible = pool != IPAddressPool.SslCertificates
             });
 
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -21,9 +21,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.TalleRex
         {
             var model = _dataManager.GetPeerRoles(filter);
 
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -20,9 +20,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.UserControls
         {            
             var model = _dataManager.GetPeersInvitationsPage(filter);
 
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -20,9 +20,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.UserControls
         {
             var model = _dataManager.GetServiceLevels();
 
-            var dataModel = JsonResultData<IEnumerable<KoDropdownModel>>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<IEnumerable<KoDropdownModel>>.Build(model, Request);
         }
     }
 }

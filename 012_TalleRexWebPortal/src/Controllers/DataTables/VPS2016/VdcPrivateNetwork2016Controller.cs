@@ -20,9 +20,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.VPS2016
         {
             var model = _dataManager.GetPackagePrivateIPAddresses(filter);
 
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.VPS2016
         {
             var model = _dataManager.GetPrivateNetworkAdapterDetails(filter);
 
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -142,9 +142,7 @@ namespace TalleRex.WebPortal.Controllers.Portal.Modules
 				var strAuthority = Request.RequestUri.Authority;
 				// Built from the request URI, so behind a proxy it shows the host and scheme the
 				// request arrived with.
-				var baseUrl = Request.RequestUri.Scheme + Uri.SchemeDelimiter + strAuthority;
-
-				return baseUrl;
+				return Request.RequestUri.Scheme + Uri.SchemeDelimiter + strAuthority;
 			}
 		}
 

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.Documentation.Certificates
         public IHttpActionResult GetCertificatesPage([FromUri]CertificatesFilter filter)
         {
             var model = _dataManager.GetCertificatesPage(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.Documentation.Notes
         public IHttpActionResult GetNotesPage([FromUri]NotesFilter filter)
         {
             var model = _dataManager.GetNotesPage(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.Documentation.Notes
         public IHttpActionResult GetNotesLogPage([FromUri]NotesLogFilter filter)
         {
             var model = _dataManager.GetNotesLogPage(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

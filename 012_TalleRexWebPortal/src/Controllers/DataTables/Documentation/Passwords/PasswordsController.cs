@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.Documentation.Passwords
         public IHttpActionResult GetPasswordsPage([FromUri]PasswordsFilter filter)
         {
             var model = _dataManager.GetPasswordsPage(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }

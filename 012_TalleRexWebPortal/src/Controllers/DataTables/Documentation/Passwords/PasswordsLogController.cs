@@ -19,9 +19,7 @@ namespace TalleRex.WebPortal.Controllers.DataTables.Documentation.Passwords
         public IHttpActionResult GetPasswordsLogPage([FromUri]PasswordsLogFilter filter)
         {
             var model = _dataManager.GetPasswordsLogPage(filter);
-            var dataModel = JsonResultData<PageDataTableModel>.Build(model, Request);
-
-            return dataModel;
+            return JsonResultData<PageDataTableModel>.Build(model, Request);
         }
     }
 }
