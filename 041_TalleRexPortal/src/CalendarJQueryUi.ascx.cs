@@ -24,8 +24,7 @@ namespace TalleRex.Portal
 			}
 			try
 			{
-				CultureInfo ci = new CultureInfo(clientCulture[0]);
-                return ci;
+				return new CultureInfo(clientCulture[0]);
             }
 			catch (CultureNotFoundException)
 			{

@@ -268,9 +268,7 @@ namespace TalleRex.Portal
 
 		private string GetConfigXml(List<LibraryItem> items)
 		{
-			var xml = new ConfigFile(items.ToArray()).Xml;
-
-			return xml;
+			return new ConfigFile(items.ToArray()).Xml;
 		}
 
 		private string GetTextBoxText(RepeaterItem item, string name)

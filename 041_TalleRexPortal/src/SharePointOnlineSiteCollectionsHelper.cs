@@ -38,8 +38,7 @@ namespace TalleRex.Portal
         {
             string siteCollectionUrlSegment = spUserName.Split(new char[] { '@' }).Last().Replace(microsoftDomainTemplate, "");
 
-            string sharepointOnlineUrl = string.Format(sharepointOnlineUrlTemplate, siteCollectionUrlSegment);
-            return sharepointOnlineUrl;
+            return string.Format(sharepointOnlineUrlTemplate, siteCollectionUrlSegment);
         }
     }
 }

@@ -59,8 +59,7 @@ namespace TalleRex.Portal.ExchangeServer
 		private string GetTitleDisplayName()
 		{
 			var linfo = ES.Services.Organizations.GetOrganizationLocationFast(PanelRequest.LocationId);
-			var locationDisplayName = linfo?.LocationName;
-			return locationDisplayName;
+			return linfo?.LocationName;
 		}
 
 		private void BindData()

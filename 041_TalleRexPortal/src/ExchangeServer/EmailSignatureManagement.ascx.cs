@@ -124,8 +124,7 @@ namespace TalleRex.Portal.ExchangeServer
         /// </summary>
         public string GetEmailSignatureEditUrl(string signatureId)
         {
-            var url = EditUrl("ItemID", PanelRequest.ItemID.ToString(), "edit_email_signature", $"SpaceID={PanelSecurity.PackageId}", $"EmailSignatureId={signatureId}");
-            return url;
+            return EditUrl("ItemID", PanelRequest.ItemID.ToString(), "edit_email_signature", $"SpaceID={PanelSecurity.PackageId}", $"EmailSignatureId={signatureId}");
         }
 
         #endregion

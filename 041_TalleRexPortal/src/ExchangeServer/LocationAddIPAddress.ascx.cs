@@ -76,8 +76,7 @@ namespace TalleRex.Portal.ExchangeServer
 		private string GetTitleDisplayName()
 		{
 			var linfo = ES.Services.Organizations.GetOrganizationLocationFast(LocationId);
-			var locationDisplayName = linfo?.LocationName;
-			return locationDisplayName;
+			return linfo?.LocationName;
 		}
 
 		protected void btnAdd_Click(object sender, EventArgs e)

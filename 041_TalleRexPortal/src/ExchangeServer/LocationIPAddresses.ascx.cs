@@ -105,8 +105,7 @@ namespace TalleRex.Portal.ExchangeServer
 		private string GetTitleDisplayName()
 		{
 			var linfo = ES.Services.Organizations.GetOrganizationLocationFast(TagTypeId);
-			var locationDisplayName = linfo?.LocationName;
-			return locationDisplayName;
+			return linfo?.LocationName;
 		}
 		
 		protected void BtnAllocateAddress_Click(object sender, EventArgs e)

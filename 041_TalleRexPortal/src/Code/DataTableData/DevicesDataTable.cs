@@ -73,8 +73,7 @@ namespace TalleRex.Portal.Code.DataTableData
             var result = devices.Select(x => Map(x, DevicesHelper.GetOrganizationDeviceSettings(settingsCache, x.ItemID, x.SettingId, x.DeviceType), filter)).ToList();
             // TotalItems drives the pager. Page and PageSize are echoed back so the client keeps
             // its position; PageSize is read after normalisation.
-            var res = new PageDataTableModel(new PageDataTabelPagingModel { TotalItems = devicesCount, Page = filter.Page, PageSize = filter.PageSize.Value }, result);
-            return res;
+            return new PageDataTableModel(new PageDataTabelPagingModel { TotalItems = devicesCount, Page = filter.Page, PageSize = filter.PageSize.Value }, result);
         }
 
         /// <summary>

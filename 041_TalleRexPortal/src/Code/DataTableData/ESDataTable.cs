@@ -158,9 +158,7 @@ namespace TalleRex.Portal.Code.DataTableData
             // stack trace
             var stackTrace = HttpUtility.HtmlEncode(nodeRecord.SelectSingleNode("stackTrace")?.InnerText ?? "");
 
-            var item = str + stackTrace; 
-
-	        return item;
+            return str + stackTrace;
         }
 
 	    public AuditModalLogRecord GetLogRecords(string recordId)

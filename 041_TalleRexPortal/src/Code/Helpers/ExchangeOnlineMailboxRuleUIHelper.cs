@@ -13,30 +13,22 @@ namespace TalleRex.Portal.Code.Helpers
     {
         public static string SerializeMailboxRuleTableRowCommandArgument(MailboxRuleTableRowCommandArgument data)
         {
-            var result = JsonConvert.SerializeObject(data);
-
-            return result;
+            return JsonConvert.SerializeObject(data);
         }
 
         public static MailboxRuleTableRowCommandArgument DeserializeMailboxRuleTableRowCommandArgument(string data)
         {
-            var result = JsonConvert.DeserializeObject<MailboxRuleTableRowCommandArgument>(data);
-
-            return result;
+            return JsonConvert.DeserializeObject<MailboxRuleTableRowCommandArgument>(data);
         }
 
         public static string SerializeExchangeOnlineAssociateMailboxRuleModel(ExchangeOnlineAssociateMailboxRuleModel data)
         {
-            var result = JsonConvert.SerializeObject(data);
-
-            return result;
+            return JsonConvert.SerializeObject(data);
         }
 
         public static ExchangeOnlineAssociateMailboxRuleModel DeserializeExchangeOnlineAssociateMailboxRuleModel(string data)
         {
-            var result = JsonConvert.DeserializeObject<ExchangeOnlineAssociateMailboxRuleModel>(data);
-
-            return result;
+            return JsonConvert.DeserializeObject<ExchangeOnlineAssociateMailboxRuleModel>(data);
         }
     }
 }

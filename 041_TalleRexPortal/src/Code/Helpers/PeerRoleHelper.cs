@@ -778,8 +778,7 @@ namespace TalleRex.Portal.Code.Helpers
             var roleValues = roleAttrValue.Split(new[] { ',' });
             var userRole = PanelSecurity.SelectedUser.Role.ToString();
 
-            var areApplicableRoles = roleValues.Any(role => string.Compare(userRole, role, StringComparison.InvariantCultureIgnoreCase) == 0);
-            return areApplicableRoles;
+            return roleValues.Any(role => string.Compare(userRole, role, StringComparison.InvariantCultureIgnoreCase) == 0);
         }
 
         private static bool IsSignificantPage(string pageName)

@@ -50,9 +50,7 @@ namespace TalleRex.Portal.Code.OAuth2
                     HandleErrorResponse(response);
                 }
 
-                var responseContent = response.Content.ReadAsAsync<T>().Result;
-
-                return responseContent;
+                return response.Content.ReadAsAsync<T>().Result;
             }
         }
 

@@ -35,8 +35,7 @@ namespace TalleRex.Portal.Code.OAuth2
 
             // The path is relative with no leading slash, so it resolves under the base address,
             // e.g. "contoso/oauth2/token".
-            var accessToken = manager.Post<AccessToken>($"{tenantId}/{Oauth2TokenApiVersion}", "application/x-www-form-urlencoded", null, encodedContent);
-            return accessToken;
+            return manager.Post<AccessToken>($"{tenantId}/{Oauth2TokenApiVersion}", "application/x-www-form-urlencoded", null, encodedContent);
         }
 
         /// <summary>

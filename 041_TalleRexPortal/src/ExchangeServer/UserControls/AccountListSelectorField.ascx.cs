@@ -371,8 +371,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
 			}
 
 			//create the correct list collection,. so we can easy use ior return it
-			var result = ddlAccount.Items.Cast<ListItem>().ToArray();
-			return result;
+			return ddlAccount.Items.Cast<ListItem>().ToArray();
 		}
 
 		private void BindDisabledAccounts(ExchangeAccount[] accounts)

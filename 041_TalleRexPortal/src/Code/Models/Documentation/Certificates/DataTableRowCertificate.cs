@@ -76,23 +76,17 @@ namespace TalleRex.Portal.Code.Models.Documentation.Certificates
             {
                 // Reading CanView forces both AccessItems and Authorizers, so the first call to
                 // GetActions or GetTextCell costs two service calls per row.
-                var result = DocumentationHelper.CanViewItem(false, this.IsPrivate, this.AvailableHours, this.AccessItems.Value, this.Authorizers.Value);
-
-                return result;
+                return DocumentationHelper.CanViewItem(false, this.IsPrivate, this.AvailableHours, this.AccessItems.Value, this.Authorizers.Value);
             });
             this.AccessItems = new Lazy<List<EnterpriseServer.Base.Documentation.Access.AccessItem>>(() =>
             {
-                var result = ES.Services.AccessItems.GetAccessItemsByLinkedItemIdAndLinkedItemType(this.Id, EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.Certificate).ToList();
-
-                return result;
+                return ES.Services.AccessItems.GetAccessItemsByLinkedItemIdAndLinkedItemType(this.Id, EnterpriseServer.Base.Documentation.TaggedItems.LinkedItemType.Certificate).ToList();
             });
             this.Authorizers = new Lazy<List<int>>(() =>
             {
                 // Uses cert.UserId from the closure rather than this.UserId; both hold the same
                 // value once the constructor finishes.
-                var result = ES.Services.AccessItems.GetAuthorizers(cert.UserId).ToList();
-
-                return result;
+                return ES.Services.AccessItems.GetAuthorizers(cert.UserId).ToList();
             });
 
             // Set members
@@ -180,9 +174,7 @@ namespace TalleRex.Portal.Code.Models.Documentation.Certificates
 
         public PageDataTableCellModel GetTextCell(TalleRex.WebPortal.Models.Filters.Documentation.Certificates.CertificatesFilter filter)
         {
-            var content = this.GetCertificateTextCell(filter);
-
-            return content;
+            return this.GetCertificateTextCell(filter);
         }
 
         public PageDataTableCellModel GetTags()
@@ -349,9 +341,7 @@ namespace TalleRex.Portal.Code.Models.Documentation.Certificates
                 }
             }
 
-            var model = tableHelper.Build();
-
-            return model;
+            return tableHelper.Build();
         }
 
         /// <summary>

@@ -15,8 +15,7 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls.Tools.Filters
         public IEnumerable<string> Apply(IEnumerable<string> items)
         {
             // Entries without "smtp:" are dropped; the match is case-insensitive.
-            var list = items.Where(x => x.ToLowerInvariant().Contains(smtpProtocol)).Select(x=> x.Substring(smtpProtocol.Length));
-            return list;
+            return items.Where(x => x.ToLowerInvariant().Contains(smtpProtocol)).Select(x=> x.Substring(smtpProtocol.Length));
         }
 
         public IEnumerable<string> Unapply(IEnumerable<string> items, IEnumerable<string> oldValues)
