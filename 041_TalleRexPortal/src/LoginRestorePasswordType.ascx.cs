@@ -61,7 +61,7 @@ namespace TalleRex.Portal
 
                 foreach (UserRestoreType type in types)
                 {
-                    switch ((UserRestoreTypes)type.Type)
+                    switch (type.Type)
                     {
                         // Each radio label is its localized text followed by the address the code
                         // will go to.

@@ -242,7 +242,7 @@ namespace TalleRex.Portal
 
             // The provider's RequiredField is put into the warning when the user lacks what the
             // provider needs.
-            if (!((IUserTokenProvider<UserInfo, int>)provider).IsValidProviderForUserAsync(null, user).Result)
+            if (!provider.IsValidProviderForUserAsync(null, user).Result)
             {
                 string warningString = PortalUtils.GetSharedLocalizedString("TalleRex", "Warning.FillFieldUserTwoFactorProvider");
                 messageBox.RenderMessage(MessageBoxType.Warning, string.Format(warningString, provider.RequiredField));

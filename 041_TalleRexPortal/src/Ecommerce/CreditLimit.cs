@@ -61,7 +61,7 @@ namespace TalleRex.Portal.Ecommerce
             chkEnableCredit.Checked = (settings["Enabled"] != null) ? settings.GetBool("Enabled") : false;
             // Compared as the exact string "True", which matches what SaveSettings writes with
             // bool.ToString().
-            chkDomainRegistrarTestMode.Checked = (string)settings["DomainRegistrarInTestMode"] == "True" ? true : false;
+            chkDomainRegistrarTestMode.Checked = settings["DomainRegistrarInTestMode"] == "True" ? true : false;
             chkUseTestEnvironment.Checked = (settings["UseTestEnvironmentForAuthorize"] != null) ? settings.GetBool("UseTestEnvironmentForAuthorize") : false;
             chkSuspendSubscriptions.Checked = (settings["AutomaticallySuspendSubscriptions"] != null) ? settings.GetBool("AutomaticallySuspendSubscriptions") : false;
             txtCreditLimitValue.Text = settings["SubscriptionsCreditLimit"];

@@ -214,7 +214,7 @@ namespace TalleRex.Portal.ExchangeOnline
 
 				// A new mailbox is created as a User mailbox; only the other types need an
 				// explicit type change.
-				if ((int)rbMailboxType.SelectedType != (int)ExchangeOnlineAccountTypes.Mailbox)
+				if (rbMailboxType.SelectedType != (int)ExchangeOnlineAccountTypes.Mailbox)
 				{
 					var mailboxTypeResult = ES.Services.ExchangeOnline.SetMailboxType(PanelRequest.ItemID, primaryEmailAddress, rbMailboxType.SelectedType);
 					if (mailboxTypeResult < 0)

@@ -128,7 +128,7 @@ namespace TalleRex.Portal.ExchangeServer
 
                 // Empty filters and an empty group array fetch every group for the period. Names
                 // are deduplicated ignoring case.
-                var groups = ((ResourcesDataChartBase)ES.Services.MicrosoftOnline.GetAzureCostByResourcesData(int.Parse(ddlCustomers.SelectedValue), period.Year, period.Month, period.Day, "", "", true, new string[0]))
+                var groups = ES.Services.MicrosoftOnline.GetAzureCostByResourcesData(int.Parse(ddlCustomers.SelectedValue), period.Year, period.Month, period.Day, "", "", true, new string[0])
                     .Items.Select(i => i.ResourceGroup).Distinct(new StringIgnorecaseComparer()).Select(i=> new ListItem { Value = i, Text = i }).ToList();
 
                 // On a period change, a group keeps its check only if it still exists in the new

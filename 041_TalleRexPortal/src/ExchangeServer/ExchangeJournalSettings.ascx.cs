@@ -75,7 +75,7 @@ namespace TalleRex.Portal.ExchangeServer
                     // megabytes rounded down: 10485760 shows "10" and 1500000 shows "1". Zero and
                     // negative values show "0".
                     chkMaxMessageSizeUnlimited.Checked = connector.MaxMessageSize == -1;
-                    txtMaxMessageSize.Text = (connector.MaxMessageSize <= 0 ? "0" : ((long)(connector.MaxMessageSize / (1024 * 1024))).ToString());
+                    txtMaxMessageSize.Text = (connector.MaxMessageSize <= 0 ? "0" : (connector.MaxMessageSize / (1024 * 1024)).ToString());
                 }
             }
             catch (Exception ex)

@@ -141,7 +141,7 @@ namespace TalleRex.Portal.ExchangeServer
             try
             {
                 int result = ES.Services.ExchangeServer.AssociateExchangeMailboxRules(
-                    (int)PanelRequest.AccountID, new int[] { int.Parse(ddlRules.SelectedValue) });
+                    PanelRequest.AccountID, new int[] { int.Parse(ddlRules.SelectedValue) });
 
                 // A negative result is an error code. It is shown, and the grid is not rebound.
                 if (result < 0)
@@ -207,7 +207,7 @@ namespace TalleRex.Portal.ExchangeServer
             try
             {
                 int result = ES.Services.ExchangeServer.MoveExchangeMailboxRule(
-                    (int)PanelRequest.AccountID, SelectedIdentities.First(), true);
+                    PanelRequest.AccountID, SelectedIdentities.First(), true);
 
                 if (result < 0)
                 {
@@ -243,7 +243,7 @@ namespace TalleRex.Portal.ExchangeServer
             try
             {
                 int result = ES.Services.ExchangeServer.MoveExchangeMailboxRule(
-                    (int)PanelRequest.AccountID, SelectedIdentities.First(), false);
+                    PanelRequest.AccountID, SelectedIdentities.First(), false);
 
                 if (result < 0)
                 {
@@ -275,7 +275,7 @@ namespace TalleRex.Portal.ExchangeServer
             {
                 // All selected rules are detached in one call.
                 int result = ES.Services.ExchangeServer.DissociateExchangeMailboxRules(
-                    (int)PanelRequest.AccountID, SelectedIdentities.ToArray());
+                    PanelRequest.AccountID, SelectedIdentities.ToArray());
 
                 if (result < 0)
                 {
@@ -309,7 +309,7 @@ namespace TalleRex.Portal.ExchangeServer
                 // before it stay enabled and the grid is not reloaded.
                 foreach (string identity in SelectedIdentities)
                 {
-                    if (!ES.Services.ExchangeServer.EnableMailboxRule((int)PanelRequest.AccountID, identity))
+                    if (!ES.Services.ExchangeServer.EnableMailboxRule(PanelRequest.AccountID, identity))
                     {
                         messageBox.ShowErrorMessage("EXCHANGE_RULE_ENABLED");
                         return;
@@ -341,7 +341,7 @@ namespace TalleRex.Portal.ExchangeServer
                 // reload.
                 foreach (string identity in SelectedIdentities)
                 {
-                    if (!ES.Services.ExchangeServer.DisableMailboxRule((int)PanelRequest.AccountID, identity))
+                    if (!ES.Services.ExchangeServer.DisableMailboxRule(PanelRequest.AccountID, identity))
                     {
                         messageBox.ShowErrorMessage("EXCHANGE_RULE_DISABLED");
                         return;

@@ -888,7 +888,7 @@ namespace TalleRex.Portal.FirstLogin
                     ayz = true;
                     return;
                 }
-                var currentTalleRexVersion = ((ITalleRexInstaller)OS.Setup).CurrentVersion.Version;
+                var currentTalleRexVersion = OS.Setup.CurrentVersion.Version;
                 var PortalVersion = new Version(actualVirsion);
 
                 // The update is offered only when the running version is strictly older, for

@@ -17,7 +17,7 @@ namespace TalleRex.WebPortal.Code.NetIdentity
 				new SmsTokenProvider()
 			};
 			
-			providers.ForEach(p => RegisterTwoFactorProvider(p.ProviderName, (IUserTokenProvider<UserInfo, int>) p));
+			providers.ForEach(p => RegisterTwoFactorProvider(p.ProviderName, p));
 		}
 
 		public UserInfo CurrentUser

@@ -99,7 +99,7 @@ namespace TalleRex.Portal.Code.DataTableData
 
             // The quota is stored in MB. For example, 2048 MB shows as "2 Gb".
             var quotaCell = new DataTableHelper()
-                            .AddText(ConvertMBytesToGb((object)model.FRSMQuotaMB) + " Gb")
+                            .AddText(ConvertMBytesToGb(model.FRSMQuotaMB) + " Gb")
                             .Build();
             result.Cells.Add(quotaCell);
 

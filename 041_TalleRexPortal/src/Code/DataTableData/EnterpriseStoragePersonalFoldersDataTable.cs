@@ -84,7 +84,7 @@ namespace TalleRex.Portal.Code.DataTableData
 
             // Quota in MB shown in GB. For example, 5120 MB shows as "5 Gb".
             var quotaCell = new DataTableHelper()
-                            .AddText(ConvertMBytesToGb((object)model.FRSMQuotaMB) + " Gb")
+                            .AddText(ConvertMBytesToGb(model.FRSMQuotaMB) + " Gb")
                             .Build();
             result.Cells.Add(quotaCell);
 

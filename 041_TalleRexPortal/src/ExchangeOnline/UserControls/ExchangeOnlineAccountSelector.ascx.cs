@@ -224,9 +224,9 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls
 			var listItems = GetDDListCollection();
             foreach (ListItem li in listItems)
             {
-                if(((ListItem)li).Value == item.PrimaryEmailAddress )
+                if(li.Value == item.PrimaryEmailAddress )
 				{
-				((ListItem)li).Selected = true;
+				li.Selected = true;
 					break;
 				}
             }
@@ -419,7 +419,7 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls
 					var contacts = ES.Services.ExchangeOnline.GetMailContactsPaged(PanelRequest.ItemID, string.Empty, string.Empty, string.Empty, 0, Int32.MaxValue).Items.ToArray();
 					foreach (var c in contacts)
 					{
-						((ExchangeOnlineAccount)c).SelectorGroupType = ExchangeOnlineAccountSelectorGroupType.Contact;
+						c.SelectorGroupType = ExchangeOnlineAccountSelectorGroupType.Contact;
 					}
 					accounts.AddRange(contacts);
 				}

@@ -102,7 +102,7 @@ namespace TalleRex.Portal.ExchangeServer.AllLocations
 			// The file name uses the UTC date. For example, ItemID 42 gives
 			// "LocationsIPAddresses_42_" followed by the yyyy-MM-dd date and ".xlsx".
 			var date = DateTime.UtcNow.Date;
-			var fileName = string.Format("LocationsIPAddresses_{0}_{1:yyyy-MM-dd}.xlsx", (object)PanelRequest.ItemID, (object)date);
+			var fileName = string.Format("LocationsIPAddresses_{0}_{1:yyyy-MM-dd}.xlsx", PanelRequest.ItemID, date);
 
 			FileManagerHelper.DownloadFile(Response, fileName, report, "LocationsIPAddressesReportDownloadCookie");
 		}

@@ -259,7 +259,7 @@ namespace TalleRex.Portal.ExchangeServer.UserControls
             {
                 // Items are matched by id as text, for example account 42 disables the item whose
                 // value is "42".
-                if (accounts.Any(a => string.Equals(a.Id.ToString(), (string)item.Value)))
+                if (accounts.Any(a => string.Equals(a.Id.ToString(), item.Value)))
                 {
                     item.Attributes.Add("disabled", "disabled");
                 }

@@ -70,10 +70,10 @@ namespace TalleRex.Portal.Code.DataTableData.StorageSpaces
             {
                 cell4.AddRowCommand("DeleteItem", data.Id.ToString(), x =>
                 {
-                    ((DataTableRowCommandConfigurationBuilder)x.WithConfirmation("Confirming Deletion will result in the deletion of all files on this volume."))
+                    x.WithConfirmation("Confirming Deletion will result in the deletion of all files on this volume.")
                     .WithImage(OrganizationUsersHelper.GetThemedImage("Exchange/delete.gif"), y =>
                     {
-                        ((DataTableBaseConfigurationBulder)y).WithCssClass("pull-right");
+                        y.WithCssClass("pull-right");
                     });
                 });
             }

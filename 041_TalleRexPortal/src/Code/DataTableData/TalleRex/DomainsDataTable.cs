@@ -524,7 +524,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
 				return Expired;
 			}
 			if (expirationDateObject2.HasValue)
-				return (expirationDateObject2 as System.DateTime?).Value.ToShortDateString();
+				return expirationDateObject2.Value.ToShortDateString();
 
 			return (LastUpdateDateObject2.HasValue ? NotExist : NotChecked);
 		}

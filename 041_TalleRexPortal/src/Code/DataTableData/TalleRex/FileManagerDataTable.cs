@@ -148,7 +148,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
         /// </summary>
         public string GetFileIcon(SystemFile obj)
         {
-            var fileInstance = obj as SystemFile;
+            var fileInstance = obj;
             string imgPath = PortalUtils.GetThemedImage("FileManager/");
             string icon = "";
             if (fileInstance.IsDirectory)
@@ -183,7 +183,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
 
         public bool IsEditable(SystemFile obj, FileManagerFilter filter)
         {
-            var fileInstance = obj as SystemFile;
+            var fileInstance = obj;
             if (fileInstance.IsDirectory)
                 return false;
 

@@ -74,7 +74,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
                         VirtualPathUtility.ToAbsolute(EditUrlStat(filter.Pid, "HostingPlans", "PlanID", planId, "edit_plan",
                             $"UserID={userId}")),
                         x =>
-                            ((DataTableLineItemsConfigurationBuilder) x)
+                            x
                                 .WithText(planName.EncodeOld().Replace("&#39;", "\'")).WithCssClass("bold br-line"))
                     .AddNewLine()
                     .AddText(description.EncodeOld(), null, false)
@@ -99,7 +99,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
                     VirtualPathUtility.ToAbsolute(EditUrlStat(filter.Pid, "HostingPlans", "PlanID", planId, "edit_plan",
                         $"UserID={userId}", "TargetAction=Copy")),
                     x =>
-                        ((DataTableLineItemsConfigurationBuilder) x)
+                        x
                             .WithText("Copy")
                 )
                 .Build();

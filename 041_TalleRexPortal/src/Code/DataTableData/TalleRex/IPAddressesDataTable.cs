@@ -36,8 +36,8 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
 
             // The query is wrapped as a contains pattern: "10.0" becomes "%10.0%", and a null
             // query becomes "%%".
-            IPAddressInfo[] results = _helper.GetIPAddressesPaged_GlobalGrid((IPAddressPool)(int)filter.Pool, filter.ServerId.GetValueOrDefault(), filter.FilterColumn, "%" + filter.Query + "%", filter.SortColumnWay, filter.PageSize.Value, filter.StartRowIndex);
-            var resultCount = _helper.GetIPAddressesPagedCount((IPAddressPool)(int)filter.Pool, filter.ServerId.GetValueOrDefault(), filter.FilterColumn, filter.Query);
+            IPAddressInfo[] results = _helper.GetIPAddressesPaged_GlobalGrid((IPAddressPool)filter.Pool, filter.ServerId.GetValueOrDefault(), filter.FilterColumn, "%" + filter.Query + "%", filter.SortColumnWay, filter.PageSize.Value, filter.StartRowIndex);
+            var resultCount = _helper.GetIPAddressesPagedCount((IPAddressPool)filter.Pool, filter.ServerId.GetValueOrDefault(), filter.FilterColumn, filter.Query);
 
             var resultRows = results.Select(x => Map(x, filter)).ToList();
 
@@ -82,7 +82,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
                         VirtualPathUtility.ToAbsolute(EditUrlStat(filter.Pid, "IPAddresses", "AddressID", model.AddressId.ToString(), "edit_ip",
                             $"ReturnUrl=~{Uri.EscapeDataString($"/Default.aspx?pid=IPAddresses&PoolID={filter.Pool}&Page={filter.Page}")}")),
                         x =>
-                            ((DataTableLineItemsConfigurationBuilder) x)
+                            x
                                 .WithText(model.ExternalIP ?? string.Empty)
                         )
                     .Build();
@@ -118,7 +118,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
                 .AddLink(
                     VirtualPathUtility.ToAbsolute(PortalUtils.GetSpaceHomePageUrl(model.PackageId)),
                     x =>
-                        ((DataTableLineItemsConfigurationBuilder) x)
+                        x
                             .WithText(model.PackageName ?? string.Empty)
                 )
                 .Build();

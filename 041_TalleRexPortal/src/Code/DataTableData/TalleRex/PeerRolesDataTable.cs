@@ -55,7 +55,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
                     VirtualPathUtility.ToAbsolute(EditUrlStat(filter.Pid, "PeerRoles", "PeerRoleID", model.Id.ToString(), "edit_peerrole",
                         $"UserID={PanelSecurity.SelectedUserId}")),
                     x =>
-                        ((DataTableLineItemsConfigurationBuilder) x)
+                        x
                             .WithText(model.Name))
                 .Build();
 

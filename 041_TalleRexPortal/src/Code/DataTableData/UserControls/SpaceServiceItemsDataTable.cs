@@ -298,7 +298,7 @@ namespace TalleRex.Portal.Code.DataTableData.UserControls
 
                 securityLink.AddRowCommand("Detach", itemId.ToString(), x =>
                 {
-                    ((DataTableRowCommandConfigurationBuilder)x.WithConfirmation("Remove this item?"))
+                    x.WithConfirmation("Remove this item?")
                     .WithText("<a>Detach</a>");
                 });
 
