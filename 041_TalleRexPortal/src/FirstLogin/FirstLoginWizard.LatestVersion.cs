@@ -3,6 +3,6 @@ namespace TalleRex.Portal.FirstLogin
     public partial class FirstLoginWizard
     {
         // Set when the server cannot tell the latest version (-3400).
-        private bool ayz;
+        private bool latestVersionUnknown;
     }
 }

@@ -885,7 +885,7 @@ namespace TalleRex.Portal.FirstLogin
                 if (actualVirsion == "-3400")
                 {
                     ShowResultMessage(-3401);
-                    ayz = true;
+                    latestVersionUnknown = true;
                     return;
                 }
                 var currentTalleRexVersion = OS.Setup.CurrentVersion.Version;

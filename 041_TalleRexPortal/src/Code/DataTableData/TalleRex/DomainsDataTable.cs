@@ -340,11 +340,11 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
 			}
 
 
-			var sss = new DataTableHelper()
+			var domainTypeCell = new DataTableHelper()
 				.AddText(GetDomainTypeName(isSubDomain, isInstantAlias, isDomainPointer), link: true)
 				.Build();
 
-			viewModel.Cells.Add(sss);
+			viewModel.Cells.Add(domainTypeCell);
 
 
 			var helper2 = new DataTableHelper();

@@ -174,7 +174,7 @@ namespace ValreLor.Portal.ExchangeServer.UserControls
                                      || (!IsTopLevelPolicy && o.ConrolBoolValue && o.ConrolInheritance)
                                select o);
 
-            var settksVms = visibleKeys.Select(o => new
+            var settingRows = visibleKeys.Select(o => new
             {
                 AllowUserControl = o.ConrolInheritance && policies[o].AllowUserControl == true,
                 Value = o.ConrolBoolValue && policies[o].BoolValue == true,
@@ -189,7 +189,7 @@ namespace ValreLor.Portal.ExchangeServer.UserControls
             allowUserControlColumn.Visible = IsTopLevelPolicy;
             allowUserControlColumn.HeaderText = GetLocalizedString("colAllowUserControl.HeaderText");
 
-            gvSettings.DataSource = settksVms;
+            gvSettings.DataSource = settingRows;
             gvSettings.DataBind();
 
             txtName.Text = policies.Name;
