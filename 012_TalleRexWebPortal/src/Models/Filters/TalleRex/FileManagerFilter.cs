@@ -6,7 +6,7 @@ namespace TalleRex.WebPortal.Models.Filters.TalleRex
     public class FileManagerFilter : SortedPageDataTableFilter
     {
 		/// <summary>
-		/// Path value web %issue 31345% .Net decodes backslash automatically so we need to encode it before we try to pass it to the base string
+		/// Path value for the web: .Net decodes backslash automatically so we need to encode it before we try to pass it to the base string
 		/// </summary>
 		public string PathValue { get; set; }
 
