@@ -295,7 +295,7 @@ namespace TalleRex.Portal.ProviderControls
             return dictionary;
         }
 
-        // GetServiceSettings answers key/value pairs (as Settings.2's overload takes them).
+        // GetServiceSettings answers key/value pairs (as ExchangeOnline_Settings' overload takes them).
         private StringDictionary ConvertArrayToDictionary(TalleRex.Providers.Base.Common.KeyValue[] settings) => ConvertArrayToDictionary(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(settings, s => s.Key + "=" + s.Value)));
 
         #endregion
