@@ -67,8 +67,8 @@ namespace TalleRex.Portal
             if (reInstallScConnect == RoleAccessType.Full || reInstallScConnect == RoleAccessType.Read)
                 options.Add(new ListItem("Reinstall ScreenConnect Client",  ((int) DeviceActionTypes.ReinstallScreenConnectClient).ToString()));
 
-            var sedLogs = PeerRoleHelper.GetRoleAccess("Devices", "send_logs");
-            if (sedLogs == RoleAccessType.Full || sedLogs == RoleAccessType.Read)
+            var sendLogs = PeerRoleHelper.GetRoleAccess("Devices", "send_logs");
+            if (sendLogs == RoleAccessType.Full || sendLogs == RoleAccessType.Read)
                 options.Add(new ListItem("Send Logs",  ((int) DeviceActionTypes.SendLogs).ToString()));
 
             options.Add(new ListItem("Set Location", ((int)DeviceActionTypes.SetLocation).ToString()));

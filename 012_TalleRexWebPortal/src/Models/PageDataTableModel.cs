@@ -73,8 +73,8 @@ namespace TalleRex.WebPortal.Models
                     return false;
                 }
 
-                var expret = new System.Text.RegularExpressions.Regex("<[^>]*?>");
-                return expret.IsMatch(HttpUtility.HtmlDecode(Tooltip));
+                var htmlTag = new System.Text.RegularExpressions.Regex("<[^>]*?>");
+                return htmlTag.IsMatch(HttpUtility.HtmlDecode(Tooltip));
             }
         }
         

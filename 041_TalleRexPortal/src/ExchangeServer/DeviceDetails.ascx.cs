@@ -538,8 +538,8 @@ namespace TalleRex.Portal.ExchangeServer
                 commands.Add(new System.Web.UI.WebControls.ListItem("Send Logs", ((int)Command.SendLogs).ToString()));
             }
 
-            var resetAipSettingsckType = PeerRoleHelper.GetRoleAccess("Devices", "reset_aip_settings");
-            if (resetAipSettingsckType == RoleAccessType.Allow || resetAipSettingsckType == RoleAccessType.Undefined)
+            var resetAipSettingsAccessType = PeerRoleHelper.GetRoleAccess("Devices", "reset_aip_settings");
+            if (resetAipSettingsAccessType == RoleAccessType.Allow || resetAipSettingsAccessType == RoleAccessType.Undefined)
             {
                 commands.Add(new System.Web.UI.WebControls.ListItem("Reset AIP Settings", ((int)Command.ResetAipSettings).ToString()));
             }

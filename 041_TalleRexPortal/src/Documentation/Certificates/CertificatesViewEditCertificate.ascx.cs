@@ -309,11 +309,11 @@ namespace TalleRex.Portal.Documentation.Certificates
         {
             try
             {
-                var arrayVell = ES.Services.Certificates.GetCertificateValueById(CertificateId);
+                var certificateBytes = ES.Services.Certificates.GetCertificateValueById(CertificateId);
                 Response.ContentType = "application/octet-stream";
                 Response.AddHeader("content-disposition", "attachment; filename=cert.pfx");
                 Response.BufferOutput = true;
-                Response.OutputStream.Write(arrayVell, 0, arrayVell.Length);
+                Response.OutputStream.Write(certificateBytes, 0, certificateBytes.Length);
                 Response.Flush();
                 Response.SuppressContent = true;
                 Response.End();

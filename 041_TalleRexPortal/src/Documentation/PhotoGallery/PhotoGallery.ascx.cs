@@ -50,8 +50,8 @@ namespace TalleRex.Portal.Documentation.PhotoGallery
                 btnAddAlbum.Visible = false;
             }
 
-            var albus = ES.Services.Gallery.GetAlbumsByUserId(PanelSecurity.SelectedUserId, null);
-            userAlbums.DataSource = albus;
+            var albums = ES.Services.Gallery.GetAlbumsByUserId(PanelSecurity.SelectedUserId, null);
+            userAlbums.DataSource = albums;
             userAlbums.DataBind();
         }
 
