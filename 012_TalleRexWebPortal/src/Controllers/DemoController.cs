@@ -42,12 +42,10 @@ namespace TalleRex.WebPortal.Controllers
 		[HttpPost]
 		public object AreYouReady()
 		{
-			var result = new
+			return new
 			{
 				Respose = true
 			};
-
-			return result;
 		}
 	}
 }

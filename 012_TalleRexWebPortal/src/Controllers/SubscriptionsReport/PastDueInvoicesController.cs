@@ -31,7 +31,7 @@ namespace TalleRex.WebPortal.Controllers.SubscriptionsReport
             //Get User
             var user = esUsers.GetUserById(userId);
 
-            var result = new
+            return new
             {
                 Invoices = invoices.Where(invoice => invoice.UserId == userId)
                         .Select(invoice => new
@@ -49,8 +49,6 @@ namespace TalleRex.WebPortal.Controllers.SubscriptionsReport
                 UserName = user.UserName,
                 DaysPastDue = daysPastDue
             };
-
-            return result;
         }
     }
 }
