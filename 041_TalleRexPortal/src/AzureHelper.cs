@@ -38,7 +38,7 @@ namespace TalleRex.Portal
             {
 				// RecordsCount is set separately from the array length: it reports 15 while the
 				// array holds 10 meters.
-				var metersPaged = new MetersPaged
+				return new MetersPaged
                 {
 					Meters = new Meter[]
                     {
@@ -185,7 +185,6 @@ namespace TalleRex.Portal
                     },
 					RecordsCount = 15
                 };
-				return metersPaged;
             }
         }
 

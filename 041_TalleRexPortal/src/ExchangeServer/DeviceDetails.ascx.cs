@@ -972,14 +972,12 @@ namespace TalleRex.Portal.ExchangeServer
             if (twin.ReportedProperties.All(p => p.Key != "FirewallDomainNetworksStatus"))
                 return null;
 
-            var firewall = new DeviceInfo_Firewall()
+            return new DeviceInfo_Firewall()
             {
                 IsDomainNetworksEnabled = string.IsNullOrEmpty(twin.GetReportedProperty("FirewallDomainNetworksStatus")) ? (bool?)null : twin.GetReportedProperty("FirewallDomainNetworksStatus") == true.ToString(),
                 IsHomeOrWorkNetworksEnabled = twin.GetReportedProperty("FirewallPrivateNetworksStatus") == true.ToString(),
                 IsPublicNetworksEnabled = twin.GetReportedProperty("FirewallPublicNetworksStatus") == true.ToString()
             };
-
-            return firewall;
         }
 
         public void ShowFirewallIoTMessageStatus(int deviceId, DeviceTwin twin)

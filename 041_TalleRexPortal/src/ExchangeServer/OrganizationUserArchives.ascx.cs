@@ -345,7 +345,7 @@ namespace TalleRex.Portal.ExchangeServer
 		{
 			var userPrincipalName = GetAccountUserPrincipalName();
 			var organization = ES.Services.Organizations.GetOrganization(PanelRequest.ItemID);
-			var schedule = new ScheduleInfo()
+			return new ScheduleInfo()
 			{
 				Parameters = new[]
 				{
@@ -427,7 +427,6 @@ namespace TalleRex.Portal.ExchangeServer
 				WeekMonthDay = 1,
 				HistoriesNumber = 0
 			};
-			return schedule;
 		}
 
 		/// <summary>

@@ -447,11 +447,10 @@ namespace TalleRex.Portal.ExchangeServer
 
         public string GetDeletedUserLink(int accountId)
         {
-            var url = EditUrl("SpaceID", PanelSecurity.PackageId.ToString(),
+            return EditUrl("SpaceID", PanelSecurity.PackageId.ToString(),
                         "view_deleted_user", "AccountID=" + accountId.ToString(),
                         "ItemID=" + PanelRequest.ItemID,
                         "Context=User");
-            return url;
         }
 
         private string ToAbsoluteUrl(string relativeUrl)

@@ -47,13 +47,12 @@ namespace TalleRex.Portal.Code.DataTableData
                     {
                         return Map(x, filter);
                     }).ToList();
-            var result = new PageDataTableModel(new PageDataTabelPagingModel
+            return new PageDataTableModel(new PageDataTabelPagingModel
             {
                 TotalItems = count,
                 Page = filter.Page,
                 PageSize = filter.PageSize.Value
             }, items);
-            return result;
         }
 
 

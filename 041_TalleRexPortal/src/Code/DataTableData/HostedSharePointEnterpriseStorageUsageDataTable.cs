@@ -44,12 +44,11 @@ namespace TalleRex.Portal.Code.DataTableData
                 }).ToList();
                 // There is no paging here. TotalItems is the whole array length, and Page and
                 // PageSize are left unset.
-                var result = new PageDataTableModel(
+                return new PageDataTableModel(
                     new PageDataTabelPagingModel
                     {
                         TotalItems = diskspace.Length
                     }, items);
-                return result;
             }
             return null;
         }

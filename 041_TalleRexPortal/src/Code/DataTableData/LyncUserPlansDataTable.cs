@@ -28,11 +28,10 @@ namespace TalleRex.Portal.Code.DataTableData
             {
                 return Map(x, filter);
             }).ToList();
-            var result = new PageDataTableModel(new PageDataTabelPagingModel
+            return new PageDataTableModel(new PageDataTabelPagingModel
                 {
                     TotalItems = org.Length
                 }, items);
-            return result;
         }
 
         /// <summary>

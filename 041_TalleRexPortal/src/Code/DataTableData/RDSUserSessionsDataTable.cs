@@ -58,15 +58,13 @@ namespace TalleRex.Portal.Code.DataTableData
 
             var rows = rdsUserSessions.Select(x => Map(x, filter)).ToList();
 
-            var model = new PageDataTableModel(
+            return new PageDataTableModel(
                 new PageDataTabelPagingModel
                 {
                     TotalItems = rdsUserSessionsCount,
                     Page = filter.Page,
                     PageSize = filter.PageSize.Value,
                 }, rows);
-
-            return model;
         }
 
         private PageDataTableRowModel Map(RdsUserSession rdsUserSession,

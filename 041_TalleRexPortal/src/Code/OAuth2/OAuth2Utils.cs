@@ -71,12 +71,11 @@ namespace TalleRex.Portal.Code.OAuth2
             }
 
             // Several amr values may be present; any single "mfa" entry is enough.
-            var result = ((JwtSecurityToken)validatedToken)
+            return ((JwtSecurityToken)validatedToken)
                 .Claims
                 .Any(claim =>
                     claim.Type == "amr"
                     && claim.Value == "mfa");
-            return result;
         }
     }
 }

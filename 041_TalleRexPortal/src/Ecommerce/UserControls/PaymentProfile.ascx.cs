@@ -146,7 +146,7 @@ namespace TalleRex.Portal.Ecommerce.UserControls
         {
             get
             {
-                var val = new EsCustomerPaymentProfile
+                return new EsCustomerPaymentProfile
                 {
                     CreditCard = PaymentType == PaymentProfileType.CreditCard ? creditCard.Item : null,
                     BankAccount = PaymentType == PaymentProfileType.BankAccount ? bankAccount.Item : null,
@@ -163,7 +163,6 @@ namespace TalleRex.Portal.Ecommerce.UserControls
                     State = state.State,
                     Zip = txtZipCode.Text.Trim()
                 };
-                return val;
             }
 
             set

@@ -127,14 +127,12 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls
             }
 
             // Id comes from the grid's data keys, so "Id" must be among its DataKeyNames.
-            ExchangeOnlineTransportRulePropertyParameter property = new ExchangeOnlineTransportRulePropertyParameter
+            return new ExchangeOnlineTransportRulePropertyParameter
             {
                 Id = (int)gvProperties.DataKeys[row.RowIndex]["Id"],
                 Name = ((Literal)row.FindControl("litName")).Text,
                 Value = ((Literal)row.FindControl("litValue")).Text,
             };
-
-            return property;
         }
 
         public override void SetItems(IEnumerable<ExchangeOnlineTransportRulePropertyParameter> items)

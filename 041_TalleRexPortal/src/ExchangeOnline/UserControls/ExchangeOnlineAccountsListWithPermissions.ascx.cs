@@ -194,15 +194,13 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls {
 
             BootstrapDropDownList ddlPermissions = (BootstrapDropDownList)row.FindControl("ddlPermissions");
 
-            ExchangeOnlineAccount account = new ExchangeOnlineAccount
+            return new ExchangeOnlineAccount
             {
                 Id = (string)gvAccounts.DataKeys[row.RowIndex][0],
                 DisplayName = ((Literal)row.FindControl("litDisplayName")).Text,
                 PrimaryEmailAddress = ((Literal)row.FindControl("litPrimaryEmailAddress")).Text,
                 PublicFolderPermission = ddlPermissions.SelectedValue,
             };
-
-            return account;
         }
 
         protected void gvAccounts_RowDataBound(object sender, GridViewRowEventArgs e)

@@ -109,7 +109,7 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls {
                 return null;
             }
 
-            ExchangeOnlineTransportSensitiveInfoParameter info = new ExchangeOnlineTransportSensitiveInfoParameter
+            return new ExchangeOnlineTransportSensitiveInfoParameter
             {
                 Identity = (string)gvSensitiveInfoParameters.DataKeys[row.RowIndex]["Identity"],
                 Name = ((Literal)row.FindControl("litSiName")).Text,
@@ -118,8 +118,6 @@ namespace TalleRex.Portal.ExchangeOnline.UserControls {
                 MinConfidence = ((Literal)row.FindControl("litSiMinConfidence")).Text,
                 MaxConfidence = ((Literal)row.FindControl("litSiMaxConfidence")).Text,
             };
-
-            return info;
         }
 
         public override void SetItems(IEnumerable<ExchangeOnlineTransportSensitiveInfoParameter> items)

@@ -41,7 +41,7 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
                 .ToList();
 
 
-            var pageModel = new PageDataTableModel(
+            return new PageDataTableModel(
                 new PageDataTabelPagingModel
                 {
                     TotalItems = this._helper.GetContactsTotalCount(),
@@ -49,8 +49,6 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
                     PageSize = filter.PageSize.Value
                 },
                 rowModel);
-
-            return pageModel;
         }
 
         private PageDataTableRowModel Map(ExchangeOnlineContactsTableItem account, EoContactsFilter filter)

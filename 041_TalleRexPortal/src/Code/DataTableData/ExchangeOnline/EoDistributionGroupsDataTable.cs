@@ -37,7 +37,7 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
 				filter.StartRowIndex,
 				filter.SortColumnWay.ToUpper()).Select(x => Map(x, filter)).ToList();
 
-			var model = new PageDataTableModel(
+			return new PageDataTableModel(
 				new PageDataTabelPagingModel
 				{
 					TotalItems = _helper.GetDistributionGroupsTotalCount(),
@@ -45,7 +45,6 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
 					PageSize = filter.PageSize.Value,
 				},
 				items);
-			return model;
 		}
 
 		private PageDataTableRowModel Map(ExchangeOnlineDistributionGroupTableItem model, EoDistributionGroupsFilter filter)
@@ -101,7 +100,7 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
 
             var items = rules.Select(x => Map(x, filter)).ToList();
 
-			var model = new PageDataTableModel(
+			return new PageDataTableModel(
 				new PageDataTabelPagingModel
 				{
 					TotalItems = rules.Length,
@@ -109,7 +108,6 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
 					PageSize = filter.PageSize.Value,
 				},
 				items);
-			return model;
 		}
 
         private PageDataTableRowModel Map(ExchangeOnlineJournalingRule item, EoJournalingRulesFilter filter)
@@ -176,7 +174,7 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
 
             var items = rules.Select(x => Map(x, filter)).ToList();
 
-			var model = new PageDataTableModel(
+			return new PageDataTableModel(
 				new PageDataTabelPagingModel
 				{
 					TotalItems = rules.Length,
@@ -184,7 +182,6 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
 					PageSize = filter.PageSize.Value,
 				},
 				items);
-			return model;
 		}
 
         private PageDataTableRowModel Map(ExchangeOnlineRetentionPolicy account, EoRetentionPoliciesFilter filter)
@@ -248,7 +245,7 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
 			var items = ES.Services.ExchangeOnline.GetRetentionPolicyTags(PanelRequest.ItemID, string.Empty,
                 string.Empty, string.Empty, 0, Int32.MaxValue).Items.Select(x => Map(x, filter)).ToList();
 
-			var model = new PageDataTableModel(
+			return new PageDataTableModel(
 				new PageDataTabelPagingModel
 				{
 					TotalItems = items.Count,
@@ -256,7 +253,6 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
 					PageSize = filter.PageSize.Value,
 				},
 				items);
-			return model;
 		}
 
         private PageDataTableRowModel Map(ExchangeOnlineRetentionPolicyTag tag, EoRetentionPolicyTagsFilter filter)
@@ -362,7 +358,7 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
 				}
 			}
 
-			var model = new PageDataTableModel(
+			return new PageDataTableModel(
 				new PageDataTabelPagingModel
 				{
 					TotalItems = accounts.Count,
@@ -370,7 +366,6 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
 					PageSize = accounts.Count
 				},
 				items);
-			return model;
 		}
 
 		private PageDataTableRowModel Map(ExchangeOnlineAccount account, ExchangeOnlineAccountListPopupSinglFilter filter)

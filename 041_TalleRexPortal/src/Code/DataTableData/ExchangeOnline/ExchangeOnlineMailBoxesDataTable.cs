@@ -91,10 +91,8 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
 
             // The total count is read after the paged call, so it depends on that call having run
             // first.
-            var model = new PageDataTableModel(
+            return new PageDataTableModel(
                      new PageDataTabelPagingModel { TotalItems = _helper.GetMailboxesTotalCount(), Page = filter.Page, PageSize = filter.PageSize.Value }, mailboxList);
-
-            return model;
         }
 
         /// <summary>

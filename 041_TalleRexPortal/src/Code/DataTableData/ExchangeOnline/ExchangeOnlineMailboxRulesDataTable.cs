@@ -19,7 +19,7 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
             var totalRows = rules == null ? 0 : rules.Length;
             var rows = this.Map(rules);
 
-            var pageModel = new PageDataTableModel(
+            return new PageDataTableModel(
                 new PageDataTabelPagingModel
                 {
                     TotalItems = totalRows,
@@ -27,8 +27,6 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
                     PageSize = totalRows
                 },
                 rows);
-
-            return pageModel;
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
                 .ToArray();
 
             var rows = this.Map(data);
-            var pageModel = new PageDataTableModel(
+            return new PageDataTableModel(
                 new PageDataTabelPagingModel
                 {
                     TotalItems = totalRows,
@@ -40,8 +40,6 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeOnline
                     PageSize = filter.PageSize.Value
                 },
                 rows);
-
-            return pageModel;
         }
 
         private IEnumerable<PageDataTableRowModel> Map(ExchangeOnlineTransportRule[] table)

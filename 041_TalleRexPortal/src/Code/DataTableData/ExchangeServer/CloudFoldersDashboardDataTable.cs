@@ -44,15 +44,13 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeServer
                                filter.ItemID, filter.Query, filter.filterUserLogin);
             var mappedModel = list.Select(x => this.Map(x, filter)).ToList();
 
-            var tableModel = new PageDataTableModel(
+            return new PageDataTableModel(
                 new PageDataTabelPagingModel
                 {
                     TotalItems = totalItems,
                     Page = filter.Page,
                     PageSize = (int)filter.PageSize
                 }, mappedModel);
-
-            return tableModel;
         }
 
         private PageDataTableRowModel Map(SharedFolderViewMModel model, EnterpriseStorageFoldersFilter filter)

@@ -48,15 +48,13 @@ namespace TalleRex.Portal.Code.DataTableData.ExchangeServer
 
             var mappedModel = this.Map(dataSource);
 
-            var tableModel = new PageDataTableModel(
+            return new PageDataTableModel(
             new PageDataTabelPagingModel
             {
                 TotalItems = totalItems,
                 Page = filter.Page,
                 PageSize = (int)filter.PageSize
             }, mappedModel);
-
-            return tableModel;
         }
 
         #endregion Public Methods

@@ -19,14 +19,12 @@ namespace TalleRex.Portal.Code.DataTableData.Lync
             var model = response.Select(x => Map(x, filter)).ToList();
 
             // Only TotalItems is set here. Page and PageSize keep their defaults.
-            var result = new PageDataTableModel(
+            return new PageDataTableModel(
                 new PageDataTabelPagingModel
                 {
                     TotalItems = response.Length
                 },
                 model);
-
-            return result;
         }
 
         private PageDataTableRowModel Map(LyncFederationDomain model, LyncFederationDomainsFilter filter)

@@ -33,14 +33,13 @@ namespace TalleRex.Portal.Code.DataTableData.StorageSpaces
             var totalItems = this._helper.GetStoragVolumePagedCount(filter.Query);
 
             var pageData = data.Select(x => Map(x, filter)).ToList();
-            var model = new PageDataTableModel(new PageDataTabelPagingModel()
+            return new PageDataTableModel(new PageDataTabelPagingModel()
             {
                 TotalItems = totalItems,
                 Page = filter.Page,
                 PageSize = (int)filter.PageSize
             },
             pageData);
-            return model;
         }
 
         private PageDataTableRowModel Map(global::TalleRex.Providers.StorageSpaces.S2D.StorageVolume data, StorageSpacesListFilter filter)

@@ -44,7 +44,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
                     model.Add(this.Map(task, filter));
             }
 
-            var response = new WebPortal.Models.PageDataTableModel(
+            return new WebPortal.Models.PageDataTableModel(
                 new WebPortal.Models.PageDataTabelPagingModel
                 {
                     TotalItems = totalItems,
@@ -52,8 +52,6 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
                     PageSize = (int)filter.PageSize
                 },
                 model);
-
-            return response;
         }
 
         private WebPortal.Models.PageDataTableRowModel Map(BackgroundTask model, TasksFilter filter)

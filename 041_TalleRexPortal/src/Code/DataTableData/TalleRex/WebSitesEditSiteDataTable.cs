@@ -47,7 +47,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
 
             // All rows go on one page because PageSize equals the row count.
             var totalItems = tableBodyModel.Count;
-            var responseModel = new PageDataTableModel(
+            return new PageDataTableModel(
                 new PageDataTabelPagingModel
                 {
                     TotalItems = totalItems,
@@ -55,8 +55,6 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
                     PageSize = totalItems
                 },
                 tableBodyModel);
-
-            return responseModel;
         }
 
         private PageDataTableRowModel Map(EnterpriseServer.Base.Servers.DomainInfo model, SSLCertificate cert, WebSitesEditSiteFilter filter)

@@ -28,7 +28,7 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
             }
 
             // PageSize is set to the total, so every directory fits on one page.
-            var responseModel = new PageDataTableModel(
+            return new PageDataTableModel(
                 new PageDataTabelPagingModel
                 {
                     TotalItems = totalItems,
@@ -36,8 +36,6 @@ namespace TalleRex.Portal.Code.DataTableData.TalleRex
                     PageSize = totalItems
                 },
                 tableBodyModel);
-
-            return responseModel;
         }
 
         private PageDataTableRowModel Map(WebVirtualDirectory model, WebSitesEditSiteVirtualDirectoriesFilter filter)

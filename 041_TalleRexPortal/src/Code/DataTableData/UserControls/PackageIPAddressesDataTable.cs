@@ -43,14 +43,12 @@ namespace TalleRex.Portal.Code.DataTableData.UserControls
 
             var rows = items.Select(x => Map(x, filter)).ToList();
 
-            var result = new PageDataTableModel(new PageDataTabelPagingModel()
+            return new PageDataTableModel(new PageDataTabelPagingModel()
             {
                 TotalItems = totalItems,
                 Page = filter.Page,
                 PageSize = filter.PageSize.Value
             }, rows);
-
-            return result;
         }
 
         private PageDataTableRowModel Map(PackageIPAddress address, PackageIPAddressesFilter filter)

@@ -61,10 +61,8 @@ namespace TalleRex.Portal.Code.DataTableData.Documentation.Notes
             var noteList = notes
                 .Select(x => Map(x, filter, isNotAdminAndReseller, availableHours)).ToList();
 
-            var model = new PageDataTableModel(
+            return new PageDataTableModel(
                 new PageDataTabelPagingModel {TotalItems = notesCount, Page = filter.Page, PageSize = filter.PageSize.Value}, noteList);
-
-            return model;
         }
 
         #endregion

@@ -118,20 +118,16 @@ namespace TalleRex.Portal.Code.Models.Documentation.Certificates
 
         public PageDataTableCellModel GetSubjectAlternativeName()
         {
-            var model = new DataTableHelper()
+            return new DataTableHelper()
                 .AddText(this.SubjectAlternativeName ?? "")
                 .Build();
-
-            return model;
         }
 
         public PageDataTableCellModel GetSubject()
         {
-            var model = new DataTableHelper()
+            return new DataTableHelper()
                 .AddText(this.Subject ?? "")
                 .Build();
-
-            return model;
         }
 
         /// <summary>
@@ -165,11 +161,9 @@ namespace TalleRex.Portal.Code.Models.Documentation.Certificates
 
         public PageDataTableCellModel GetUserNameCell()
         {
-            var model = new DataTableHelper()
+            return new DataTableHelper()
                 .AddText(string.IsNullOrEmpty(this.UserName) ? "" : this.UserName)
                 .Build();
-
-            return model;
         }
 
         public PageDataTableCellModel GetTextCell(TalleRex.WebPortal.Models.Filters.Documentation.Certificates.CertificatesFilter filter)
@@ -193,38 +187,30 @@ namespace TalleRex.Portal.Code.Models.Documentation.Certificates
 
         public PageDataTableCellModel GetCreatedDate()
         {
-            var model = new DataTableHelper()
+            return new DataTableHelper()
                 .AddText(this.CreatedDate.ToString(System.Globalization.CultureInfo.InvariantCulture))
                 .Build();
-
-            return model;
         }
 
         public PageDataTableCellModel GetUpdatedDate()
         {
-            var model = new DataTableHelper()
+            return new DataTableHelper()
                 .AddText(this.UpdatedDate.ToString(System.Globalization.CultureInfo.InvariantCulture))
                 .Build();
-
-            return model;
         }
 
         public PageDataTableCellModel GetIsPrivate()
         {
-            var model = new DataTableHelper()
+            return new DataTableHelper()
                 .AddText(this.IsPrivate ? "Yes" : "No")
                 .Build();
-
-            return model;
         }
 
         public PageDataTableCellModel GetIsDisabled()
         {
-            var model = new DataTableHelper()
+            return new DataTableHelper()
                 .AddText(this.DeletedAt.HasValue ? "Yes" : "No")
                 .Build();
-
-            return model;
         }
 
         /// <summary>
@@ -233,11 +219,9 @@ namespace TalleRex.Portal.Code.Models.Documentation.Certificates
         /// </summary>
         public PageDataTableCellModel GetExpires()
         {
-            var model = new DataTableHelper()
+            return new DataTableHelper()
                 .AddText(this.Expires.ToString()?? "")
                 .Build();
-
-            return model;
         }
 
         public PageDataTableCellModel GetActions(TalleRex.WebPortal.Models.Filters.Documentation.Certificates.CertificatesFilter filter)
