@@ -20,8 +20,8 @@ namespace TalleRex.WebPortal.Controllers.SubscriptionsReport
                 var service = new esMicrosoftOnlineServices();
                 TalleRex.Portal.PortalUtils.ConfigureEnterpriseServerProxy(service);
                 var response = new HttpResponseMessage(HttpStatusCode.OK);
-                var demoPdfPdfDocumentBytes = service.GetDemoPdfDocument();
-                response.Content = new ByteArrayContent(demoPdfPdfDocumentBytes);
+                var demoPdfDocumentBytes = service.GetDemoPdfDocument();
+                response.Content = new ByteArrayContent(demoPdfDocumentBytes);
                 string mimeType = "application/pdf";
                 response.Content.Headers.ContentType = new MediaTypeHeaderValue(mimeType);
 
