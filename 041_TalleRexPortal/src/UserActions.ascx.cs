@@ -221,7 +221,7 @@ namespace TalleRex.Portal
 				case UserActionTypes.SetLocation:
 					return SetOrganizationLocation(userIds);
 				case UserActionTypes.AddMailboxRule:
-					return AddMailBoxRule1(userIds);
+					return AddMailboxRule(userIds);
 				case UserActionTypes.CreatePersonalFolder:
 					//all folders should be created via shceduler task
 					return CreatePersonalFolder(userIds);
@@ -762,7 +762,7 @@ namespace TalleRex.Portal
 			return 0;
 		}
 
-		protected int AddMailBoxRule1(List<int> userIds)
+		protected int AddMailboxRule(List<int> userIds)
 		{
 			int mailBoxRuleId;
 			if (!int.TryParse(ddlRules.SelectedValue, out mailBoxRuleId))

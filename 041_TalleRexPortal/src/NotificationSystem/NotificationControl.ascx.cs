@@ -57,29 +57,29 @@ namespace TalleRex.Portal.NotificationSystem
     {
         public static NotificationResult Info(string locKey, string url, params string[] formatArgs)
         {
-            return NotificationResult1(locKey, url, NotificationType.Info, formatArgs);
+            return Create(locKey, url, NotificationType.Info, formatArgs);
         }
 
         public static NotificationResult Success(string locKey, string url, params string[] formatArgs)
         {
-            return NotificationResult1(locKey, url, NotificationType.Success, formatArgs);
+            return Create(locKey, url, NotificationType.Success, formatArgs);
         }
 
         public static NotificationResult Warning(string locKey, string url, params string[] formatArgs)
         {
-            return NotificationResult1(locKey, url, NotificationType.Warning, formatArgs);
+            return Create(locKey, url, NotificationType.Warning, formatArgs);
         }
 
         public static NotificationResult Error(string locKey, string url, params string[] formatArgs)
         {
-            return NotificationResult1(locKey, url, NotificationType.Error, formatArgs);
+            return Create(locKey, url, NotificationType.Error, formatArgs);
         }
 
         /// <summary>
         /// Looks up the text from the shared resources; string.Format throws if the text has
         /// placeholders but fewer arguments are given.
         /// </summary>
-        private static NotificationResult NotificationResult1(string locKey, string url, NotificationType type, params string[] formatArgs)
+        private static NotificationResult Create(string locKey, string url, NotificationType type, params string[] formatArgs)
         {
             var text = PortalUtils.GetSharedLocalizedString("TalleRex", locKey);
             if (formatArgs != null && formatArgs.Length > 0)
