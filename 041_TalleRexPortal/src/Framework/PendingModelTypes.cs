@@ -1,4 +1,4 @@
-// A model type of 013's namespace (TalleRex.Providers) that 041/src/PortalUtils.cs names only as a parameter type of its
+// A model type of 013's namespace (TalleRex.Providers) that 041/src/PortalTypes.cs names only as a parameter type of its
 // editor interfaces (no member is read) and that no library declares. Were 013 to declare it, this copy would hide
 // the library's (CS0436 is silenced).
 
