@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Code.SkillsetDefinitions
 {
     public partial class SkillsetDefinitionsController
     {
-        // The skills matrix export (esSkillsetDefinitions/ExportSkillsMatrix) is the report .7 builds.
+        // The skills matrix export (esSkillsetDefinitions/ExportSkillsMatrix) is the report .SkillsMatrixReport builds.
         public Task<byte[]> ExportSkillsMatrix(int userId) => GenerateSkillsMatrixReport(userId);
 
         /// <summary>
