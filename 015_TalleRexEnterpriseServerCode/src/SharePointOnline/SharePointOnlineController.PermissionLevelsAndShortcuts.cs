@@ -163,7 +163,7 @@ namespace TalleRex.EnterpriseServer.Code.SharePointOnline
             }
         }
 
-#if SPO_REPAIR_OLD // a second copy of RepairSharepointOnlineOneDriveShortcuts; .6 holds the one built
+#if SPO_REPAIR_OLD // a second copy of RepairSharepointOnlineOneDriveShortcuts; .PermissionsReport holds the one built
         /// <summary>
         /// Checks every saved OneDrive shortcut of the organisation and returns the problems as a
         /// log instead of throwing them one by one; findErrorsOnly keeps missing or failing lists
