@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    // EsMapper's parts that wait on the chat-assistant, price-list and SharePoint models (EsMapper.3, .7, o365.To).
+    // EsMapper's parts that wait on the chat-assistant, price-list and SharePoint models (EsMapper.ConnectWiseTickets, .VeeamAndManageEngine, o365.To).
     public class EsMapperModelsTests
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    // EsMapper.5 (brought in with PtoService): the PTO request pair and the device-owner enum pair.
+    // EsMapper.PtoAndSecurityTickets (brought in with PtoService): the PTO request pair and the device-owner enum pair.
     public class PtoMapperTests
     {
         [Fact]

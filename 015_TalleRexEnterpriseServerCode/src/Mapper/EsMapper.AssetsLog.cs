@@ -4,7 +4,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 namespace TalleRex.EnterpriseServer.Code.Mapper;
 
 /// <summary>
-/// The helpers ProjectToAssetsLog (EsMapper.14.cs) names for its Comment and UserName. Both stay single
+/// The helpers ProjectToAssetsLog (EsMapper.PeerRolesAndProjections.cs) names for its Comment and UserName. Both stay single
 /// expressions over the log row, so Mapperly inlines them and the database computes them; they build the
 /// same values as ToAssetsLog does in memory.
 /// </summary>
