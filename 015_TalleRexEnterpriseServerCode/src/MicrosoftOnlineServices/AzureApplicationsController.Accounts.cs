@@ -20,7 +20,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
     /// <summary>
     /// AzureApplicationTenantLink.ResourceType: 0 an application known from consent and sign-in data (an OAuth2 service
-    /// principal), as part 2 stores it; 1 one seen in the tenant's own registrations.
+    /// principal), as .CatalogMerge stores it; 1 one seen in the tenant's own registrations.
     /// </summary>
     public enum ProbeResourceType : byte
     {

@@ -16,7 +16,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
     // the Azure plan's e-commerce invoices.
     public partial class AzureSubscriptionsController
     {
-        /// <summary>The interface's name for the suspend the cancel task runs (part 7).</summary>
+        /// <summary>The interface's name for the suspend the cancel task runs (.SuspendAndInvoiceTypes).</summary>
         public Task SuspendAzurePlanAfterCancelAsync(int itemId, List<string> info) => SuspendAzurePlanAsync(itemId, info);
 
         public bool HasAzureEcInvoices(int organizationItemId) => _azureDataProvider.HasAzureEcInvoices(organizationItemId);

@@ -1,8 +1,8 @@
 // Names that MicrosoftOnlineServicesController's parts and the Windows agent's template code give types that stand
 // under another name:
-// - IntuneOption (.22, .WindowsAutopilot, WindowsAgentController.42, DevicesTemplateReportManager): 013's SettingOption,
+// - IntuneOption (.IntuneDevicesProfiles, .WindowsAutopilot, WindowsAgentController.42, DevicesTemplateReportManager): 013's SettingOption,
 //   an Intune setting definition's option (ItemId, DisplayName, OptionValue), the JSON they read back from a stored
 //   setting's Options;
-// - MicrosoftDefenderIncidentsModel (.17): 013's MicrosoftDefenderIncidents, the provider's page of Defender incidents.
+// - MicrosoftDefenderIncidentsModel (.SecurityAndDefenderIncidents): 013's MicrosoftDefenderIncidents, the provider's page of Defender incidents.
 global using IntuneOption = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.SettingOption;
 global using MicrosoftDefenderIncidentsModel = TalleRex.Providers.Base.MicrosoftOnlineServices.MicrosoftThreatProtectionApi.MicrosoftDefenderIncidents;

@@ -8,7 +8,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
 
 // The organization's Identity Protection reads (risk detections, risky sign-ins, risky users) that
-// MicrosoftOnlineServicesController.45 makes through these helpers.
+// MicrosoftOnlineServicesController.RiskDetections makes through these helpers.
 public partial interface IMicrosoftOnlineServiceUtils
 {
     List<RiskDetection> GetAzureADRiskDetections(int itemId, int? startWithinLastXDays, string userObjectId = null,

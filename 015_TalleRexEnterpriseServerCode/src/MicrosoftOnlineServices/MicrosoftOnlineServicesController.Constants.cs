@@ -8,10 +8,10 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
     // Constants and shared state that parts of this class read.
     public partial class MicrosoftOnlineServicesController
     {
-        /// <summary>Pause between two attempts of the Azure plan retry loop (.4 reports it in whole minutes).</summary>
+        /// <summary>Pause between two attempts of the Azure plan retry loop (.RetryHelpersAndO365CleanUp reports it in whole minutes).</summary>
         private static readonly TimeSpan AzurePlanRetryPause = TimeSpan.FromMinutes(1);
 
-        /// <summary>Time kept free before the running task's own cut-off when waiting for Azure plan work (.4): AzurePlanSuspensionRules.GetDeadline's example.</summary>
+        /// <summary>Time kept free before the running task's own cut-off when waiting for Azure plan work (.RetryHelpersAndO365CleanUp): AzurePlanSuspensionRules.GetDeadline's example.</summary>
         private static readonly TimeSpan AzurePlanTaskReserve = TimeSpan.FromSeconds(30);
 
         /// <summary>The report periods Microsoft Graph's usage reports accept (D7, D30, D90, D180); .cs falls back to D30.</summary>
@@ -21,23 +21,23 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         private static readonly ConcurrentDictionary<string, SemaphoreSlim> _tenantQuerySemaphores =
             new ConcurrentDictionary<string, SemaphoreSlim>(StringComparer.Ordinal);
 
-        /// <summary>How old a completed mailbox archive may be and still be reused (.29): one day.</summary>
+        /// <summary>How old a completed mailbox archive may be and still be reused (.MailboxExport): one day.</summary>
         private static readonly TimeSpan CompletedArchiveMaxAge = TimeSpan.FromDays(1);
 
-        /// <summary>Microsoft Graph application roles the e-mail remediation reads with (.27).</summary>
+        /// <summary>Microsoft Graph application roles the e-mail remediation reads with (.EDiscoveryAndEmailRemediation).</summary>
         private static readonly string[] EmailRemediationReadGraphRoles = { "Mail.Read" };
 
-        /// <summary>Microsoft Graph application roles the e-mail remediation moves and deletes messages with (.27).</summary>
+        /// <summary>Microsoft Graph application roles the e-mail remediation moves and deletes messages with (.EDiscoveryAndEmailRemediation).</summary>
         private static readonly string[] EmailRemediationWriteGraphRoles = { "Mail.ReadWrite" };
 
-        /// <summary>Microsoft Graph application roles a threat submission needs (.27).</summary>
+        /// <summary>Microsoft Graph application roles a threat submission needs (.EDiscoveryAndEmailRemediation).</summary>
         private static readonly string[] EmailSubmissionGraphRoles = { "ThreatSubmission.ReadWrite.All" };
 
-        /// <summary>Orders the customer-create check-and-set among callers in this process (.18).</summary>
+        /// <summary>Orders the customer-create check-and-set among callers in this process (.CustomerCreation).</summary>
         private static readonly object LockObjectForCustomerCreate = new object();
 
         /// <summary>
-        /// The account types GetOrganizationO365UsersCount counts (.7): those of 018's procedure of that name
+        /// The account types GetOrganizationO365UsersCount counts (.GroupSyncAndCounts): those of 018's procedure of that name
         /// (AccountType in (7,1,6,5,10,15)).
         /// </summary>
         private static readonly ExchangeAccountType[] O365UsersCountAccountTypes =

@@ -19,7 +19,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
     // IMicrosoftOnlineServicesController members, over the provider contract members they reach.
     public partial class MicrosoftOnlineServicesController
     {
-        /// <summary>The interface's parameter order (WindowsAgentController.22 calls it so) for .54's ChangeDeviceGroup.</summary>
+        /// <summary>The interface's parameter order (WindowsAgentController.22 calls it so) for .ChangeDeviceGroup's ChangeDeviceGroup.</summary>
         public Task ChangeDeviceGroup(DeviceInfo deviceInfo, WinAgentSettings oldSettings, int newTemplateId) =>
             ChangeDeviceGroup(deviceInfo, newTemplateId, oldSettings);
 
@@ -156,7 +156,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         private static DateTimeOffset AsUtc(DateTime time) =>
             new DateTimeOffset(time.Kind == DateTimeKind.Local ? time.ToUniversalTime() : DateTime.SpecifyKind(time, DateTimeKind.Utc));
 
-        /// <summary>Each account's licences as GetUserO365Licenses (.40) reads them, keyed by account id.</summary>
+        /// <summary>Each account's licences as GetUserO365Licenses (.UserO365Licenses) reads them, keyed by account id.</summary>
         public Dictionary<int, O365UserLicense[]> GetUsersO365Licenses(int itemId, int[] accountIds, bool withLog = false)
         {
             var result = new Dictionary<int, O365UserLicense[]>();
@@ -167,7 +167,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             return result;
         }
 
-        /// <summary>The device's Windows Autopilot sync (.62's SyncDeviceWindowsAutopilot): its status message.</summary>
+        /// <summary>The device's Windows Autopilot sync (.DefenderVulnerabilitiesAndAutopilotSync's SyncDeviceWindowsAutopilot): its status message.</summary>
         public Task<string> SyncDeviceWithWindowsAutopilot(Guid deviceGuid, int? orgItemId = null) =>
             SyncDeviceWindowsAutopilot(deviceGuid, orgItemId);
 
@@ -240,7 +240,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
         /// <summary>
         /// Deletes the device's Autopilot registration (the provider's DeleteAutopilotDevice, found by the device's
-        /// Entra id as IsDeviceAutopilotRegistered finds it) and clears the stored Autopilot id and state (.62 calls it in
+        /// Entra id as IsDeviceAutopilotRegistered finds it) and clears the stored Autopilot id and state (.DefenderVulnerabilitiesAndAutopilotSync calls it in
         /// migration mode). Without an Entra id only the stored registration is cleared.
         /// </summary>
         private async Task UnenrollDeviceFromWindowsAutopilot(int deviceId, Guid? azureAdId, OrganizationO365Settings settings,

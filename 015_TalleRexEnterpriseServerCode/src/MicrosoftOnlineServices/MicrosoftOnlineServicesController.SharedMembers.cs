@@ -13,7 +13,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
-    // Members the parts .30-.63 share.
+    // Members several parts share.
     public partial class MicrosoftOnlineServicesController
     {
         // The account types whose Exchange Online service plans EnableExchangeOnlineServicePlans turns back on
