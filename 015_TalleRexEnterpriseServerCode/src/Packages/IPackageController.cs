@@ -526,15 +526,15 @@ namespace TalleRex.EnterpriseServer.Code.Packages
         [Logic(LogicLevel.Controller)]
         int DeletePackageAddon(int packageAddonId);
 
-        // MSPP-4850: add deleter param to see who deleted this [CYNEDEX-4809]
+        // add deleter param to see who deleted this
         int DeletePackageAddon(int packageAddonId, int deletedByUserId);
 
-        // MSPP-4850: add deleter param to see who deleted this [CYNEDEX-4809]
+        // add deleter param to see who deleted this
         int DeleteSimilarPackageAddons(int packageAddonId, int deletedByUserId);
 
 
 
-        // MSPP-5948 -> the same for operators - delete addons from another user's packages
+        // the same for operators - delete addons from another user's packages
         [GeneratedFacadeMethod(MemberKeys.Packages.DeletePackageAddonAsOperator, GenerateFacadeMethod.AuditLog | GenerateFacadeMethod.SecurityCheck, true)]
         int DeletePackageAddonAsOperator(int packageAddonId, int deletedByUserId);
 
@@ -547,7 +547,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
 
 
         /// <summary>
-        /// MSPP-4826, MSPP-4850: store PackageAddonHistory
+        /// store PackageAddonHistory
         /// </summary>
         /// <param name="packageAddonInfo"></param>
         /// <param name="action">see <see cref="PackageAddonHistoryActionEnum"/></param>
@@ -651,7 +651,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
 
         ////////////////////////////////////////////
         // GetPackageItemsByType
-        // MSPP-6795 Change name of method - operators
+        // Change name of method - operators
         [Logic(LogicLevel.Controller)]
         List<ServiceProviderItem> GetPackageItemsByType(int packageId, string groupName, Type itemType);
 
@@ -661,64 +661,57 @@ namespace TalleRex.EnterpriseServer.Code.Packages
         [Logic(LogicLevel.Controller)]
         List<ServiceProviderItem> GetPackageItemsByType(int packageId, Type itemType);
 
-        // MSPP-6795 Change name of method - reseller / customers
+        // Change name of method - reseller / customers
         [Logic(LogicLevel.Controller)]
         List<ServiceProviderItem> GetPackageItemsByType(int packageId, Type itemType, bool recursive);
 
-        // MSPP-6795
         [Logic(LogicLevel.Controller)]
         List<ServiceProviderItem> GetPackageItemsByType(int packageId, string groupName, Type itemType, bool recursive);
 
-        // MSPP-6795
         [Logic(LogicLevel.Controller)]
         List<ServiceProviderItem> GetPackageItemsByTypeInternal(int packageId, string groupName, Type itemType, bool recursive);
 
-        // MSPP-6795 this is for user_info.aspx, appPoolManagement.cs etc..
+        // this is for user_info.aspx, appPoolManagement.cs etc..
         [Logic(LogicLevel.Controller)]
         DataSet GetRawPackageItemsByType(int packageId, Type itemType, bool recursive);
 
-        // MSPP-6795
         [Logic(LogicLevel.Controller)]
         DataSet GetRawPackageItemsByType(int packageId, string groupName, Type itemType, bool recursive);
         ////////////////////////////////////////////
 
         // GetPackageItemsPaged
-        // MSPP-6795 change in ExchangeTests.cs. Type should be skydrive
+        // change in ExchangeTests.cs. Type should be skydrive
         [Logic(LogicLevel.Controller)]
         ServiceItemsPaged GetPackageItemsPaged(int packageId, Type itemType, string filterColumn,
             string filterValue, string sortColumn, int startRow, int maximumRows);
 
-        // MSPP-6795 previously by accident was named GetPackageItemsPaged so it was hiding the other service - that's why no controller popup later
+        // previously by accident was named GetPackageItemsPaged so it was hiding the other service - that's why no controller popup later
         [Logic(LogicLevel.Controller)]
         ServiceItemsPaged GetPackageItemsPaged(int packageId, Type itemType, bool recursive, string filterColumn,
             string filterValue, string sortColumn, int startRow, int maximumRows);
 
-        // MSPP-6795
         [Logic(LogicLevel.Controller)]
         DataSet GetRawPackageItemsPaged(int packageId, Type itemType, bool recursive, string filterColumn,
             string filterValue, string sortColumn, int startRow, int maximumRows);
 
-        // MSPP-6795
         [Logic(LogicLevel.Controller)]
         ServiceItemsPaged GetPackageItemsPaged(int packageId, string groupName, Type itemType, string filterColumn,
             string filterValue, string sortColumn, int startRow, int maximumRows);
 
-        // MSPP-6795
         [Logic(LogicLevel.Controller)]
         ServiceItemsPaged GetPackageItemsPaged(int packageId, string groupName, Type itemType, bool recursive, string filterColumn,
             string filterValue, string sortColumn, int startRow, int maximumRows);
 
-        // MSPP-6795
         [Logic(LogicLevel.Controller)]
         DataSet GetRawPackageItemsPaged(int packageId, string groupName, Type itemType, bool recursive, string filterColumn,
             string filterValue, string sortColumn, int startRow, int maximumRows);
 
-        // MSPP-6795 // not called from the UI at all
+        // not called from the UI at all
         [Logic(LogicLevel.Controller)]
         DataSet GetRawPackageItemsPaged(int packageId, string groupName, Type itemType, int serverId, bool recursive, string filterColumn,
             string filterValue, string sortColumn, int startRow, int maximumRows);
 
-        // MSPP-6795 // not called from the UI at all
+        // not called from the UI at all
         [Logic(LogicLevel.Controller)]
         DataSet GetRawPackageItemsPaged(int packageId, string groupName, Type itemType, int serverId, int serviceId, bool recursive, string filterColumn,
             string filterValue, string sortColumn, int startRow, int maximumRows);
@@ -792,7 +785,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
         ServiceProviderItem GetPackageItemByName(int packageId, string itemName, Type itemType);
 
         // GetPackageItemByName
-        // MSPP-6795 change name from GetPackageGeneratedContentItemByName
+        // change name from GetPackageGeneratedContentItemByName
         [Logic(LogicLevel.Controller)]
         ServiceProviderItem GetPackageItemByName(int packageId, string groupName, string itemName, Type itemType);
 
@@ -814,7 +807,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
         [Logic(LogicLevel.Controller)]
         bool CheckServiceItemExists(string itemName, string groupName, Type itemType);
 
-        //////// MSPP-6795 - new method for exchange hostedorganizations.cs
+        //////// new method for exchange hostedorganizations.cs
         [Logic(LogicLevel.Controller)]
         bool CheckServiceItemExists(int serviceId, string itemName, Type itemType);
 
@@ -915,7 +908,7 @@ namespace TalleRex.EnterpriseServer.Code.Packages
         int SendAccountSummaryLetter(int userId, string to, string bcc, bool signup);
 
         // SendPackageSummaryLetter
-        // MSPP-6795 change in MyDocumentsOnly.cs
+        // change in MyDocumentsOnly.cs
         [Logic(LogicLevel.Controller)]
         int SendPackageSummaryLetter(int packageId, bool signup);
 
