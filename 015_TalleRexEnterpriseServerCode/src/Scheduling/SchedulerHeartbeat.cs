@@ -50,7 +50,7 @@ public class SchedulerHeartbeat
         StaleLockThreshold = TimeSpan.FromMinutes(staleLockMinutes);
     }
 
-    #region SC-02: Heartbeat Writer
+    #region Heartbeat Writer
 
     /// <summary>
     /// Updates the heartbeat timestamp for the specified instance.
@@ -87,7 +87,7 @@ public class SchedulerHeartbeat
 
     #endregion
 
-    #region SC-03: Master Lease Negotiation
+    #region Master Lease Negotiation
 
     /// <summary>
     /// Attempts to acquire or renew the master lease for the specified instance.
@@ -164,7 +164,7 @@ public class SchedulerHeartbeat
 
     #endregion
 
-    #region SC-04: Dead Instance Detection & Task Reclamation
+    #region Dead Instance Detection & Task Reclamation
 
     /// <summary>
     /// Detects instances whose last heartbeat is older than the dead threshold.
@@ -256,7 +256,7 @@ public class SchedulerHeartbeat
 
     #endregion
 
-    #region SC-06: Safety Sweeper
+    #region Safety Sweeper
 
     /// <summary>
     /// Reclaims stale schedule locks using the configured threshold.
@@ -322,7 +322,7 @@ public class SchedulerHeartbeat
 
     #endregion
 
-    #region SC-07: Graceful Shutdown
+    #region Graceful Shutdown
 
     /// <summary>
     /// Releases the master lease on graceful shutdown so another instance can promote quickly.
