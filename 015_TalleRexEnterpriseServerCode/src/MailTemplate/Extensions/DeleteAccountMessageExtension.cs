@@ -14,14 +14,13 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
         /// </summary>
         public static DeleteAccountMessage GetFailModel(string deletedAccountDisplayName, string organizationName, string deletedByUserDisplayName, string exceptionMessage)
         {
-            var message = new DeleteAccountMessage
+            return new DeleteAccountMessage
             {
                 DeletedAccountDisplayName = deletedAccountDisplayName,
                 OrganizationName = organizationName,
                 DeletedByUserDisplayName = deletedByUserDisplayName,
                 ExceptionMessage = exceptionMessage
             };
-            return message;
         }
 
         /// <summary>
@@ -29,14 +28,13 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
         /// </summary>
         public static DeleteAccountMessage GetSuccessModel(string deletedAccountDisplayName, string organizationName, string deletedByUserDisplayName, string linkToDeletedAccountDetails)
         {
-            var message = new DeleteAccountMessage
+            return new DeleteAccountMessage
             {
                 DeletedAccountDisplayName = deletedAccountDisplayName,
                 OrganizationName = organizationName,
                 DeletedByUserDisplayName = deletedByUserDisplayName,
                 LinkToDeletedAccountDetails = linkToDeletedAccountDetails
             };
-            return message;
         }
     }
 }

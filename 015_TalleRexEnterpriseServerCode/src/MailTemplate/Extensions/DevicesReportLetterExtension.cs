@@ -25,14 +25,13 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
 
             string autopatchInfo = string.Join(reportLineBreak, GetAutopatchReadinessCounts(filterDevices).Select(x => x.Key + ": " + x.Value));
 
-            var model = new DevicesReportLetter
+            return new DevicesReportLetter
             {
                 Period = periodTitle,
                 AdditionalText = additionalText2,
                 DevicesInfo = devicesInfo,
                 AutopatchInfo = autopatchInfo
             };
-            return model;
         }
 
         /// <summary>

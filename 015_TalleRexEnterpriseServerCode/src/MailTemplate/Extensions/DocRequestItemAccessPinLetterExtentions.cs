@@ -11,12 +11,11 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
         /// </summary>
         public static DocRequestItemAccessPinLetter GetModel(UserInfo user, string twoFactorAuthCode)
         {
-            var model = new DocRequestItemAccessPinLetter
+            return new DocRequestItemAccessPinLetter
             {
                 User = user,
                 TwoFactorAuthCode = twoFactorAuthCode
             };
-            return model;
         }
     }
 }

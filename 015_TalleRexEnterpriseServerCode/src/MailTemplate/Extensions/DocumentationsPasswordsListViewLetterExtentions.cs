@@ -11,13 +11,12 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
         /// </summary>
         public static DocumentationsPasswordsListViewLetter GetModel(UserInfo user, UserInfo sender, string viewPasswordsLink)
         {
-            var model = new DocumentationsPasswordsListViewLetter
+            return new DocumentationsPasswordsListViewLetter
             {
                 User = user,
                 Sender = sender,
                 ViewPasswordsLink = viewPasswordsLink
             };
-            return model;
         }
     }
 }

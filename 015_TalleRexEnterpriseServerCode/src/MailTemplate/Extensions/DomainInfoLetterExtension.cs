@@ -15,12 +15,11 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
                 Registrar = domain.RegistrarName,
                 IsDisableExpirationNotifications = domain.IsDisableExpirationNotifications ? "Yes" : "No"
             };
-            var model = new DomainInformationLetter
+            return new DomainInformationLetter
             {
                 User = user,
                 Domain = domainInformation
             };
-            return model;
         }
     }
 }

@@ -14,14 +14,13 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
             var user = userController.Value.GetUser(userId);
             if (user == null)
                 return null;
-            var model = new EcommerceSubscriptionsSuspendLetter
+            return new EcommerceSubscriptionsSuspendLetter
             {
                 User = user,
                 UserId = userId,
                 CreditLimit = creditLimit,
                 Balance = balance,
             };
-            return model;
         }
     }
 }

@@ -14,13 +14,12 @@ namespace TalleRex.EnterpriseServer.Code.MailTemplate.Extensions
     {
         public static InactiveUserNotificationLetter GetModel(InactiveOrganizationUsers inactiveOrganizationUser)
         {
-            var result = new InactiveUserNotificationLetter
+            return new InactiveUserNotificationLetter
             {
                 OrganizationName = inactiveOrganizationUser.OrganizationName,
                 InactiveUsers = GetInactiveUserList(inactiveOrganizationUser.InactiveUsers),
                 ExcludedUsers = GetInactiveUserList(inactiveOrganizationUser.InactiveUsers, true),
             };
-            return result;
         }
 
         /// <summary>
