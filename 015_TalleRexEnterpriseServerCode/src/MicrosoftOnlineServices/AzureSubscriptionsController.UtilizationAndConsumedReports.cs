@@ -110,8 +110,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         {
             // A subscription counts as an Azure plan when its order id does not parse as a GUID.
             // The GUID format of the order id is the only signal used here.
-            var boolResult = !Guid.TryParse(mos.GetCustomerSubscription(customerId, subscriptionId).OrderId, CultureInfo.InvariantCulture, out var _);
-            return boolResult;
+            return !Guid.TryParse(mos.GetCustomerSubscription(customerId, subscriptionId).OrderId, CultureInfo.InvariantCulture, out var _);
         }
 
         /// <summary>
@@ -345,8 +344,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 });
             }
             var excelGenerator = new ExcelReportGenerator(listSheets);
-            var result = excelGenerator.Generate();
-            return result;
+            return excelGenerator.Generate();
         }
 
         /// <summary>
@@ -483,8 +481,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 Name = "AggregatedConsumedReport",
                 Columns = columns
             } });
-            var result = excelGenerator.Generate();
-            return result;
+            return excelGenerator.Generate();
         }
     }
 }

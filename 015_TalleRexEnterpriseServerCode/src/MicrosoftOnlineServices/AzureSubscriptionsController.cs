@@ -103,8 +103,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
         public AzureOffer GetAzureOffer(string offerId)
         {
-            var azureOffer = ObjectUtils.FillObjectFromDataReader<AzureOffer>(_dataProvider.GetAzureOffer(offerId));
-            return azureOffer;
+            return ObjectUtils.FillObjectFromDataReader<AzureOffer>(_dataProvider.GetAzureOffer(offerId));
         }
 
         public ResultObject UpdateAzureOffer(AzureOffer offer, string offerIdBefore)

@@ -154,8 +154,7 @@ public partial class MicrosoftOnlineServicesController : IMicrosoftOnlineService
         try
         {
             var mos = _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(out var organizationO365Settings, orgItemId);
-            var result = (await mos.GetGroupDevicesIdsAsync(organizationO365Settings, groupName)).Length;
-            return result;
+            return (await mos.GetGroupDevicesIdsAsync(organizationO365Settings, groupName)).Length;
         }
         catch (Exception e)
         {

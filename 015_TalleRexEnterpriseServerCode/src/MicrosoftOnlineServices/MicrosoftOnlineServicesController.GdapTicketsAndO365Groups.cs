@@ -377,8 +377,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 			OrganizationO365Settings org;
 			var mos = _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(out org, itemId);
 			// Unlike the sibling methods, this has no null check on mos.
-			var result = mos.GetHealthOverviews(org);
-			return result;
+			return mos.GetHealthOverviews(org);
 		}
 
 		public async Task<IntuneApp> GetIntuneApp(int? orgItemId, int id)

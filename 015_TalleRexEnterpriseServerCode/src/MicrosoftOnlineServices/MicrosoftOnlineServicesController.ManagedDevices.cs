@@ -214,8 +214,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                 try
                 {
                     var proxy = _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(out var o365Settings, orgItemId);
-                    var definitions = await proxy.GetDeviceConfigurationSettingsDefinitionsAsync(o365Settings);
-                    return definitions;
+                    return await proxy.GetDeviceConfigurationSettingsDefinitionsAsync(o365Settings);
                 }
                 catch (Exception ex)
                 {

@@ -376,8 +376,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 		{
 			var mos = _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(out var settings, itemId);
 			// The resource array from the service is returned unchanged, with no null replacement.
-			var resources = mos.GetAzureResources(settings);
-			return resources;
+			return mos.GetAzureResources(settings);
 		}
 
 		/// <summary>

@@ -751,8 +751,7 @@ public class CustomerSnapshotReportTask : SchedulerTask
     {
         try
         {
-            int count = await _azureIndexConnector.Value.GetClosedTicketsCountByDateRangeAsync(companyId, startDate, endDate, CancellationToken.None);
-            return count;
+            return await _azureIndexConnector.Value.GetClosedTicketsCountByDateRangeAsync(companyId, startDate, endDate, CancellationToken.None);
         }
         catch (Exception ex)
         {

@@ -603,8 +603,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                 // If the notification-group lookup fails, the code treats it as "no groups" and
                 // logs a warning instead of failing the run. With no direct recipients either, the
                 // task then exits early.
-                var hasGroups = await _notificationGroupProcessor.Value.HasNotificationGroups(scheduleId);
-                return hasGroups;
+                return await _notificationGroupProcessor.Value.HasNotificationGroups(scheduleId);
             }
             catch (Exception ex)
             {

@@ -42,8 +42,7 @@ namespace TalleRex.EnterpriseServer.Code.Servers
 				// ones, and leaves out the customer columns.
 				global::System.Collections.Generic.List<LocationsIPAddressesReportItem> reportData = GetLocationsIPAddressesReportItemsForOrganization(org, geolocationApiEnabled, true);
 
-				byte[] file = GenerateLocationsIPAddressesReportExcelGeneral(reportData, geolocationApiEnabled);
-				return file;
+				return GenerateLocationsIPAddressesReportExcelGeneral(reportData, geolocationApiEnabled);
 			}
 			catch (global::System.Exception ex)
 			{

@@ -152,8 +152,7 @@ namespace TalleRex.EnterpriseServer.Code.SmileBack
             var rawResult = await response.Content.ReadAsStringAsync();
             if (response.IsSuccessStatusCode)
             {
-                var result = JsonConvert.DeserializeObject<T>(rawResult);
-                return result;
+                return JsonConvert.DeserializeObject<T>(rawResult);
             }
             // On a non-success status, the response body becomes the exception message.
             throw new ArgumentException(rawResult);

@@ -301,12 +301,11 @@ namespace TalleRex.EnterpriseServer.Code.Users
             byte[] secretBytes = Base32Encoding.ToBytes(secret);
             var otp = new Totp(secretBytes);
 
-            var result = new AuthOtpCode()
+            return new AuthOtpCode()
             {
                 Code = otp.ComputeTotp(),
                 RemainingSeconds = otp.RemainingSeconds()
             };
-            return result;
         }
     }
 }

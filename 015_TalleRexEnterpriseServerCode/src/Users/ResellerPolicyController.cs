@@ -22,23 +22,20 @@ public class ResellerPolicyController : IResellerPolicyController
         // The same settings group is fetched again in each of the three methods, so every call
         // reflects the current stored value.
         var userSettingsTalleRexler = _userController.GetUserSettingsBehalfOfUser(1, UserSettings.TALLEREX_RESELLER_ACCOUNT_PROFILE_POLICY);
-        var isAllowed = userSettingsTalleRexler.GetBoolOrDefault(UserSettings.TALLEREX_RESELLER_POLICY_ALLOW_RESELLER_TO_EDIT_TEMPLATE, defaultValue: true);
-        return isAllowed;
+        return userSettingsTalleRexler.GetBoolOrDefault(UserSettings.TALLEREX_RESELLER_POLICY_ALLOW_RESELLER_TO_EDIT_TEMPLATE, defaultValue: true);
     }
 
     [HttpPost]
     public bool GetIsAllowResellerToCreateCustomPlans()
     {
         var userSettingsTalleRexler = _userController.GetUserSettingsBehalfOfUser(1, UserSettings.TALLEREX_RESELLER_ACCOUNT_PROFILE_POLICY);
-        var isAllowed = userSettingsTalleRexler.GetBoolOrDefault(UserSettings.TALLEREX_RESELLER_POLICY_ALLOW_RESELLER_TO_CREATE_CUSTOM_PLANS, defaultValue: true);
-        return isAllowed;
+        return userSettingsTalleRexler.GetBoolOrDefault(UserSettings.TALLEREX_RESELLER_POLICY_ALLOW_RESELLER_TO_CREATE_CUSTOM_PLANS, defaultValue: true);
     }
 
     [HttpPost]
     public bool GetIsAllowCustomerCreation()
     {
         var userSettingsTalleRexler = _userController.GetUserSettingsBehalfOfUser(1, UserSettings.TALLEREX_RESELLER_ACCOUNT_PROFILE_POLICY);
-        var isAllowed = userSettingsTalleRexler.GetBoolOrDefault(UserSettings.TALLEREX_RESELLER_POLICY_ALLOW_CUSTOMER_CREATION, defaultValue: true);
-        return isAllowed;
+        return userSettingsTalleRexler.GetBoolOrDefault(UserSettings.TALLEREX_RESELLER_POLICY_ALLOW_CUSTOMER_CREATION, defaultValue: true);
     }
 }

@@ -60,8 +60,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.MailboxArchivin
                 PreRequestProcessing();
                 // Blocks on the async request while still holding the lock, so concurrent callers
                 // are serialized.
-                var result = Task.Run(async () => await requestAction()).Result;
-                return result;
+                return Task.Run(async () => await requestAction()).Result;
             }
         }
 

@@ -34,14 +34,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Intune.Executor
 
 		public async Task<Guid> CreateAppInAzure(OrgContext orgContext)
 		{
-			var newAppId = await orgContext.Mos.CreateIntuneWinAppAsync(orgContext.O365Settings, AppInfo, _intuneApp.Config.ToHuntressAppConfig(orgContext));
-			return newAppId;
+			return await orgContext.Mos.CreateIntuneWinAppAsync(orgContext.O365Settings, AppInfo, _intuneApp.Config.ToHuntressAppConfig(orgContext));
 		}
 
 		public async Task<string> UpdateAppInAzure(OrgContext orgContext)
 		{
-			var resp = await orgContext.Mos.UpdateIntuneWinAppAsync(orgContext.O365Settings, AppInfo, _intuneApp.Config.ToHuntressAppConfig(orgContext));
-			return resp;
+			return await orgContext.Mos.UpdateIntuneWinAppAsync(orgContext.O365Settings, AppInfo, _intuneApp.Config.ToHuntressAppConfig(orgContext));
 		}
 
 		public bool RequireExtraUpdate(OrgContext orgContext)
