@@ -92,7 +92,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 		public static string[] Tags(O365Offer? offer)
 		{
 			// A null offer or a null group list gives an empty array; empty names are dropped.
-			return ((IEnumerable<string>)offer?.ResourceGroups?.Select((O365ResourceGroup g) => g.Name)?.Where((string n) => !string.IsNullOrEmpty(n)))?.ToArray() ?? Array.Empty<string>();
+			return offer?.ResourceGroups?.Select((O365ResourceGroup g) => g.Name)?.Where((string n) => !string.IsNullOrEmpty(n))?.ToArray() ?? Array.Empty<string>();
 		}
 
 		public static O365OfferLite ToLite(O365Offer offer, ISet<string>? boundToAddon)

@@ -543,7 +543,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                         {
                             // Only the numeric business error code is returned, formatted with the
                             // invariant culture.
-                            return new ResultObject { IsSuccess = false, ErrorCodes = [((int)BusinessErrorCodes.ERROR_ORGANIZATION_O365_GROUP_LIMIT).ToString(CultureInfo.InvariantCulture)] };
+                            return new ResultObject { IsSuccess = false, ErrorCodes = [BusinessErrorCodes.ERROR_ORGANIZATION_O365_GROUP_LIMIT.ToString(CultureInfo.InvariantCulture)] };
                         }
                     }
                     // Resolve the membership from the override when one is supplied, otherwise use the group's members.

@@ -96,7 +96,7 @@ public class CustomerSnapshotReportTask : SchedulerTask
             var organizationId = task.GetParamValue(ScheduleTaskParamters.CustomerSnapshotReportTask.OrganizationID);
             // If the recipients parameter is absent, this throws, and the general catch below logs
             // it.
-            var recipients = ((object) task.GetParamValue(ScheduleTaskParamters.CustomerSnapshotReportTask.Recipients)).ToString();
+            var recipients = task.GetParamValue(ScheduleTaskParamters.CustomerSnapshotReportTask.Recipients).ToString();
 
             // With no organization on the running task, it acts as a dispatcher over all schedules
             // of this task type in the package.

@@ -223,7 +223,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
             // still messaged.
             if (!string.IsNullOrEmpty(email))
             {
-                int ret = (_mailHelper.Value as TalleRex.EnterpriseServer.Code.Common.IMailHelper).
+                int ret = _mailHelper.Value.
                         SendMessage(from, email, cc, subject, body,
                         _userController.Value.GetUserGlobalMailCSSSettings(user.UserId),
                         priority, isHtml, attachments.ToArray(), aipLabelId);

@@ -20,7 +20,7 @@ public static class ManyUsernamesLoginMessageExtension
         var loginNamesString = String.Join(", ", loginNames);
 
         // Detect system user that is not visible from external providers
-        var user = (UserInfoInternal)userController.GetUser((dataProvider.GetUserByIdInternally(1)));
+        var user = userController.GetUser((dataProvider.GetUserByIdInternally(1)));
         if (user == null)
         {
             return null;

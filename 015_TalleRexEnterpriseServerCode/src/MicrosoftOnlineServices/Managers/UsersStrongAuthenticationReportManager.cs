@@ -189,7 +189,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices.Managers
                     entraAdLevelColumn.AddCell(data.EntraAdLevel ?? string.Empty, this.StyleCentered);
                     // The cell style depends on whether the user holds the global admin role,
                     // which is how global administrators are marked in orange.
-                    azureRolesColumn.AddCell(this.GetAzureRolesFormatted(data), (uint)this.GetStyleForAzureRolesColumn(data));
+                    azureRolesColumn.AddCell(this.GetAzureRolesFormatted(data), this.GetStyleForAzureRolesColumn(data));
                     mobileNumberColumn.AddCell(data.MobileNumber ?? string.Empty, this.StyleCentered);
                     officeNumberColumn.AddCell(data.OfficeNumber ?? string.Empty, this.StyleCentered);
                     locationColumn.AddCell(data.Location ?? string.Empty, this.StyleCentered);
