@@ -1173,7 +1173,7 @@ public class MicrosoftCloudAgreementController : IMicrosoftCloudAgreementControl
         {
             // The administrator is always user 1. The customer's mail CSS and HTML preference are
             // still used for this copy.
-            var adminUser = this._userController.Value.GetUser(1);
+            var adminUser = this._userController.Value.GetUser(SecurityContext.AdminId);
 
             newAttachment = new Attachment(new MemoryStream(cloudAgreementPdfFile), @"MSCloudAgreement.pdf", @"application/pdf");
             attachments = [newAttachment];

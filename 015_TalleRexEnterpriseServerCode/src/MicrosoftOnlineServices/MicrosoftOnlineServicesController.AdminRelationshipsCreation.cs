@@ -233,7 +233,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         {
             // Names are read from the settings of user id 1, not from any package owner. The
             // default policy comes first, and unnamed policies are left out.
-            var settings = _userController.Value.GetUserSettings(1, TalleRex.EnterpriseServer.Base.Users.UserSettings.AZURE_GDAP_POLICY);
+            var settings = _userController.Value.GetUserSettings(SecurityContext.AdminId, TalleRex.EnterpriseServer.Base.Users.UserSettings.AZURE_GDAP_POLICY);
             var gdapPolicy = new GdapPolicy(settings);
             return gdapPolicy.AllPolicies
                 .OrderByDescending(p => p.IsDefault)

@@ -175,7 +175,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         {
             var defaultMsolServiceId = _microsoftOnlineServiceUtils.Value.GetDefaultMsolServiceId();
             var mos = GetMicrosoftOnlineServices(defaultMsolServiceId);
-            UserSettings allGdapPolicySettings = _userController.Value.GetUserSettings(1, 1, UserSettings.AZURE_GDAP_POLICY);
+            UserSettings allGdapPolicySettings = _userController.Value.GetUserSettings(SecurityContext.AdminId, SecurityContext.AdminId, UserSettings.AZURE_GDAP_POLICY);
             var gdapPolicy = new GdapPolicy(allGdapPolicySettings);
             var adminRelationships = mos.GetDelegatedAdminRelationships().Where(r => r.Customer != null)
                 .Where(r => !onlyCreatedInControlPanel || r.DisplayName.StartsWith(
@@ -311,7 +311,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
         {
             // This reads the policy through a different GetUserSettings overload than the
             // all-tenant listing does.
-            UserSettings gdapPolicySettings = _userController.Value.GetUserSettings(1, UserSettings.AZURE_GDAP_POLICY);
+            UserSettings gdapPolicySettings = _userController.Value.GetUserSettings(SecurityContext.AdminId, UserSettings.AZURE_GDAP_POLICY);
             var gdapPolicy = new GdapPolicy(gdapPolicySettings);
             var adminRelationships = mos.GetDelegatedAdminRelationships(tenantId)
                 .AsEnumerable()

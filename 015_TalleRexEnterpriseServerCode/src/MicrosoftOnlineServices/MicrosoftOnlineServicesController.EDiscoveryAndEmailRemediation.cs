@@ -385,7 +385,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 		{
 			// When the setting is absent the default is 168 hours, which is 7 days. The same value
 			// is used for the link's expiry and for the hours shown in the mail.
-			return _userController.Value.GetUserSettings(1, 1, UserSettings.EDISCOVERY_POLICY).GetInt(
+			return _userController.Value.GetUserSettings(SecurityContext.AdminId, SecurityContext.AdminId, UserSettings.EDISCOVERY_POLICY).GetInt(
 				UserSettings.EDISCOVERY_POLICY_LINK_EXPIRATION_HOURS, 168);
 		}
 
@@ -393,7 +393,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 		private string GetEDiscoveryPolicyResultFolderName()
 		{
 			var folderName = _userController.Value
-				.GetUserSettings(1, 1, UserSettings.EDISCOVERY_POLICY)[UserSettings.EDISCOVERY_POLICY_RESULT_FOLDER_NAME];
+				.GetUserSettings(SecurityContext.AdminId, SecurityContext.AdminId, UserSettings.EDISCOVERY_POLICY)[UserSettings.EDISCOVERY_POLICY_RESULT_FOLDER_NAME];
 			// A blank setting falls back to "ediscovery-results", so the result path always has a
 			// folder segment.
 			return string.IsNullOrWhiteSpace(folderName) ? "ediscovery-results" : folderName;

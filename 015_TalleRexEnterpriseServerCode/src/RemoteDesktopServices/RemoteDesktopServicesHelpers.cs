@@ -89,7 +89,7 @@ public class RemoteDesktopServicesHelpers : IRemoteDesktopServicesHelpers
     /// </summary>
     public RdsCollectionSettings GetDefaultCollectionSettings()
     {
-        var settings = _userController.Value.GetUserSettingsBehalfOfUser(1, UserSettings.RDS_DEFAULTS);
+        var settings = _userController.Value.GetUserSettingsBehalfOfUser(SecurityContext.AdminId, UserSettings.RDS_DEFAULTS);
 
         var context = new RdsCollectionSettings();
 
@@ -182,7 +182,7 @@ public class RemoteDesktopServicesHelpers : IRemoteDesktopServicesHelpers
     /// </summary>
     public RdsServerSettings GetDefaultGpoSettings()
     {
-        var settings = _userController.Value.GetUserSettingsBehalfOfUser(1, UserSettings.RDS_POLICY);
+        var settings = _userController.Value.GetUserSettingsBehalfOfUser(SecurityContext.AdminId, UserSettings.RDS_POLICY);
 
         var context = new RdsServerSettings
         {
@@ -280,7 +280,7 @@ public class RemoteDesktopServicesHelpers : IRemoteDesktopServicesHelpers
     /// </summary>
     public RdsServerSettings GetEmptyGpoSettings()
     {
-        var settings = _userController.Value.GetUserSettingsBehalfOfUser(1, UserSettings.RDS_POLICY);
+        var settings = _userController.Value.GetUserSettingsBehalfOfUser(SecurityContext.AdminId, UserSettings.RDS_POLICY);
         var context = new RdsServerSettings
         {
             Settings =

@@ -50,7 +50,7 @@ namespace TalleRex.EnterpriseServer.Code.SchedulerTasks
                     var from = (string)task.GetParamValue("MAIL_FROM");
 
                     var to = string.Join(",",
-                        new[] { _userController.Value.GetUser(1).Email }.Union(_userController.Value
+                        new[] { _userController.Value.GetUser(SecurityContext.AdminId).Email }.Union(_userController.Value
                             .GetUserPeers(1).Select(o => o.Email)));
 
                     var subject = (string)task.GetParamValue("MAIL_SUBJECT");

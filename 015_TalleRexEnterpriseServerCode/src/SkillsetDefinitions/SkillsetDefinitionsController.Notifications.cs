@@ -244,7 +244,7 @@ public partial class SkillsetDefinitionsController : ISkillsetDefinitionsControl
 
     public int? GetReassessmentWindowDays()
     {
-        UserSettings policySettings = _userController.GetUserSettings(1, UserSettings.SKILLSET_UPDATE_POLICY);
+        UserSettings policySettings = _userController.GetUserSettings(SecurityContext.AdminId, UserSettings.SKILLSET_UPDATE_POLICY);
         return ParseReassessmentWindowDays(policySettings?[UserSettings.SKILLSET_UPDATE_REASSESSMENT_WINDOW_DAYS]);
     }
 

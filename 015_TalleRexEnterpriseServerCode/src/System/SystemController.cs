@@ -454,7 +454,7 @@ namespace TalleRex.EnterpriseServer.Code.System
                     ent.SetSlidingExpiration(TimeSpan.FromSeconds(60));
                     // The connection string comes from the policy of user 1. It is cached with a
                     // 60-second sliding expiry.
-                    return _userController.Value.GetUserSettings(1, UserSettings.TalleRex_POLICY)["ConnectionStringToPwnedPasswordsDatabase"];
+                    return _userController.Value.GetUserSettings(SecurityContext.AdminId, UserSettings.TalleRex_POLICY)["ConnectionStringToPwnedPasswordsDatabase"];
                 });
                 if (string.IsNullOrEmpty(connectionString))
                 {
@@ -1451,7 +1451,7 @@ namespace TalleRex.EnterpriseServer.Code.System
 
             // Resolve recipient emails from the EmailsNotification setting
             // (falls back to the owner's own email if the setting is empty).
-            var ownerSettings = _userController.Value.GetUserSettingsBehalfOfUser(1, UserSettings.UPDATE_DASHBOARD);
+            var ownerSettings = _userController.Value.GetUserSettingsBehalfOfUser(SecurityContext.AdminId, UserSettings.UPDATE_DASHBOARD);
             string emailsNotificationRaw = ownerSettings["EmailsNotification"];
 
             List<string> toEmails;
@@ -1639,7 +1639,7 @@ namespace TalleRex.EnterpriseServer.Code.System
 
         public bool GetVerboseServerCheck()
         {
-            var allSettings = _userController.Value.GetUserSettingsBehalfOfUser(1, UserSettings.UPDATE_DASHBOARD);
+            var allSettings = _userController.Value.GetUserSettingsBehalfOfUser(SecurityContext.AdminId, UserSettings.UPDATE_DASHBOARD);
             string value = allSettings["VerboseServerCheck"];
             if (string.IsNullOrEmpty(value))
             {
@@ -1652,7 +1652,7 @@ namespace TalleRex.EnterpriseServer.Code.System
 
         public void SetVerboseServerCheck(bool verbose)
         {
-            var allSettings = _userController.Value.GetUserSettingsBehalfOfUser(1, UserSettings.UPDATE_DASHBOARD);
+            var allSettings = _userController.Value.GetUserSettingsBehalfOfUser(SecurityContext.AdminId, UserSettings.UPDATE_DASHBOARD);
             allSettings["VerboseServerCheck"] = verbose ? "true" : "false";
             _userController.Value.UpdateUserSettings(allSettings);
         }

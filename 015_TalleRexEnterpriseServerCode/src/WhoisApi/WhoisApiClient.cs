@@ -38,7 +38,7 @@ namespace TalleRex.EnterpriseServer.Code.WhoisApi
             // The key comes from the current user's domain policy first, then from user 1's
             // policy, and finally falls back to an empty string.
             _whoisXMLApiKey = _userController.Value.GetUserSettings(_securityContext.User.UserId, UserSettings.DOMAIN_POLICY)?[UserSettings.DOMAIN_POLICY_WHOIS_XML_API_KEY]
-                              ?? _userController.Value.GetUserSettings(1, UserSettings.DOMAIN_POLICY)?[UserSettings.DOMAIN_POLICY_WHOIS_XML_API_KEY]
+                              ?? _userController.Value.GetUserSettings(SecurityContext.AdminId, UserSettings.DOMAIN_POLICY)?[UserSettings.DOMAIN_POLICY_WHOIS_XML_API_KEY]
                               ?? string.Empty;
         }
 

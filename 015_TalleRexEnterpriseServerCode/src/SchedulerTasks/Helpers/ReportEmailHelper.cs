@@ -77,7 +77,7 @@ public class ReportEmailHelper
         string mailTemplate, int scheduleId, T htmlBodyModel = default) where T : StatementModel
     {
         // Without a hosting space owner the global administrator is the sender.
-        UserInfo senderAccount = user ?? _userController.GetUser(1);
+        UserInfo senderAccount = user ?? _userController.GetUser(SecurityContext.AdminId);
         if (senderAccount is null)
         {
             _taskManager.WriteWarning(

@@ -19,7 +19,7 @@ public static class VirtualizationHelper
     public static VirtualizationServerProxy GetVirtualizationProxy(ApiEnviromentHelper apiEnviromentHelper, int serviceId, Defer<IUserController> userController, Defer<IServerController> serverController)
     {
         var proxy = new VirtualizationServerProxy();
-        ServiceProviderHelper.Init(apiEnviromentHelper, serverController.Value, proxy, serviceId, userController.Value.GetUserSettingsBehalfOfUser(1, UserSettings.VPS_POLICY).ToStringDictionary());
+        ServiceProviderHelper.Init(apiEnviromentHelper, serverController.Value, proxy, serviceId, userController.Value.GetUserSettingsBehalfOfUser(SecurityContext.AdminId, UserSettings.VPS_POLICY).ToStringDictionary());
         return proxy;
     }
 }
