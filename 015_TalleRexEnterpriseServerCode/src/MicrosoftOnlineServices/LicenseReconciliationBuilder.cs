@@ -11,30 +11,30 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 		{
 			// Stored rows are grouped by SKU; every SKU from either source yields exactly one
 			// output row.
-			Dictionary<Guid, List<O365UserLicense>> dictionary = storedLicenses.GroupBy((O365UserLicense l) => l.SkuId).ToDictionary((IGrouping<Guid, O365UserLicense> g) => g.Key, (IGrouping<Guid, O365UserLicense> g) => g.ToList());
+			Dictionary<Guid, List<O365UserLicense>> storedBySku = storedLicenses.GroupBy((O365UserLicense l) => l.SkuId).ToDictionary((IGrouping<Guid, O365UserLicense> g) => g.Key, (IGrouping<Guid, O365UserLicense> g) => g.ToList());
 			// A null Microsoft list leaves this null, which later means "Microsoft counts unknown"
 			// rather than "zero licences".
-			Dictionary<Guid, (int Prepaid, int Assigned, string Part)> dictionary2 = microsoftLicenses?.GroupBy((Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense l) => l.SkuId).ToDictionary((IGrouping<Guid, Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense> g) => g.Key, (IGrouping<Guid, Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense> g) => (g.Sum((Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense x) => x.ActiveUnits), g.Sum((Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense x) => x.ConsumedUnits), g.First().SkuPartNumber));
-			List<OrganizationLicenseReconciliationRow> list = new List<OrganizationLicenseReconciliationRow>();
-			foreach (Guid item in dictionary.Keys.Union(dictionary2?.Keys ?? Enumerable.Empty<Guid>()))
+			Dictionary<Guid, (int Prepaid, int Assigned, string Part)> microsoftBySku = microsoftLicenses?.GroupBy((Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense l) => l.SkuId).ToDictionary((IGrouping<Guid, Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense> g) => g.Key, (IGrouping<Guid, Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense> g) => (g.Sum((Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense x) => x.ActiveUnits), g.Sum((Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense x) => x.ConsumedUnits), g.First().SkuPartNumber));
+			List<OrganizationLicenseReconciliationRow> rows = new List<OrganizationLicenseReconciliationRow>();
+			foreach (Guid skuId in storedBySku.Keys.Union(microsoftBySku?.Keys ?? Enumerable.Empty<Guid>()))
 			{
-				dictionary.TryGetValue(item, out var value);
-				value = value ?? new List<O365UserLicense>();
+				storedBySku.TryGetValue(skuId, out var skuLicenses);
+				skuLicenses = skuLicenses ?? new List<O365UserLicense>();
 				OrganizationLicenseReconciliationRow organizationLicenseReconciliationRow = new OrganizationLicenseReconciliationRow
 				{
-					SkuId = item,
-					StoredRows = value.Count,
-					StoredRowsWithoutOffer = value.Count(Office365LicensesController.HasNoOffer)
+					SkuId = skuId,
+					StoredRows = skuLicenses.Count,
+					StoredRowsWithoutOffer = skuLicenses.Count(Office365LicensesController.HasNoOffer)
 				};
 				// The offer used is the most frequent non-empty offer ID among the SKU's rows,
 				// compared case-insensitively; ties fall to whichever group comes first.
-				string text = (from g in value.Where((O365UserLicense l) => !Office365LicensesController.HasNoOffer(l)).GroupBy((O365UserLicense l) => l.OfferId, StringComparer.OrdinalIgnoreCase)
+				string offerId = (from g in skuLicenses.Where((O365UserLicense l) => !Office365LicensesController.HasNoOffer(l)).GroupBy((O365UserLicense l) => l.OfferId, StringComparer.OrdinalIgnoreCase)
 					orderby g.Count() descending
 					select g.Key).FirstOrDefault();
-				if (text != null)
+				if (offerId != null)
 				{
-					organizationLicenseReconciliationRow.OfferId = text;
-					if (offersById.TryGetValue(text, out O365Offer offer))
+					organizationLicenseReconciliationRow.OfferId = offerId;
+					if (offersById.TryGetValue(offerId, out O365Offer offer))
 					{
 						organizationLicenseReconciliationRow.OfferName = offer.DisplayName;
 						organizationLicenseReconciliationRow.Tags = Tags(offer);
@@ -42,24 +42,24 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 				}
 				// Falls back to the first non-empty stored licence name when no offer was found or
 				// the offer lookup missed.
-				organizationLicenseReconciliationRow.OfferName = organizationLicenseReconciliationRow.OfferName ?? value.Select((O365UserLicense l) => l.Name).FirstOrDefault((string n) => !string.IsNullOrEmpty(n));
-				if (dictionary2 != null && dictionary2.TryGetValue(item, out var value2))
+				organizationLicenseReconciliationRow.OfferName = organizationLicenseReconciliationRow.OfferName ?? skuLicenses.Select((O365UserLicense l) => l.Name).FirstOrDefault((string n) => !string.IsNullOrEmpty(n));
+				if (microsoftBySku != null && microsoftBySku.TryGetValue(skuId, out var microsoftCounts))
 				{
-					organizationLicenseReconciliationRow.MicrosoftPrepaid = value2.Prepaid;
-					organizationLicenseReconciliationRow.MicrosoftAssigned = value2.Assigned;
-					organizationLicenseReconciliationRow.SkuPartNumber = value2.Part;
+					organizationLicenseReconciliationRow.MicrosoftPrepaid = microsoftCounts.Prepaid;
+					organizationLicenseReconciliationRow.MicrosoftAssigned = microsoftCounts.Assigned;
+					organizationLicenseReconciliationRow.SkuPartNumber = microsoftCounts.Part;
 					// Positive when Microsoft assigns more than is stored, for example 12 assigned
 					// minus 10 stored gives 2. It stays null for SKUs Microsoft does not list.
-					organizationLicenseReconciliationRow.Difference = value2.Assigned - organizationLicenseReconciliationRow.StoredRows;
+					organizationLicenseReconciliationRow.Difference = microsoftCounts.Assigned - organizationLicenseReconciliationRow.StoredRows;
 				}
 				// Passing whether Microsoft data was available separates "SKU missing at
 				// Microsoft" from "no Microsoft data at all".
-				organizationLicenseReconciliationRow.Note = Note(organizationLicenseReconciliationRow, dictionary2 != null);
-				list.Add(organizationLicenseReconciliationRow);
+				organizationLicenseReconciliationRow.Note = Note(organizationLicenseReconciliationRow, microsoftBySku != null);
+				rows.Add(organizationLicenseReconciliationRow);
 			}
 			// Largest discrepancies first: for example a difference of -3 plus 2 rows without an
 			// offer scores 5. Ties go to the larger seat count.
-			return (from r in list
+			return (from r in rows
 				orderby Math.Abs(r.Difference.GetValueOrDefault()) + r.StoredRowsWithoutOffer descending, r.MicrosoftAssigned ?? r.StoredRows descending
 				select r).ToArray();
 		}

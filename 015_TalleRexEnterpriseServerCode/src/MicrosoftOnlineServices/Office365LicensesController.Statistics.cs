@@ -92,19 +92,19 @@ public partial class Office365LicensesController : IOffice365LicensesController
 						// This overwrites the license's Subscriptions with the ones sharing its
 						// SkuId, compared case-insensitively.
 						license.Subscriptions = partnerSubscriptions.Where((TalleRex.Providers.Base.MicrosoftOnlineServices.MosSubscriptionExtra s) => license.SkuIdString.EqualsCI(s.SkuId)).ToArray();
-						List<O365LicenseStatisticsItem> list2 = ConvertToStatisticsItems(license.Subscriptions, license, customerId, offerQuotas, offerItems);
-						if (list2.Any())
+						List<O365LicenseStatisticsItem> licenseItems = ConvertToStatisticsItems(license.Subscriptions, license, customerId, offerQuotas, offerItems);
+						if (licenseItems.Any())
 						{
-							result.Items.AddRange(list2);
+							result.Items.AddRange(licenseItems);
 						}
 					}
 				}
 				else
 				{
-					List<O365LicenseStatisticsItem> list3 = ConvertToStatisticsItems(partnerSubscriptions, null, customerId, offerQuotas, offerItems);
-					if (list3.Count != 0)
+					List<O365LicenseStatisticsItem> subscriptionItems = ConvertToStatisticsItems(partnerSubscriptions, null, customerId, offerQuotas, offerItems);
+					if (subscriptionItems.Count != 0)
 					{
-						result.Items.AddRange(list3);
+						result.Items.AddRange(subscriptionItems);
 					}
 				}
 				// External licenses are added before the quota placeholders are built. An external

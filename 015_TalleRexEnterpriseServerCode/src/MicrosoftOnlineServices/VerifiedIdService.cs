@@ -85,9 +85,9 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             {
                 try
                 {
-                    bool flag;
-                    VerifiedIdIssuerConfig config = BuildConfig(itemId, out flag);
-                    if (!flag)
+                    bool enabled;
+                    VerifiedIdIssuerConfig config = BuildConfig(itemId, out enabled);
+                    if (!enabled)
                     {
                         throw new InvalidOperationException("Verified ID service is not enabled / configured.");
                     }
@@ -159,9 +159,9 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
                             "Cannot start Verified ID presentation for account {0}: Digital ID not set up.", accountId));
                     }
 
-                    bool flag;
-                    VerifiedIdIssuerConfig config = BuildConfig(itemId, out flag);
-                    if (!flag)
+                    bool enabled;
+                    VerifiedIdIssuerConfig config = BuildConfig(itemId, out enabled);
+                    if (!enabled)
                     {
                         throw new InvalidOperationException("Verified ID service is not enabled / configured.");
                     }
