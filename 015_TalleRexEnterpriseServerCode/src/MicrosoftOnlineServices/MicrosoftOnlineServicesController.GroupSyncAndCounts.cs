@@ -348,10 +348,10 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 
                     // Non-zero codes are negative (-3110 domain type unknown or not found, -3111
                     // not verified); the code is returned in Value without calling the tenant.
-                    int result1 = IsAccountUseO365DomainCode(itemId, account.UserPrincipalName);
-                    if (result1 < 0)
+                    int domainCode = IsAccountUseO365DomainCode(itemId, account.UserPrincipalName);
+                    if (domainCode < 0)
                     {
-                        result.Value = result1;
+                        result.Value = domainCode;
                         return result;
                     }
 

@@ -120,12 +120,12 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             }
         }
 
-        private ChangeO365LicenseResultObject GetChangeO365LicenseResultObject(ChangeO365LicenseResultObject result, ResultObject result1)
+        private ChangeO365LicenseResultObject GetChangeO365LicenseResultObject(ChangeO365LicenseResultObject result, ResultObject changeResult)
         {
             // The error list is taken over from the update result as a whole, replacing whatever
             // this result held.
-            result.IsSuccess = result1.IsSuccess;
-            result.ErrorCodes = result1.ErrorCodes;
+            result.IsSuccess = changeResult.IsSuccess;
+            result.ErrorCodes = changeResult.ErrorCodes;
             result.DateTime = DateTime.Now;
             return result;
         }

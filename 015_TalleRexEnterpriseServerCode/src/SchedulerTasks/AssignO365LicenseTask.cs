@@ -77,31 +77,31 @@ public class AssignO365LicenseTask : SchedulerTask
 		// signature.
 		await global::System.Threading.Tasks.Task.CompletedTask;
 		UserInfo userInfo = null;
-		string text = "";
+		string initiatorEmail = "";
 		O365UserLicense license = null;
-		List<BulkAssignResultItem> list = new List<BulkAssignResultItem>();
+		List<BulkAssignResultItem> results = new List<BulkAssignResultItem>();
 		BackgroundTask task = _taskManager.TopTask;
 		try
 		{
 			_taskManager.Write("Start AssignO365LicenseTask");
 			int itemId = int.Parse(task.GetParamValue("ITEM_ID").ToString());
-			string text2 = task.GetParamValue("LICENSE_SERIALIZED").ToString();
+			string licenseSerialized = task.GetParamValue("LICENSE_SERIALIZED").ToString();
 			string accountIdsSerialized = task.GetParamValue("ACCOUNT_IDS_SERIALIZED").ToString();
 			int targetUserId = int.Parse(task.GetParamValue("SELECTED_USER_ID").ToString());
-			text = task.GetParamValue("INITIATOR_EMAIL").ToString();
-			_taskManager.WriteParameter("licenseSerialized", text2);
-			license = JsonConvert.DeserializeObject<O365UserLicense>(text2);
+			initiatorEmail = task.GetParamValue("INITIATOR_EMAIL").ToString();
+			_taskManager.WriteParameter("licenseSerialized", licenseSerialized);
+			license = JsonConvert.DeserializeObject<O365UserLicense>(licenseSerialized);
 			OrganizationStatistics organizationStat = _organizationController.Value.GetOrganizationStatistics(itemId, withLog: false);
 			// The offer is looked up by id, with the predicate accepting only offers whose quota
 			// name "Mos.O." plus the offer id matches one of the organization's offers, ignoring
 			// case. The resolved display name replaces whatever name came in the serialized
 			// licence.
 			license.Name = _dataProvider.GetO365OfferById(license.OfferId, (string oid) => organizationStat.O365Offers.Any((QuotaValueInfo o) => o.QuotaName.Equals("Mos.O." + oid, StringComparison.InvariantCultureIgnoreCase))).DisplayName;
-			int[] array = JsonConvert.DeserializeObject<int[]>(accountIdsSerialized);
+			int[] accountIds = JsonConvert.DeserializeObject<int[]>(accountIdsSerialized);
 			_taskManager.WriteParameter("itemId", itemId);
 			_taskManager.WriteParameter("license", license.Name);
 			_taskManager.WriteParameter("selectedUserId", targetUserId);
-			_taskManager.WriteParameter("accountIdsSerialized", string.Join(";", array));
+			_taskManager.WriteParameter("accountIdsSerialized", string.Join(";", accountIds));
 			Organization organization = _organizationController.Value.GetOrganization(itemId);
 			userInfo = _packageController.Value.GetPackageOwner(organization.PackageId);
 			// If another licence task for this item is already running, nothing is assigned; the
@@ -110,7 +110,7 @@ public class AssignO365LicenseTask : SchedulerTask
 			{
 				return;
 			}
-			list = _office365LicensesController.Value.AddO365LicenseToUsers(license, array).ToList();
+			results = _office365LicensesController.Value.AddO365LicenseToUsers(license, accountIds).ToList();
 		}
 		catch (OperationCanceledException)
 		{
@@ -123,7 +123,7 @@ public class AssignO365LicenseTask : SchedulerTask
 			_taskManager.WriteError(e);
 			// A failure before or during assignment becomes a single result with no user name, so
 			// the mail reports the run as failed and shows the exception message.
-			list.Add(new BulkAssignResultItem
+			results.Add(new BulkAssignResultItem
 			{
 				StatusCode = e.Message
 			});
@@ -133,10 +133,10 @@ public class AssignO365LicenseTask : SchedulerTask
 			_taskManager.Write("End AssignO365LicenseTask");
 			// The run counts as failed when any result carries a status code; an empty status code
 			// means that user was assigned.
-			bool flag = list.Any((BulkAssignResultItem item) => !string.IsNullOrEmpty(item.StatusCode));
+			bool isFail = results.Any((BulkAssignResultItem item) => !string.IsNullOrEmpty(item.StatusCode));
 			// If parsing failed before the package owner was loaded, userInfo and license are
 			// still null here.
-			SendNotifyMessage(list, flag, userInfo, text, license);
+			SendNotifyMessage(results, isFail, userInfo, initiatorEmail, license);
 			_dataProvider.DeleteSchedule(1, task.ScheduleId);
 		}
 	}
@@ -176,12 +176,12 @@ public class AssignO365LicenseTask : SchedulerTask
 		}).ToList();
 		// Mail goes to whoever started the task; with no initiator address it falls back to the
 		// package owner's email.
-		string text = (string.IsNullOrEmpty(initiatorEmail) ? packageOwner.Email : initiatorEmail);
+		string recipientEmail = (string.IsNullOrEmpty(initiatorEmail) ? packageOwner.Email : initiatorEmail);
 		MailTemplate.TemplateHashtable templateHashtable = assignLicenseToUsersLetter.GetTemplateHashtable(_userController.Value, _organizationController.Value);
 		body = _packageController.Value.EvaluateTemplate(body, templateHashtable);
 		subject = _packageController.Value.EvaluateTemplate(subject, templateHashtable);
-		_taskManager.WriteParameter("to", text);
+		_taskManager.WriteParameter("to", recipientEmail);
 		_taskManager.WriteParameter("subject", subject);
-		_mailHelper.Value.SendMessage(from, text, bcc, subject, body, _userController.Value.GetUserGlobalMailCSSSettings(packageOwner.UserId), priority, htmlMail, null, null, null, null);
+		_mailHelper.Value.SendMessage(from, recipientEmail, bcc, subject, body, _userController.Value.GetUserGlobalMailCSSSettings(packageOwner.UserId), priority, htmlMail, null, null, null, null);
 	}
 }
