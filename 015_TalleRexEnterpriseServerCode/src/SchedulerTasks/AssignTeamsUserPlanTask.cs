@@ -71,8 +71,8 @@ public class AssignTeamsUserPlanTask : SchedulerTask
 				{
 					// Error codes are joined as "a; b; " and the trailing separator is trimmed,
 					// giving "a; b".
-					string text = boolResult.ErrorCodes.Aggregate("", (string s, string s1) => s + s1 + "; ").Trim().TrimEnd(';');
-					_taskManager.WriteError(text);
+					string errors = boolResult.ErrorCodes.Aggregate("", (string s, string s1) => s + s1 + "; ").Trim().TrimEnd(';');
+					_taskManager.WriteError(errors);
 				}
 			}
 			else

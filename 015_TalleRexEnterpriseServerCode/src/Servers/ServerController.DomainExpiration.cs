@@ -75,10 +75,10 @@ namespace TalleRex.EnterpriseServer.Code.Servers
             }
             else
             {
-                string text = GetWhois(domain.DomainName, false);
-                created = WhoisDate(text, "Creation Date", "Created On", "Registered On");
-                expires = WhoisDate(text, "Registry Expiry Date", "Registrar Registration Expiration Date", "Expiration Date", "Expiry Date", "Expires On");
-                registrar = WhoisField(text, "Registrar");
+                string whois = GetWhois(domain.DomainName, false);
+                created = WhoisDate(whois, "Creation Date", "Created On", "Registered On");
+                expires = WhoisDate(whois, "Registry Expiry Date", "Registrar Registration Expiration Date", "Expiration Date", "Expiry Date", "Expires On");
+                registrar = WhoisField(whois, "Registrar");
             }
 
             return UpdateDomainWhoisData(domain, created, registrarExpires ?? expires, registrar);

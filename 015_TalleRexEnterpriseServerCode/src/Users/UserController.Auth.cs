@@ -787,8 +787,8 @@ public partial class UserController
 
     private UserPasswordPolicyExtended GetPasswordPolicyExtended(int userId)
     {
-        string text = GetUserSettings(userId, userId, UserSettings.TalleRex_POLICY)?[UserSettings.TALLEREX_POLICY_PASSWORD_POLICY];
-        return UserPasswordPolicyHelper.ParseUserPasswordPolicy(text);
+        string passwordPolicy = GetUserSettings(userId, userId, UserSettings.TalleRex_POLICY)?[UserSettings.TALLEREX_POLICY_PASSWORD_POLICY];
+        return UserPasswordPolicyHelper.ParseUserPasswordPolicy(passwordPolicy);
     }
 
     private string[] GetTalleRexPolicyParts(int userId)

@@ -10,31 +10,31 @@ namespace TalleRex.EnterpriseServer.Code.Users.Helpers
         {
             // Fields are positional and separated by ';', so any new field must be appended at a
             // fresh index. Indexes 16–18, 20 and 21 are not read here. A null string throws.
-            string[] array = settings.Split(';');
+            string[] fields = settings.Split(';');
             // The breach tolerance is read as a string so that an empty result can become null; a
             // non-empty value goes through int.Parse.
             return new OrganizationPasswordSettings
             {
-                Enabled = GetValueSafe(array, 0, OrganizationDefaultPasswordSettings.Enabled),
-                MinimumLength = GetValueSafe(array, 1, OrganizationDefaultPasswordSettings.MinimumLength),
-                MaximumLength = GetValueSafe(array, 2, OrganizationDefaultPasswordSettings.MaximumLength),
-                UppercaseLettersCount = GetValueSafe(array, 3, OrganizationDefaultPasswordSettings.UppercaseLettersCount),
-                NumbersCount = GetValueSafe(array, 4, OrganizationDefaultPasswordSettings.NumbersCount),
-                SymbolsCount = GetValueSafe(array, 5, OrganizationDefaultPasswordSettings.SymbolsCount),
-                NotEqualedUserName = GetValueSafe(array, 6, OrganizationDefaultPasswordSettings.NotEqualedUserName),
-                AccountLockoutThreshold = GetValueSafe(array, 7, OrganizationDefaultPasswordSettings.AccountLockoutThreshold),
-                EnforcePasswordHistory = GetValueSafe(array, 8, OrganizationDefaultPasswordSettings.EnforcePasswordHistory),
-                AccountLockoutDuration = GetValueSafe(array, 9, OrganizationDefaultPasswordSettings.AccountLockoutDuration),
-                ResetAccountLockoutCounterAfter = GetValueSafe(array, 10, OrganizationDefaultPasswordSettings.ResetAccountLockoutCounterAfter),
-                LockoutSettingsEnabled = GetValueSafe(array, 11, OrganizationDefaultPasswordSettings.LockoutSettingsEnabled),
-                PasswordComplexityEnabled = GetValueSafe(array, 12, OrganizationDefaultPasswordSettings.PasswordComplexityEnabled),
-                MaxPasswordAge = GetValueSafe(array, 13, OrganizationDefaultPasswordSettings.MaxPasswordAge),
-                SendPasswordChangeNotification = GetValueSafe(array, 14, OrganizationDefaultPasswordSettings.SendPasswordChangeNotification),
-                NotificationDays = GetValueSafe(array, 15, OrganizationDefaultPasswordSettings.NotificationDays),
-                MinPasswordAge = GetValueSafe(array, 19, OrganizationDefaultPasswordSettings.MinPasswordAge),
-                PasswordBreachTolerance = !string.IsNullOrEmpty(GetValueSafe(array, 23, OrganizationDefaultPasswordSettings.PasswordBreachTolerance.ToString() ?? "")) ? int.Parse(GetValueSafe(array, 23, OrganizationDefaultPasswordSettings.PasswordBreachTolerance.ToString() ?? "")) : null,
-                NotificationDaysAfterExpiration = GetValueSafe(array, 24, OrganizationDefaultPasswordSettings.NotificationDaysAfterExpiration),
-                AutoRenewDays = GetValueSafe(array, 22, OrganizationDefaultPasswordSettings.AutoRenewDays)
+                Enabled = GetValueSafe(fields, 0, OrganizationDefaultPasswordSettings.Enabled),
+                MinimumLength = GetValueSafe(fields, 1, OrganizationDefaultPasswordSettings.MinimumLength),
+                MaximumLength = GetValueSafe(fields, 2, OrganizationDefaultPasswordSettings.MaximumLength),
+                UppercaseLettersCount = GetValueSafe(fields, 3, OrganizationDefaultPasswordSettings.UppercaseLettersCount),
+                NumbersCount = GetValueSafe(fields, 4, OrganizationDefaultPasswordSettings.NumbersCount),
+                SymbolsCount = GetValueSafe(fields, 5, OrganizationDefaultPasswordSettings.SymbolsCount),
+                NotEqualedUserName = GetValueSafe(fields, 6, OrganizationDefaultPasswordSettings.NotEqualedUserName),
+                AccountLockoutThreshold = GetValueSafe(fields, 7, OrganizationDefaultPasswordSettings.AccountLockoutThreshold),
+                EnforcePasswordHistory = GetValueSafe(fields, 8, OrganizationDefaultPasswordSettings.EnforcePasswordHistory),
+                AccountLockoutDuration = GetValueSafe(fields, 9, OrganizationDefaultPasswordSettings.AccountLockoutDuration),
+                ResetAccountLockoutCounterAfter = GetValueSafe(fields, 10, OrganizationDefaultPasswordSettings.ResetAccountLockoutCounterAfter),
+                LockoutSettingsEnabled = GetValueSafe(fields, 11, OrganizationDefaultPasswordSettings.LockoutSettingsEnabled),
+                PasswordComplexityEnabled = GetValueSafe(fields, 12, OrganizationDefaultPasswordSettings.PasswordComplexityEnabled),
+                MaxPasswordAge = GetValueSafe(fields, 13, OrganizationDefaultPasswordSettings.MaxPasswordAge),
+                SendPasswordChangeNotification = GetValueSafe(fields, 14, OrganizationDefaultPasswordSettings.SendPasswordChangeNotification),
+                NotificationDays = GetValueSafe(fields, 15, OrganizationDefaultPasswordSettings.NotificationDays),
+                MinPasswordAge = GetValueSafe(fields, 19, OrganizationDefaultPasswordSettings.MinPasswordAge),
+                PasswordBreachTolerance = !string.IsNullOrEmpty(GetValueSafe(fields, 23, OrganizationDefaultPasswordSettings.PasswordBreachTolerance.ToString() ?? "")) ? int.Parse(GetValueSafe(fields, 23, OrganizationDefaultPasswordSettings.PasswordBreachTolerance.ToString() ?? "")) : null,
+                NotificationDaysAfterExpiration = GetValueSafe(fields, 24, OrganizationDefaultPasswordSettings.NotificationDaysAfterExpiration),
+                AutoRenewDays = GetValueSafe(fields, 22, OrganizationDefaultPasswordSettings.AutoRenewDays)
             };
         }
 
