@@ -29,7 +29,7 @@ using TalleRex.Providers.Base.Common;
 using TalleRex.Providers.Base.ExchangeOnlineServices;
 using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.Providers.Base.MicrosoftOnlineServices.AuditLog;
-using DocXprss = DocumentFormat.OpenXml.Spreadsheet;
+using Spreadsheet = DocumentFormat.OpenXml.Spreadsheet;
 
 namespace TalleRex.EnterpriseServer.Code.UnifiedAuditLogReport;
 
@@ -592,7 +592,7 @@ public class UnifiedAuditLogReportTaskLogic : IUnifiedAuditLogReportTaskLogic
         var headerRow = _exchangeServerController.Value.SingleRow(simpleGraphics, simpleFont, out var columnInformation, rowIndex++, 
             headerFieldNames.Concat(dataFieldNames).ToArray());
 
-        var customerRows = new List<DocXprss.Row>();
+        var customerRows = new List<Spreadsheet.Row>();
         foreach (var customerData in data)
         {
             var headerValues = new List<string>();
