@@ -20,7 +20,7 @@ using TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD;
 using Newtonsoft.Json;
 using Task = System.Threading.Tasks.Task;
 using System.Linq.Dynamic.Core;
-using IMicrosoftOnlineService = TalleRex.Core.Server.Client.MicrosoftOnlineServicesProxy;
+using MicrosoftOnlineServicesProxy = TalleRex.Core.Server.Client.MicrosoftOnlineServicesProxy;
 
 namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 {
@@ -47,7 +47,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             DateTimeOffset? endDateTime)
         {
             OrganizationO365Settings settings;
-            IMicrosoftOnlineService onlineService = _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(out settings, itemId);
+            MicrosoftOnlineServicesProxy onlineService = _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(out settings, itemId);
             onlineService.UpdateRoleEligibility(settings, userPrincipalId, roleDefinitionId, justification, startDateTime, endDateTime);
         }
 
@@ -62,7 +62,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             DateTimeOffset? endDateTime)
         {
             OrganizationO365Settings settings;
-            IMicrosoftOnlineService onlineService = _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(out settings, itemId);
+            MicrosoftOnlineServicesProxy onlineService = _microsoftOnlineServiceUtils.Value.GetMicrosoftOnlineService(out settings, itemId);
             onlineService.ExtendRoleAssignment(settings, userPrincipalId, roleDefinitionId, justification, endDateTime);
         }
 

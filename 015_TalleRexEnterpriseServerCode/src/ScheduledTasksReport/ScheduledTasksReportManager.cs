@@ -13,7 +13,6 @@ using System.Globalization;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 
-using DbContext = TalleRex.EnterpriseServer.Code.Data.Entity.EnterpriseServerContext;
 
 namespace TalleRex.EnterpriseServer.Code.ScheduledTasksReport
 {
@@ -36,7 +35,7 @@ namespace TalleRex.EnterpriseServer.Code.ScheduledTasksReport
             bool includeErrors,
             IDbContextFactory dbContextFactory)
         {
-            using (DbContext dbContext = dbContextFactory.Create())
+            using (EnterpriseServerContext dbContext = dbContextFactory.Create())
             {
                 // Ten minutes allows a long period over a large audit log.
                 dbContext.Database.SetCommandTimeout(TimeSpan.FromMinutes(10));
