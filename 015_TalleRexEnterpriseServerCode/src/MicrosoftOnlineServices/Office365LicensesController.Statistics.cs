@@ -81,13 +81,11 @@ public partial class Office365LicensesController : IOffice365LicensesController
 					}
 					_taskManager.Write("Main");
 				}
-				TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense[] array;
 				// With no assigned licenses, statistics are built from the subscriptions alone,
 				// with a null license.
 				if (licenses.Length != 0)
 				{
-					array = licenses;
-					foreach (TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense license in array)
+					foreach (TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense license in licenses)
 					{
 						// This overwrites the license's Subscriptions with the ones sharing its
 						// SkuId, compared case-insensitively.
@@ -193,7 +191,7 @@ public partial class Office365LicensesController : IOffice365LicensesController
 			// today plus the given number of days. That includes ones already past their end date.
 			// For example, with 30 days and today 1 March, anything ending by 31 March is
 			// returned.
-			MosSubscriptionForOrg[] array = (from s in partnerSubscriptions
+			MosSubscriptionForOrg[] nearExpiration = (from s in partnerSubscriptions
 				where s.State == TalleRex.Providers.Base.MicrosoftOnlineServices.MosSubscriptionState.Active
 				where s.EndDate.Date <= DateTime.Today.AddDays(daysBeforeExpiration).Date
 				where termAndBillingArray.Length == 0 || termAndBillingArray.Any(termAndBilling => (s.TermDuration == "P1Y" && termAndBilling == "Annual") || (s.TermDuration == "P1M" && termAndBilling == "Monthly"))
@@ -203,8 +201,8 @@ public partial class Office365LicensesController : IOffice365LicensesController
 					AssignedLicenses = licenses.FirstOrDefault((TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense l) => l.SkuIdString == s.SkuId)?.ConsumedUnits ?? 0,
 					Subscription = s
 				}).ToArray();
-			_taskManager.Write($"Organization: '{org.Name}'. Subscriptions near expiration: {array.Length}");
-			result.AddRange(array);
+			_taskManager.Write($"Organization: '{org.Name}'. Subscriptions near expiration: {nearExpiration.Length}");
+			result.AddRange(nearExpiration);
 		});
 		return result.ToArray();
 	}
@@ -298,8 +296,7 @@ public partial class Office365LicensesController : IOffice365LicensesController
 
 	private void AddExternalLicenses(TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense[] licenses, TalleRex.Providers.Base.MicrosoftOnlineServices.MosSubscriptionExtra[] partnerSubscriptions, O365LicenseStatistics result, List<QuotaValueInfo> offerQuotas)
 	{
-		TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense[] array = licenses;
-		foreach (TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense license in array)
+		foreach (TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.MsolAccountLicense license in licenses)
 		{
 			TalleRex.Providers.Base.MicrosoftOnlineServices.MosSubscriptionExtra[] myLicenseSubscriptions = partnerSubscriptions.Where((TalleRex.Providers.Base.MicrosoftOnlineServices.MosSubscriptionExtra s) => license.SkuIdString.EqualsCI(s.SkuId)).ToArray();
 			int licenseQuantity = myLicenseSubscriptions.Sum((TalleRex.Providers.Base.MicrosoftOnlineServices.MosSubscriptionExtra s) => s.QuantityOrigin);
