@@ -4,7 +4,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {
     /// <summary>
-    /// An Applications row as the application lists show it (WindowsAgentController.3); null stays null. The row
+    /// An Applications row as the application lists show it (WindowsAgentController.ComplianceSettingEditsAndApplications); null stays null. The row
     /// holds name, version and vendor (018 Migration 4293); a device name, when given, is the one device listed.
     /// </summary>
     public static class ApplicationsEntityExtensions

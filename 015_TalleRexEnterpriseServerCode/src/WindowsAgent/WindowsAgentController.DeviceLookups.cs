@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
     // Access is checked by the 023 actions.
     public partial class WindowsAgentController
     {
-        // The outages whose offline alert is due (.62 collects them: no alert sent, not reconnected, threshold reached).
+        // The outages whose offline alert is due (.DevicesGeoLocationMap collects them: no alert sent, not reconnected, threshold reached).
         public Task<IReadOnlyList<DeviceConnectionAlertPending>> GetDevicesPendingOfflineAlert()
         {
             return GetPendingDeviceConnectionAlertsAsync();
@@ -66,20 +66,20 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 .ToArray();
         }
 
-        // The devices of a notification group, one page: .66 holds it as GetDeviceList.
+        // The devices of a notification group, one page: .NotificationGroupDeviceList holds it as GetDeviceList.
         public Task<Base.Common.PagedData<DeviceInfo>> GetNotificationGroupDevices(int notificationGroupId, string filterValue, string orderBy, int pageSize, int pageIndex)
         {
             return GetDeviceList(notificationGroupId, filterValue, orderBy, pageSize, pageIndex);
         }
 
-        // The Intune device templates of the given platforms, one page: .65 holds it with a leading system-user
+        // The Intune device templates of the given platforms, one page: .IntuneDeviceTemplatesPaged holds it with a leading system-user
         // parameter it does not read.
         public Task<Base.Common.PagedData<IntuneDeviceTemplate>> GetIntuneDeviceTemplates(string filterValue, string orderBy, int pageSize, int pageIndex, IntuneSettingsPlatformType[] platforms)
         {
             return GetIntuneDeviceTemplates(null, platforms, filterValue, orderBy, pageSize, pageIndex);
         }
 
-        // The user's devices, optionally of one type: .62 holds it as GetDevices.
+        // The user's devices, optionally of one type: .DevicesGeoLocationMap holds it as GetDevices.
         public Task<DeviceInfo[]> GetDevicesByUserId(int userId, DeviceType? deviceType)
         {
             return GetDevices(userId, deviceType);

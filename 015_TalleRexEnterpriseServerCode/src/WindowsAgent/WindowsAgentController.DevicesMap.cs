@@ -7,7 +7,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 {
-    // What GetDevicesOnMapByFilter (WindowsAgentController.34) reads: the filtered devices (DeviceFull) with their
+    // What GetDevicesOnMapByFilter (WindowsAgentController.DeviceAppGroups) reads: the filtered devices (DeviceFull) with their
     // location, asset, last state, hardware readings and plug-ins (018 Migration5051), and the IP geolocation the
     // devices' external addresses have.
     public partial class WindowsAgentController

@@ -20,7 +20,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
     // helpers several parts call.
     public partial class WindowsAgentController
     {
-        // The settings-catalog rows of the given ids, by id (.2's template edits check and rebuild settings with them).
+        // The settings-catalog rows of the given ids, by id (.IntuneSettingValueEdits's template edits check and rebuild settings with them).
         private async Task<Dictionary<int, IntuneSettingsCatalogEntity>> LoadCatalog(IEnumerable<int> ids)
         {
             var idList = ids.Distinct().ToList();
@@ -30,11 +30,11 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 .ToDictionaryAsync(c => c.Id);
         }
 
-        // .2 reads its entities through DataContext: a context of the controller's factory.
+        // .IntuneSettingValueEdits reads its entities through DataContext: a context of the controller's factory.
         private EnterpriseServerContext DataContext => _dataContext ??= _dbContextFactory.Create();
         private EnterpriseServerContext _dataContext;
 
-        // .2 loads a long id list in pages (so no single Contains query grows too large) through this helper.
+        // .IntuneSettingValueEdits loads a long id list in pages (so no single Contains query grows too large) through this helper.
         private static class DataAccessHelperCommon
         {
             public static async Task<List<T>> GetEntitiesInBatchsAsync<T>(IEnumerable<int> ids, Func<List<int>, Task<List<T>>> loadPage, int pageSize)
@@ -46,7 +46,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             }
         }
 
-        // .8's GetMyDevices projects the account's devices with this and filters them by ItemId.
+        // .DevicesByAccountAndAccessChecks's GetMyDevices projects the account's devices with this and filters them by ItemId.
         private static global::System.Linq.Expressions.Expression<Func<DeviceEntity, DeviceInfoExt>> MapDeviceInfoExt(int accountId)
         {
             return x => new DeviceInfoExt
@@ -75,21 +75,21 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             };
         }
 
-        // A DeviceInfo with the organization item under the name .8's access filter reads.
+        // A DeviceInfo with the organization item under the name .DevicesByAccountAndAccessChecks's access filter reads.
         private sealed class DeviceInfoExt : DeviceInfo
         {
             [Newtonsoft.Json.JsonIgnore, global::System.Text.Json.Serialization.JsonIgnore]
             public int ItemId => ItemID;
         }
 
-        // .9 refuses a registration on an item that is no organization with this: an access refusal like
+        // .DeviceLite refuses a registration on an item that is no organization with this: an access refusal like
         // SecurityContext's (UnauthorizedAccessException), so callers treat it the same.
         private sealed class ForbiddenAccessException : UnauthorizedAccessException
         {
             public ForbiddenAccessException(string message) : base(message) { }
         }
 
-        // .31's DEX summary statistics: the mean of the samples, 0 without any.
+        // .DeviceStatsAndTelemetryAggregation's DEX summary statistics: the mean of the samples, 0 without any.
         private static double Average(List<double> values) => values == null || values.Count == 0 ? 0 : values.Average();
 
         // The percentile of the samples by linear interpolation between the closest ranks; 0 without any.
@@ -116,13 +116,13 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             return (int)Math.Round(Math.Clamp(100d - penalty, 0d, 100d));
         }
 
-        // .34 reads an app group's risk level as an int and falls back to Unknown (0, the unset value).
+        // .DeviceAppGroups reads an app group's risk level as an int and falls back to Unknown (0, the unset value).
         private static class DeviceAppRiskLevel
         {
             public const int Unknown = 0;
         }
 
-        // .20's missing-updates report rows: a row for each device and update category that has missing updates,
+        // .DevicesReports's missing-updates report rows: a row for each device and update category that has missing updates,
         // in the old layer's order of the categories.
         private List<MissingUpdateDevice> GetMissingUpdatesDevices(DeviceInfo[] devices, TalleRex.Providers.Base.HostedSolution.Organization[] organizations)
         {
@@ -168,7 +168,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             return rows;
         }
 
-        // .3's agentless compliance edits: why a compliance setting id cannot be set on the organization's profile
+        // .ComplianceSettingEditsAndApplications's agentless compliance edits: why a compliance setting id cannot be set on the organization's profile
         // (unknown id), or null. The organization is the caller's to edit.
         private string CanApplyComplianceSetting(int settingId, int? orgItemId)
         {
@@ -180,13 +180,13 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 : "no such compliance setting id";
         }
 
-        // Whether the edited values differ from the stored settings (.3 writes only then).
+        // Whether the edited values differ from the stored settings (.ComplianceSettingEditsAndApplications writes only then).
         private static bool ApplyIfChanged(List<ProfileSettingNotApplied> refused, IEnumerable<IntuneComplianceProfileSettingItem> current, Dictionary<int, string> values)
         {
             return IntuneProfileSettingEdits.Differences(ValuesOf(current), values).Length > 0;
         }
 
-        // .18's daily Veeam for Microsoft 365 step: a VeeamO365Reports row for each live object of each
+        // .BackupReportNotifications's daily Veeam for Microsoft 365 step: a VeeamO365Reports row for each live object of each
         // live job, dated the report day: when a session last backed it up successfully, how many days ago, and against
         // the device's Veeam last-seen limit (DeviceSettings.DefaultMaxLastSeenDaysCount when unset) whether it is
         // fine (Sucess/Success), too old (LastSeenError/Error) or never seen (NotSeen/NotSeen).
@@ -237,7 +237,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
         }
 
         // The parts call AddDeviceCommand(deviceId, command) and with expiryUtcTime:/isDeleteOnCommandExpired:/
-        // commandExpiredDateTimeUtc:; the one written (.14) takes allowMulitpleForDevice (it does not read it)
+        // commandExpiredDateTimeUtc:; the one written (.DeviceStatusFilterAndCommands) takes allowMulitpleForDevice (it does not read it)
         // and expiryTimeUtc.
         public int AddDeviceCommand(int deviceId, object command, DateTime? expiryUtcTime = null, bool isDeleteOnCommandExpired = false, DateTime? commandExpiredDateTimeUtc = null)
         {
@@ -597,7 +597,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             }).ToArray();
         }
 
-        // .21 holds it as GetOrganizationMissingUpdatesInfos (the old layer's GetOrganizationMissingUpdatesInfoReport does the same).
+        // .SoftwareReportsAndWinAgentSettings holds it as GetOrganizationMissingUpdatesInfos (the old layer's GetOrganizationMissingUpdatesInfoReport does the same).
         public List<OrganizationMissingUpdatesInfo> GetOrganizationMissingUpdatesInfoReport(DevicesWithOrg devicesWithOrg)
         {
             return GetOrganizationMissingUpdatesInfos(devicesWithOrg.Devices, devicesWithOrg.Organizations);

@@ -9,10 +9,10 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent;
 
-// Members the parts .35-.69 call.
+// Members the parts .AdvancedCriteriaFilters-.69 call.
 public partial class WindowsAgentController
 {
-    /// <summary>The three views AddBackupFailure fills at once (.51): every failure, by package and by user.</summary>
+    /// <summary>The three views AddBackupFailure fills at once (.FieldsAndHelperTypes): every failure, by package and by user.</summary>
     private struct BackupFailureCollections
     {
         public List<BackupReportFailureItem> allFailures;
@@ -20,7 +20,7 @@ public partial class WindowsAgentController
         public Dictionary<int, List<BackupReportFailureItem>> failuresByUserId;
     }
 
-    /// <summary>The facet names a caller asked for (.51's IsFacetRequested); none means every facet.</summary>
+    /// <summary>The facet names a caller asked for (.FieldsAndHelperTypes's IsFacetRequested); none means every facet.</summary>
     private struct FacetSelection
     {
         public string[] facets;
@@ -95,20 +95,20 @@ public partial class WindowsAgentController
         };
     }
 
-    // The interface's form of GetIntuneComplianceProfiles (023's esWindowsAgentController calls it): .63's copy over the
-    // IntuneComplianceProfile table does the work (.40's copy of another generation is out of the build).
+    // The interface's form of GetIntuneComplianceProfiles (023's esWindowsAgentController calls it): .IntuneComplianceProfilesPaged's copy over the
+    // IntuneComplianceProfile table does the work (.DexDashboardDevices's copy of another generation is out of the build).
     public Task<PagedData<IntuneComplianceDevicesProfile>> GetIntuneComplianceProfiles(string filterValue, string orderBy,
         int pageSize, int pageIndex, IntuneCompliancePlatformType[] platforms)
         => GetIntuneComplianceProfiles(platforms, orderBy, pageSize, pageIndex, filterValue);
 
     // The interface's form of GetIntuneComplianceAgentlessProfiles: .IntuneCompliance's copy over the
-    // IntuneComplianceAgentlessProfile table does the work (.40's copy of another generation is out of the build).
+    // IntuneComplianceAgentlessProfile table does the work (.DexDashboardDevices's copy of another generation is out of the build).
     public Task<PagedData<IntuneComplianceAgentlessProfile>> GetIntuneComplianceAgentlessProfiles(string filterValue,
         string orderBy, int pageSize, int pageIndex, IntuneCompliancePlatformType[] platforms, int orgItemId)
         => GetIntuneComplianceAgentlessProfiles(orgItemId, platforms, filterValue, orderBy, pageSize, pageIndex);
 
     /// <summary>
-    /// The DEX band filter of the dashboard (.39): a band keeps the devices of that band or worse (.36's
+    /// The DEX band filter of the dashboard (.DexDashboardAggregates): a band keeps the devices of that band or worse (.DeviceSummariesAndSettingsStatus's
     /// ExpandBandToBytes), else the listed bands; noScore adds (or, alone, keeps) the devices without a score.
     /// </summary>
     private static IQueryable<DeviceFullEntity> ApplyBandFilter(IQueryable<DeviceFullEntity> query, DexBand? band,
@@ -124,7 +124,7 @@ public partial class WindowsAgentController
     }
 
     /// <summary>
-    /// One dashboard row from the device's DeviceFull columns (read while the crypto key is open, .40), with its
+    /// One dashboard row from the device's DeviceFull columns (read while the crypto key is open, .DexDashboardDevices), with its
     /// organization and location names; the settings cache gives the organization's ScreenConnect integration once.
     /// </summary>
     private DexDashboardPagedRow DecryptAndFillDexDashboardRow(EnterpriseServerContext dbContext, DeviceFullEntity d,
@@ -178,8 +178,8 @@ public partial class WindowsAgentController
     };
 
     /// <summary>
-    /// Checks that the caller may see the device and every requested notification group (.46/.47) and returns the
-    /// groups. An unknown id fails with .51's "not found" text; a global group (owner 1) may be linked by anyone, the
+    /// Checks that the caller may see the device and every requested notification group (.IntuneAgentlessProfilesAndNotificationGroups/.DeviceNotificationGroups) and returns the
+    /// groups. An unknown id fails with .FieldsAndHelperTypes's "not found" text; a global group (owner 1) may be linked by anyone, the
     /// others only by a user who can reach the group's owner.
     /// </summary>
     private async Task<List<NotificationGroupsEntity>> CheckDeviceNotificationGroupsAccess(EnterpriseServerContext dbContext,
@@ -196,7 +196,7 @@ public partial class WindowsAgentController
         return groups;
     }
 
-    // Graph refuses to delete a device object that Entra Connect syncs from on-premises AD (.56 then tells the operator
+    // Graph refuses to delete a device object that Entra Connect syncs from on-premises AD (.NotificationGroupLinksAndTenantCleanup then tells the operator
     // to remove the computer object there); its error text names the on-premises mastered / directory sync object.
     private static bool IsDirectorySyncedDeviceError(Exception ex)
     {

@@ -6,7 +6,7 @@ using TalleRex.EnterpriseServer.Base.WindowsAgent.Infos;
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Services
 {
     /// <summary>
-    /// The device report in the form WindowsAgentController.21 (devices without a location) asks for it: with the
+    /// The device report in the form WindowsAgentController.SoftwareReportsAndWinAgentSettings (devices without a location) asks for it: with the
     /// locations (grouped by location), the drive columns, no TPM hiding. The report reads antivirus and
     /// antispyware as WindowsAgentService.GetDevicesReport does; it has no other mode to choose.
     /// </summary>

@@ -142,7 +142,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             };
         }
 
-        // Another generation of the interface's GetIntuneComplianceProfiles (an Intune devices mirror table no 018 migration creates): out of the build; WindowsAgentController.IntuneAndDex.cs hands the interface form to .63's copy over IntuneComplianceProfile.
+        // Another generation of the interface's GetIntuneComplianceProfiles (an Intune devices mirror table no 018 migration creates): out of the build; WindowsAgentController.IntuneAndDex.cs hands the interface form to .IntuneComplianceProfilesPaged's copy over IntuneComplianceProfile.
 #if WA_OTHER_GENERATION
         public async Task<PagedData<IntuneComplianceDevicesProfile>> GetIntuneComplianceProfiles(
             string filterValue,
