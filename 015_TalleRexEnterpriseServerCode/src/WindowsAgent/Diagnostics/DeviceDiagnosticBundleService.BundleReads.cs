@@ -5,7 +5,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 {
-    // The bundle reads and steps WindowsAgentController's diagnostics parts (.7, .Diagnostics) call through the
+    // The bundle reads and steps WindowsAgentController's diagnostics parts (.BundleLinksAndTelemetry, .Diagnostics) call through the
     // interface: the class's own ReportProgressAsync/GetBundleDigestAsync/RecordTicketAsync/
     // DeleteBundleAsync/GetArtifactAsync, and the device's bundle list and the abandon step. (GetBundleAsync: DeviceDiagnosticBundleService.Delivery.cs.)
     public partial interface IDeviceDiagnosticBundleService

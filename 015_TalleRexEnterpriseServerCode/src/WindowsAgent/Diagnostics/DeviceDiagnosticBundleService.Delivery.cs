@@ -9,7 +9,7 @@ using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 
 namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 {
-    // The bundle-service members WindowsAgentController (.6, .7, .11) calls through the interface:
+    // The bundle-service members WindowsAgentController (.ConstructorAndBundleUpload, .BundleLinksAndTelemetry, .UserlessAccessAndDeviceCommands) calls through the interface:
     // those the service holds already, some under other names, and the upload completion, bundle lookup and
     // due-for-attempt list its parts lead up to (StoreDigest, Map, DiagnosticDelivery.IsDueForAttempt).
     public partial interface IDeviceDiagnosticBundleService
@@ -33,10 +33,10 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 
     public partial class DeviceDiagnosticBundleService
     {
-        // The notice of a completed bundle (.9 holds it as OnBundleCompleteAsync).
+        // The notice of a completed bundle (.BundleComplete holds it as OnBundleCompleteAsync).
         public Task<DiagnosticBundleReadyNotice> PrepareReadyNoticeAsync(Guid bundleGuid) => OnBundleCompleteAsync(bundleGuid);
 
-        // .10 holds the link redemption (token, expiry, pincode lockout) as RedeemDownloadAsync.
+        // .ArtifactsAndLinkRedemption holds the link redemption (token, expiry, pincode lockout) as RedeemDownloadAsync.
         public Task<DiagnosticBundleRedemption> RedeemDownloadLinkAsync(Guid tokenGuid, string pincode) => RedeemDownloadAsync(tokenGuid, pincode);
 
         /// <summary>
