@@ -28,7 +28,7 @@ namespace TalleRex.EnterpriseServer.Host.Tests
             var client = host.GetTestClient();
             StringContent Json(string json) => new StringContent(json, Encoding.UTF8, "application/json");
 
-            // An action of esWindowsAgentController.3.cs, which holds no [Authorize] of its own.
+            // An action of esWindowsAgentController.DeviceCommandsAndRemoteAd.cs, which holds no [Authorize] of its own.
             var part = await client.PostAsync("/esWindowsAgent/GetHeartbeatCommandFlagByGuid", Json("{}"));
             Assert.Equal(HttpStatusCode.Unauthorized, part.StatusCode);
 
