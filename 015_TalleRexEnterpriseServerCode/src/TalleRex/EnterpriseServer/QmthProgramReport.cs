@@ -162,7 +162,7 @@ namespace TalleRex.EnterpriseServer
                         {
                             var offer = MicrosoftOnlineServicesController.GetO365Offer(licence.OfferId);
 
-                            // skip if license is not found TFS #38772
+                            // skip if license is not found
                             if (offer?.ResourceGroups == null)
                             {
                                 continue;
@@ -302,7 +302,7 @@ namespace TalleRex.EnterpriseServer
                         foreach (var licence in userLicenses)
                         {
                             var offer = MicrosoftOnlineServicesController.GetO365Offer(licence.OfferId);
-                            // skip if license is not found TFS #38772
+                            // skip if license is not found
                             if (offer?.ResourceGroups == null) continue;
 
                             if (offer.ResourceGroups.Any(g => g.Name.EqualsCI(O365ResourceGroups.Office365ProPlus.ToString()))) {

@@ -90,7 +90,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.DeviceHealth
     /// </summary>
     /// <remarks>
     /// <para>
-    /// Default-deny, the gesture-consent rule ADR-0025 applies: a collection uploads commandlines,
+    /// Default-deny, the gesture-consent rule: a collection uploads commandlines,
     /// network endpoints and driver inventory to a cloud AI model, under a legal base the customer
     /// must have given. Everything but enablement therefore defaults generously - no service-level
     /// button to find - while a device that has not opted in triggers nothing, and turning the

@@ -56,7 +56,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
             this._agentRelease = agentRelease;
         }
 
-        /// <summary>How far back the previous-session lookup reaches (design §6.1).</summary>
+        /// <summary>How far back the previous-session lookup reaches.</summary>
         private static readonly TimeSpan PreviousCollectionWindow = TimeSpan.FromDays(30);
 
         /// <summary>Asks for no raw artifact at all, so the prior reads skip the archive unpack.</summary>
@@ -71,7 +71,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
 
         /// <summary>
         /// The digest of the same device's most recent completed bundle inside the
-        /// previous-collection window, enriched with its full finding set (design §6.2c);
+        /// previous-collection window, enriched with its full finding set;
         /// null when there is none or it cannot be read.
         /// </summary>
         private async Task<DiagnosisDigestIndex> ReadPreviousDigestAsync(EnterpriseServerContext db,
@@ -148,7 +148,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
         }
 
         /// <summary>
-        /// Looks every High and Critical signature up across all orgs (design 7): the fleet
+        /// Looks every High and Critical signature up across all orgs: the fleet
         /// section names the matching devices and whether THIS device is among them; a failed
         /// lookup leaves an explicit gap so a compromise is never called isolated by accident.
         /// </summary>
@@ -520,7 +520,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
         /// <summary>
         /// Names, for a Full bundle whose kept-drive triage is not available, how many crash
         /// dumps it still contains and that the next Full on the Full + include drive option
-        /// analyses them in place (design B21) without a fresh drive collection.
+        /// analyses them in place without a fresh drive collection.
         /// </summary>
         /// <remarks>
         /// The count comes from the raw dump inventory of the stored redacted ZIP.
@@ -547,7 +547,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
         }
 
         /// <summary>
-        /// Reads the session minifilter list of a kept-drive Full bundle (design 9.6 D19).
+        /// Reads the session minifilter list of a kept-drive Full bundle.
         /// Null on any failure: the triage then resolves nothing rather than
         /// flagging every unscorable dump.
         /// </summary>
@@ -570,8 +570,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics.Analysis
 
         /// <summary>
         /// Reads the bundle's full finding SET and raw timeline sources and attaches both; every
-        /// artifact that was too large to deliver WHOLE becomes an explicit omission (design
-        /// 9.6 B10).
+        /// artifact that was too large to deliver WHOLE becomes an explicit omission.
         /// </summary>
         private async Task AttachFullFindingSetAsync(DiagnosisDigestIndex digest, int bundleId, int? orgItemId,
             CancellationToken cancellationToken)
