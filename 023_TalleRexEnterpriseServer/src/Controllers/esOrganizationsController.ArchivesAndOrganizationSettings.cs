@@ -138,7 +138,7 @@ public partial class esOrganizationsController(
 
     #endregion Archiving
 
-    #region MSEXCH-839: Acl Fixer
+    #region Acl Fixer
 
     [AiExposed]
     [HttpPost]

@@ -45,7 +45,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 				: new InFlightDiagnosticBundle(row.Id, row.BundleGuid, (DiagnosticCollectionProfile)row.Profile, row.RequestedAtUtc);
 		}
 
-		/// <summary>Bounded, read-only view of a collected bundle's blob content (KSRCLEAN-0026).</summary>
+		/// <summary>Bounded, read-only view of a collected bundle's blob content.</summary>
 		public async Task<DiagnosticBundleRawArtifacts> GetBundleRawArtifactsAsync(int bundleId, int? orgItemId, IReadOnlySet<string> rawArtifactLeafNames)
 		{
 			DiagnosticBundleRawArtifacts empty = new DiagnosticBundleRawArtifacts();
