@@ -68,34 +68,34 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 		/// per-user lists. A bucket list is created the first time its key is seen, so every item
 		/// appears exactly once in each view.
 		/// </summary>
-		private static void AddBackupFailure(int userId, BackupReportFailureItem item, ref BackupFailureCollections a)
+		private static void AddBackupFailure(int userId, BackupReportFailureItem item, ref BackupFailureCollections failures)
 		{
-			a.allFailures.Add(item);
-			List<BackupReportFailureItem> t;
-			if (!a.failuresByPackageId.TryGetValue(item.PackageId, out t))
+			failures.allFailures.Add(item);
+			List<BackupReportFailureItem> packageFailures;
+			if (!failures.failuresByPackageId.TryGetValue(item.PackageId, out packageFailures))
 			{
-				t = new List<BackupReportFailureItem>();
-				a.failuresByPackageId[item.PackageId] = t;
+				packageFailures = new List<BackupReportFailureItem>();
+				failures.failuresByPackageId[item.PackageId] = packageFailures;
 			}
 
-			t.Add(item);
+			packageFailures.Add(item);
 
-			List<BackupReportFailureItem> t2;
-			if (!a.failuresByUserId.TryGetValue(userId, out t2))
+			List<BackupReportFailureItem> userFailures;
+			if (!failures.failuresByUserId.TryGetValue(userId, out userFailures))
 			{
-				t2 = new List<BackupReportFailureItem>();
-				a.failuresByUserId[userId] = t2;
+				userFailures = new List<BackupReportFailureItem>();
+				failures.failuresByUserId[userId] = userFailures;
 			}
 
-			t2.Add(item);
+			userFailures.Add(item);
 		}
 
 
-		private static bool IsFacetRequested(string name, ref FacetSelection a)
+		private static bool IsFacetRequested(string name, ref FacetSelection selection)
 		{
 			// A null or empty facet list means every facet is requested. Otherwise the name must
 			// match one entry, ignoring case.
-			return a.facets == null || a.facets.Length == 0 || a.facets.Any(f =>
+			return selection.facets == null || selection.facets.Length == 0 || selection.facets.Any(f =>
 				string.Equals(f, name, StringComparison.OrdinalIgnoreCase));
 		}
 
@@ -109,7 +109,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 		{
 			// Only the major component is returned, so "10.0.22631" gives 10. Text that Version
 			// cannot parse, including null or a bare number without a dot, gives null.
-			return Version.TryParse(build, out var v1) ? v1.Major : (int?)null;
+			return Version.TryParse(build, out var version) ? version.Major : (int?)null;
 		}
 
 		private sealed class OsFamilyOption

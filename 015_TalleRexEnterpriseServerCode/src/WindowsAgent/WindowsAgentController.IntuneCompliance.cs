@@ -36,10 +36,10 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                       string.Format("%{0}%", filterValue.ToUpper())));
                 // The second word of orderBy picks the direction; a null orderBy throws here and
                 // ends in the empty page.
-                string[] x2 = orderBy.Split(' ').Select(x => x.Trim()).Where(x => !string.IsNullOrEmpty(x)).ToArray();
+                string[] orderColumns = orderBy.Split(' ').Select(x => x.Trim()).Where(x => !string.IsNullOrEmpty(x)).ToArray();
                 // Sorting is always by Name; only an explicit non-"ASC" second word sorts
                 // descending, so "Name", "" or one word sort ascending.
-                query = x2.Length < 2 || x2[1].Equals("ASC", StringComparison.InvariantCultureIgnoreCase) ? 
+                query = orderColumns.Length < 2 || orderColumns[1].Equals("ASC", StringComparison.InvariantCultureIgnoreCase) ? 
                     query.OrderBy(a => a.Name) : query.OrderByDescending(a => a.Name);
                 // Counted after filtering but before paging, so Total is the full match count, not
                 // the page size.
@@ -89,8 +89,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 if (!string.IsNullOrEmpty(filterValue))
                     query = query.Where(s => EF.Functions.Like(s.Name.ToUpper(),
                       string.Format("%{0}%", filterValue.ToUpper())));
-                string[] x2 = orderBy.Split(' ').Select(x => x.Trim()).Where(x => !string.IsNullOrEmpty(x)).ToArray();
-                query = x2.Length < 2 || x2[1].Equals("ASC", StringComparison.InvariantCultureIgnoreCase) ?
+                string[] orderColumns = orderBy.Split(' ').Select(x => x.Trim()).Where(x => !string.IsNullOrEmpty(x)).ToArray();
+                query = orderColumns.Length < 2 || orderColumns[1].Equals("ASC", StringComparison.InvariantCultureIgnoreCase) ?
                     query.OrderBy(a => a.Name) : query.OrderByDescending(a => a.Name);
                 int totalRecords = query.Count();
                 query = query.Skip(pageSize * pageIndex).Take(pageSize);

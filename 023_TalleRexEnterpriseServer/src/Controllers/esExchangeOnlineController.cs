@@ -992,8 +992,8 @@ namespace TalleRex.EnterpriseServer.Controllers
             ExchangeOnlineInboundConnector[] onlineInboundConnectorArray = _exchangeOnlineController.GetInboundConnectorList(itemId);
             using (EnterpriseServerContext context = _dbContextFactory.Create())
             {
-                List<EmailRouteConnectorsEntity> list1 = context.EmailRouteConnectors.Where(x => x.EmailRouteId == emailRouteId).ToList();
-                List<(ExchangeOnlineInboundConnector exchangeOnlineConnector, EmailRouteConnectorsEntity emailRouteConnector)> list2 = ((IEnumerable<ExchangeOnlineInboundConnector>)onlineInboundConnectorArray).GroupJoin(list1, eoc => eoc.Identity, erc => erc.ConnectorIdentity, (eoc, tmp) => new
+                List<EmailRouteConnectorsEntity> routeConnectors = context.EmailRouteConnectors.Where(x => x.EmailRouteId == emailRouteId).ToList();
+                List<(ExchangeOnlineInboundConnector exchangeOnlineConnector, EmailRouteConnectorsEntity emailRouteConnector)> connectorPairs = onlineInboundConnectorArray.GroupJoin(routeConnectors, eoc => eoc.Identity, erc => erc.ConnectorIdentity, (eoc, tmp) => new
                 {
                     eoc = eoc,
                     tmp = tmp
@@ -1002,9 +1002,9 @@ namespace TalleRex.EnterpriseServer.Controllers
                     a = a,
                     x = x
                 }).Select(a => (a.a.eoc, a.x)).ToList();
-                foreach ((ExchangeOnlineInboundConnector exchangeOnlineConnector, EmailRouteConnectorsEntity emailRouteConnector) in list2)
+                foreach ((ExchangeOnlineInboundConnector exchangeOnlineConnector, EmailRouteConnectorsEntity emailRouteConnector) in connectorPairs)
                     exchangeOnlineConnector.IsEmailRouteAttached = (emailRouteConnector != null);
-                return list2.Select(x => x.exchangeOnlineConnector).ToArray();
+                return connectorPairs.Select(x => x.exchangeOnlineConnector).ToArray();
             }
         }
 
