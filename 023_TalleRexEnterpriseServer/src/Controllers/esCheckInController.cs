@@ -51,8 +51,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<CheckInPeriod> GetTimeEntries(int? accountId, DateTimeOffset startDate, DateTimeOffset endDate)
         {
-            var result = await _checkInService.GetTimeEntries(accountId, startDate, endDate);
-            return result;
+            return await _checkInService.GetTimeEntries(accountId, startDate, endDate);
         }
 
         [HttpPost]
@@ -60,8 +59,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<TimeEntry> GetDefaultTimeEntry(int? accountId, DateTimeOffset startDate, DateTimeOffset endDate)
         {
-            var result = await _checkInService.GetDefaultTimeEntry(accountId, startDate, endDate);
-            return result;
+            return await _checkInService.GetDefaultTimeEntry(accountId, startDate, endDate);
         }
 
         [HttpPost]
@@ -79,8 +77,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<CheckInPeriodTotal> GetTotalTimeEntries(DateTimeOffset startDate, DateTimeOffset endDate)
         {
-            var result = await _checkInService.GetTotalTimeEntries(startDate, endDate);
-            return result;
+            return await _checkInService.GetTotalTimeEntries(startDate, endDate);
         }
 
         [HttpPost]
@@ -89,8 +86,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         public async Task<ConnectWiseApiTicketTimeEntry[]> GetPtoTimeEntriesForMember(
                                                     string identifier, DateTime startTime, DateTime endTime)
         {
-            var result = await _checkInService.GetPtoTimeEntriesForMember(identifier, startTime, endTime);
-            return result;
+            return await _checkInService.GetPtoTimeEntriesForMember(identifier, startTime, endTime);
         }
 
         [HttpPost]
@@ -99,8 +95,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         public async Task<ConnectWiseApiTicketTimeEntry[]> GetTicketTimeEntriesForMember(
                                                     string identifier, DateTimeOffset startDate, DateTimeOffset endDate)
         {
-            var result = await _checkInService.GetTicketTimeEntriesForMember(identifier, startDate, endDate);
-            return result;
+            return await _checkInService.GetTicketTimeEntriesForMember(identifier, startDate, endDate);
         }
         #endregion Time entries
 
@@ -115,8 +110,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<bool> CanCheckIn()
         {
-            var result = await _checkInService.CanCheckIn();
-            return result;
+            return await _checkInService.CanCheckIn();
         }
 
         [HttpPost]
@@ -124,8 +118,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<TimeEntry?> GetCheckIn(int? accountId)
         {
-            var result = await _checkInService.GetCheckIn(accountId);
-            return result;
+            return await _checkInService.GetCheckIn(accountId);
         }
 
         [HttpPost]
@@ -284,8 +277,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed("Check-in / time tracking — Returns the list of customers available for time entry association. Use this to populate the customer picker when creating or editing a time entry.")]
         public async Task<List<CheckInCustomer>> GetCustomers()
         {
-            var result = await _checkInService.GetCustomers();
-            return result;
+            return await _checkInService.GetCustomers();
         }
 
         [HttpPost]
@@ -293,8 +285,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<List<Employee>> GetEmployees()
         {
-            var result = await _checkInService.GetEmployees();
-            return result;
+            return await _checkInService.GetEmployees();
         }
 
         [HttpPost]
@@ -302,8 +293,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<List<CheckInTicket>> GetTickets(int customerId)
         {
-            var result = await _checkInService.GetTicketsAsync(customerId);
-            return result;
+            return await _checkInService.GetTicketsAsync(customerId);
         }
 
         [HttpPost]
@@ -325,8 +315,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<bool[]> GetLockedWeekStatusForEmployees(int[] employeeIds, DateTime weekDate, DayOfWeek startOfWeekDay)
         {
-            var result = await _checkInService.GetLockedWeekStatusForEmployees(employeeIds, weekDate, startOfWeekDay);
-            return result;
+            return await _checkInService.GetLockedWeekStatusForEmployees(employeeIds, weekDate, startOfWeekDay);
         }
 
         [HttpPost]
@@ -334,8 +323,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<Dictionary<int, WeekApprovalInfo>> GetWeekApprovalInfoForEmployees(int[] employeeIds, DateTime weekDate, DayOfWeek startOfWeekDay)
         {
-            var result = await _checkInService.GetWeekApprovalInfoForEmployees(employeeIds, weekDate, startOfWeekDay);
-            return result;
+            return await _checkInService.GetWeekApprovalInfoForEmployees(employeeIds, weekDate, startOfWeekDay);
         }
 
         /// <summary>
@@ -347,8 +335,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<bool> CheckIfWeekIsUnlocked(DateTime weekDate)
         {
-            var result = await _checkInService.CheckIfWeekIsUnlocked(weekDate: weekDate);
-            return result;
+            return await _checkInService.CheckIfWeekIsUnlocked(weekDate: weekDate);
         }
 
         [HttpPost]
@@ -356,8 +343,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<bool> CheckIfWeekIsUnlockedForUser(int? accountId, DateTime weekDate)
         {
-            var result = await _checkInService.CheckIfWeekIsUnlocked(accountId, weekDate);
-            return result;
+            return await _checkInService.CheckIfWeekIsUnlocked(accountId, weekDate);
         }
 
         [HttpPost]
@@ -365,8 +351,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<int> GetPastDueUnlockedWeeksCount(DateTime excludeWeekStart)
         {
-            var result = await _checkInService.GetPastDueUnlockedWeeksCountAsync(excludeWeekStart: excludeWeekStart);
-            return result;
+            return await _checkInService.GetPastDueUnlockedWeeksCountAsync(excludeWeekStart: excludeWeekStart);
         }
 
         [HttpPost]
@@ -374,8 +359,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<List<DateTimeOffset>> GetMissedCheckoutDates()
         {
-            var result = await _checkInService.GetMissedCheckoutDates();
-            return result;
+            return await _checkInService.GetMissedCheckoutDates();
         }
 
         /// <summary>
@@ -416,8 +400,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<PagedData<CheckInTrackingHistory>> GetCheckInTrackingHistory(DataQueryOptions queryOptions)
         {
-            var result = await _checkInService.GetCheckInTrackingHistory(queryOptions);
-            return result;
+            return await _checkInService.GetCheckInTrackingHistory(queryOptions);
         }
 
         /// <summary>
@@ -428,16 +411,14 @@ namespace TalleRex.EnterpriseServer.Controllers
         [Access(PeerPerm.CHECK_IN, RoleAccessType.Visible)]
         public async Task<byte[]> GetCheckInTrackingHistoryExcelReport()
         {
-            var result = await _checkInService.GetCheckInTrackingHistoryExcelReport();
-            return result;
+            return await _checkInService.GetCheckInTrackingHistoryExcelReport();
         }
 
         [HttpPost]
         [Access(PeerPerm.CHECK_IN, RoleAccessType.Visible)]
         public async Task<byte[]> GetTotalModelExcelReport(DateTimeOffset startDate, DateTimeOffset endDate)
         {
-            var result = await _checkInService.GetTotalModelExcelReport(startDate, endDate);
-            return result;
+            return await _checkInService.GetTotalModelExcelReport(startDate, endDate);
         }
         #endregion Check-In
 
@@ -447,8 +428,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<TimeEntryPoint?> GetLunch(int? accountId, DateTime day, int? excludePointId)
         {
-            var lunch = await _lunchService.GetLunch(accountId, day, excludePointId);
-            return lunch;
+            return await _lunchService.GetLunch(accountId, day, excludePointId);
         }
 
         [HttpPost]
@@ -456,8 +436,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<List<LunchReserve>> GetAvailableLunchReserves(int? accountId, DateTime day)
         {
-            var result =  await _lunchService.GetAvailableLunchReserves(accountId, day);
-            return result;
+            return await _lunchService.GetAvailableLunchReserves(accountId, day);
         }
 
         [HttpPost]
@@ -465,16 +444,14 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<List<LunchReserve>> GetLunchReserves(int? accountId, DateTime day)
         {
-            var result = await _lunchService.GetLunchReserves(accountId, day);
-            return result;
+            return await _lunchService.GetLunchReserves(accountId, day);
         }
 
         [HttpPost]
         [Access(PeerPerm.CHECK_IN, RoleAccessType.Insert)]
         public async Task<LunchReserve> AddLunchReserve(int? accountId, DateTimeOffset lunchStart)
         {
-            var lunchReserve = await _lunchService.AddLunchReserve(accountId, lunchStart);
-            return lunchReserve;
+            return await _lunchService.AddLunchReserve(accountId, lunchStart);
         }
 
         /// <summary>
@@ -485,8 +462,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [Access(PeerPerm.CHECK_IN, RoleAccessType.Insert)]
         public async Task<LunchReserve> AddLunchReserveForced(int? accountId, DateTimeOffset lunchStart, bool forceAdd)
         {
-            var lunchReserve = await _lunchService.AddLunchReserve(accountId, lunchStart, forceAdd);
-            return lunchReserve;
+            return await _lunchService.AddLunchReserve(accountId, lunchStart, forceAdd);
         }
 
         /// <summary>
@@ -507,8 +483,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<PagedData<CheckInApprovalHistoryItem>> GetApprovalHistoryItems([FromBody] ApprovalRequestFilters filters)
         {
-            var result = await _checkInApprovalService.GetApprovalHistoryItems(filters);
-            return result;
+            return await _checkInApprovalService.GetApprovalHistoryItems(filters);
         }
         #endregion Approval history
 
@@ -518,8 +493,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<CheckInApprovalRequestDetail> GetApprovalRequestDetail(int headRequestId)
         {
-            var result = await _checkInApprovalService.GetApprovalRequestDetailAsync(headRequestId);
-            return result;
+            return await _checkInApprovalService.GetApprovalRequestDetailAsync(headRequestId);
         }
 
         [HttpPost]
@@ -619,8 +593,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<PagedData<PtoRequest>> GetPtoRequests(DataQueryOptions queryOptions, int? userId = null)
         {
-            var result = await _ptoService.GetPtoRequestsAsync(queryOptions, userId);
-            return result;
+            return await _ptoService.GetPtoRequestsAsync(queryOptions, userId);
         }
 
         [HttpPost]
@@ -632,8 +605,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             // completes normally and the client must check the result for errors.
             try
             {
-                var result = await _ptoService.ApprovePtoRequestsAsync(requestIds);
-                return result;
+                return await _ptoService.ApprovePtoRequestsAsync(requestIds);
             }
             catch (Exception e)
             {
@@ -680,8 +652,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         {
             try
             {
-                var result = await _ptoService.HasPtoDateConflictAsync(userId, dateFrom, dateTo, excludeRequestId);
-                return result;
+                return await _ptoService.HasPtoDateConflictAsync(userId, dateFrom, dateTo, excludeRequestId);
             }
             catch (Exception e)
             {
@@ -697,8 +668,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<List<UsersNotCheckedInReportLetter>> GetUsersNotCheckedIn(DateTimeOffset checkDateTime)
         {
-            var result = await _checkInService.GetUsersNotCheckedIn(checkDateTime);
-            return result;
+            return await _checkInService.GetUsersNotCheckedIn(checkDateTime);
         }
         #endregion Report
     }

@@ -109,8 +109,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             var systemMember = await _connectWiseController.GetSystemMemberByExchangeAccountId(userAccount.AccountId)
                                ?? throw new ApiException("NotBoundAccount");
 
-            var result = await _connectWiseController.GetTicketsCountByUserIdAsync(systemMember.Identifier);
-            return result;
+            return await _connectWiseController.GetTicketsCountByUserIdAsync(systemMember.Identifier);
         }
 
         [HttpPost]
@@ -118,8 +117,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<IDictionary<string, int>> GetTicketsCountByClients()
         {
-            var result = await _connectWiseController.GetOpenTicketsCountAsync();
-            return result;
+            return await _connectWiseController.GetOpenTicketsCountAsync();
         }
 
         [HttpPost]
@@ -127,8 +125,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<IDictionary<DayOfWeek, int>> GetResolvedTicketsWeekCount([UserId] int userId)
         {
-            var result = await _connectWiseController.GetResolvedTicketsWeekCountAsync(userId);
-            return result;
+            return await _connectWiseController.GetResolvedTicketsWeekCountAsync(userId);
         }
 
         [HttpPost]
@@ -136,8 +133,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<IEnumerable<ConnectWiseTicketType>> GetOpenTicketTypes()
         {
-            var result = await _connectWiseController.GetOpenTicketTypesAsync();
-            return result;
+            return await _connectWiseController.GetOpenTicketTypesAsync();
         }
 
         [HttpPost]
@@ -176,8 +172,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<IDictionary<ConnectWiseApiSlaScores, string>> GetSlaValues()
         {
-            var result = await _azureIndexConnector.GetSlaValuesAsync(CancellationToken.None);
-            return result;
+            return await _azureIndexConnector.GetSlaValuesAsync(CancellationToken.None);
         }
 
         [HttpPost]
@@ -194,8 +189,7 @@ namespace TalleRex.EnterpriseServer.Controllers
                 FollowUpThreshold = followUpThreshold,
                 OldTicketAgeDays = oldTicketAgeDays
             };
-            var result = await _azureIndexConnector.GetServiceWatchDataAsync(PinUtc(from), PinUtc(to), thresholds, CancellationToken.None);
-            return result;
+            return await _azureIndexConnector.GetServiceWatchDataAsync(PinUtc(from), PinUtc(to), thresholds, CancellationToken.None);
         }
 
         [HttpPost]
@@ -210,8 +204,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             int followUpThreshold = 3,
             int oldTicketAgeDays = 14)
         {
-            var result = await GetServiceWatchDetails(ServiceWatchDetailMetric.Missed, from, to, page, pageSize, owner, followUpThreshold, oldTicketAgeDays);
-            return result;
+            return await GetServiceWatchDetails(ServiceWatchDetailMetric.Missed, from, to, page, pageSize, owner, followUpThreshold, oldTicketAgeDays);
         }
 
         [HttpPost]
@@ -226,8 +219,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             int followUpThreshold = 3,
             int oldTicketAgeDays = 14)
         {
-            var result = await GetServiceWatchDetails(ServiceWatchDetailMetric.FollowUps, from, to, page, pageSize, owner, followUpThreshold, oldTicketAgeDays);
-            return result;
+            return await GetServiceWatchDetails(ServiceWatchDetailMetric.FollowUps, from, to, page, pageSize, owner, followUpThreshold, oldTicketAgeDays);
         }
 
         [HttpPost]
@@ -242,8 +234,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             int followUpThreshold = 3,
             int oldTicketAgeDays = 14)
         {
-            var result = await GetServiceWatchDetails(ServiceWatchDetailMetric.OldTickets, from, to, page, pageSize, owner, followUpThreshold, oldTicketAgeDays);
-            return result;
+            return await GetServiceWatchDetails(ServiceWatchDetailMetric.OldTickets, from, to, page, pageSize, owner, followUpThreshold, oldTicketAgeDays);
         }
 
         private async Task<ServiceWatchTicketPaged> GetServiceWatchDetails(
@@ -339,8 +330,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<IEnumerable<ConnectWiseSystemMember>> GetSystemMembersIncludedInEmployeeReport()
         {
-            var result = await _connectWiseController.GetSystemMembersIncludedInEmployeeReportAsync();
-            return result;
+            return await _connectWiseController.GetSystemMembersIncludedInEmployeeReportAsync();
         }
 
         [HttpPost]
@@ -348,8 +338,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<ConnectWiseSystemMember> GetSystemMemberByExchangeAccountId([ExchangeAccountIdAttribute] int exchangeAccountId)
         {
-            var result = await _connectWiseController.GetSystemMemberByExchangeAccountId(exchangeAccountId);
-            return result;
+            return await _connectWiseController.GetSystemMemberByExchangeAccountId(exchangeAccountId);
         }
 
         [HttpPost]
@@ -454,8 +443,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public IEnumerable<ConnectWiseBoard> GetBoards()
         {
-            var result = _connectWiseController.GetBoards();
-            return result;
+            return _connectWiseController.GetBoards();
         }
 
         [HttpPost]
@@ -463,8 +451,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public IEnumerable<ConnectWiseCompanyReference> GetCompanies()
         {
-            var result = _connectWiseController.GetConnectWiseCompanies();
-            return result;
+            return _connectWiseController.GetConnectWiseCompanies();
         }
 
         [HttpPost]
@@ -475,8 +462,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             DateTime endDate,
             string company = null)
         {
-            var result = await _connectWiseController.GetSmileBackData(startDate, endDate, company);
-            return result;
+            return await _connectWiseController.GetSmileBackData(startDate, endDate, company);
         }
 
         [HttpPost]
@@ -764,24 +750,21 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<List<ConnectWiseApiDocumentInfo>> GetCustomerTicketDocuments(int ticketId, int companyId, int contactId, string companyIdentifier, string contactEmail)
         {
-            var result = await _connectWiseController.GetCustomerTicketDocumentsAsync(ticketId, companyId, contactId, companyIdentifier, contactEmail);
-            return result;
+            return await _connectWiseController.GetCustomerTicketDocumentsAsync(ticketId, companyId, contactId, companyIdentifier, contactEmail);
         }
 
         [HttpPost]
         [Access(PeerPerm.CwOpportunitiesAccess, RoleAccessType.Read)]
         public async Task<int> UploadCustomerTicketAttachment(int ticketId, int companyId, int contactId, string companyIdentifier, string contactEmail, byte[] data, string fileName, string contentType)
         {
-            var result = await _connectWiseController.UploadCustomerTicketAttachmentAsync(ticketId, companyId, contactId, companyIdentifier, contactEmail, data, fileName, contentType);
-            return result;
+            return await _connectWiseController.UploadCustomerTicketAttachmentAsync(ticketId, companyId, contactId, companyIdentifier, contactEmail, data, fileName, contentType);
         }
 
         [HttpPost]
         [Access(PeerPerm.CwOpportunitiesAccess, RoleAccessType.Read)]
         public async Task<ConnectWiseApiDocumentDownload> DownloadCustomerTicketAttachment(int ticketId, int companyId, int contactId, string companyIdentifier, string contactEmail, int docId)
         {
-            var result = await _connectWiseController.DownloadCustomerTicketAttachmentAsync(ticketId, companyId, contactId, companyIdentifier, contactEmail, docId);
-            return result;
+            return await _connectWiseController.DownloadCustomerTicketAttachmentAsync(ticketId, companyId, contactId, companyIdentifier, contactEmail, docId);
         }
 
         [HttpPost]
@@ -862,8 +845,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<IEnumerable<CwScheduleEntry>> GetNextFreeScheduleIntervals(string user)
         {
-            var result = await _connectWiseController.GetNextFreeScheduleIntervals(user);
-            return result;
+            return await _connectWiseController.GetNextFreeScheduleIntervals(user);
         }
 
         [HttpPost]

@@ -39,8 +39,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[AiExposed]
 		public async Task<TicketBoardRoutingPolicy> GetBoardRoutingSettings([UserId] int userId)
 		{
-			var result = await _connectwiseTicketBoardRoutingController.GetBoardRoutingSettings(userId);
-			return result;
+			return await _connectwiseTicketBoardRoutingController.GetBoardRoutingSettings(userId);
 		}
 
 		[HttpPost]

@@ -137,8 +137,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             string teamId
         )
         {
-            var settings = await documentsController.AttachTeam(userId, teamId).ConfigureAwait(false);
-            return settings;
+            return await documentsController.AttachTeam(userId, teamId).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -181,8 +180,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             [UserId] int userId
         )
         {
-            var taskId = await documentsController.SyncTeamsOwnersTask(userId).ConfigureAwait(false);
-            return taskId;
+            return await documentsController.SyncTeamsOwnersTask(userId).ConfigureAwait(false);
         }
 
 
@@ -194,8 +192,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [Access(PeerPerm.AppSettings, RoleAccessType.Add, AccountTypes = PeerPermContext.Any)]
         public int CreateTeamAndChannelTask([UserId] int userId)
         {
-            var taskid = documentsController.CreateTeamAndChannelTask(userId);
-            return taskid;
+            return documentsController.CreateTeamAndChannelTask(userId);
         }
 
 
@@ -211,8 +208,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             string folderId
         )
         {
-            var itemIds = await documentsController.GetTeamsChannelDocuments(userId, folderId).ConfigureAwait(false);
-            return itemIds;
+            return await documentsController.GetTeamsChannelDocuments(userId, folderId).ConfigureAwait(false);
         }
 
         [HttpPost]
@@ -220,8 +216,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<TeamChannelDocumentExt[]> GetAllTeamsChannelDocuments([UserId] int userId)
         {
-            var itemIds = await documentsController.GetAllTeamsChannelDocuments(userId).ConfigureAwait(false);
-            return itemIds;
+            return await documentsController.GetAllTeamsChannelDocuments(userId).ConfigureAwait(false);
         }
 
 
@@ -234,8 +229,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             DocumentsTablePagedFilter filter
         )
         {
-            var paged = await documentsController.GetTeamsChannelDocumentsTablePaged(userId, filter).ConfigureAwait(false);
-            return paged;
+            return await documentsController.GetTeamsChannelDocumentsTablePaged(userId, filter).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -270,8 +264,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             string fileId
         )
         {
-            var bytes = await documentsController.DownloadTeamsChannelDocument(userId, fileId).ConfigureAwait(false);
-            return bytes;
+            return await documentsController.DownloadTeamsChannelDocument(userId, fileId).ConfigureAwait(false);
         }
 
         [HttpPost]
@@ -320,8 +313,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             string folderName
         )
         {
-            var item = await documentsController.CreateFolder(userId, parentFolderId, folderName).ConfigureAwait(false);
-            return item;
+            return await documentsController.CreateFolder(userId, parentFolderId, folderName).ConfigureAwait(false);
         }
 
         [HttpPost]
@@ -338,8 +330,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             string folderName
         )
         {
-            var folder = await documentsController.GetFolder(userId, parentFolderId, folderName).ConfigureAwait(false);
-            return folder;
+            return await documentsController.GetFolder(userId, parentFolderId, folderName).ConfigureAwait(false);
         }
 
         [HttpPost]
@@ -347,8 +338,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<TeamChannelDocumentExt[]> GetAssetDocuments(int assetId)
         {
-            var docs = await documentsController.GetAssetDocuments(assetId).ConfigureAwait(false);
-            return docs;
+            return await documentsController.GetAssetDocuments(assetId).ConfigureAwait(false);
         }
 
         [HttpPost]
@@ -356,8 +346,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<TeamChannelDocumentExt[]> GetActiveUserDocuments(int accountId)
         {
-            var docs = await documentsController.GetActiveUserDocuments(accountId).ConfigureAwait(false);
-            return docs;
+            return await documentsController.GetActiveUserDocuments(accountId).ConfigureAwait(false);
         }
 
         [HttpPost]
@@ -365,8 +354,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<TeamChannelDocumentExt[]> GetDeviceDocuments([DeviceId] int deviceId)
         {
-            var docs = await documentsController.GetDeviceDocuments(deviceId).ConfigureAwait(false);
-            return docs;
+            return await documentsController.GetDeviceDocuments(deviceId).ConfigureAwait(false);
         }
 
         [HttpPost]
@@ -374,8 +362,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<TeamChannelDocumentExt[]> GetLocationDocuments(int locationId)
         {
-            var docs = await documentsController.GetLocationDocuments(locationId).ConfigureAwait(false);
-            return docs;
+            return await documentsController.GetLocationDocuments(locationId).ConfigureAwait(false);
         }
 
 

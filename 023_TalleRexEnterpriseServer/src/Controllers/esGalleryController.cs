@@ -120,8 +120,7 @@ public class esGalleryController(IGalleryService galleryService, IDbContextFacto
     [AiExposed]
     public async Task<int> GetImagesCountByUserId([UserId] int userId)
     {
-        var imagesCount = await _galleryService.GetImagesCountByUserId(userId);
-        return imagesCount;
+        return await _galleryService.GetImagesCountByUserId(userId);
     }
 
     [HttpPost]

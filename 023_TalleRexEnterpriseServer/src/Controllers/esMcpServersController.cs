@@ -69,8 +69,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		{
 			// The false flag is passed on every read endpoint here; its meaning lies in the store
 			// controller.
-			var result = await _mcpServersController.GetMcpServer(userId, mcpServerId, false);
-			return result;
+			return await _mcpServersController.GetMcpServer(userId, mcpServerId, false);
 		}
 
 		[AiExposed]
@@ -79,8 +78,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		public async Task<System.Collections.Generic.List<McpServerPolicyItem>> GetMcpServers(
 			[UserId] int userId)
 		{
-			var result = await _mcpServersController.GetMcpServers(userId, false);
-			return result;
+			return await _mcpServersController.GetMcpServers(userId, false);
 		}
 
 		[AiExposed]
@@ -89,8 +87,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		public async Task<System.Collections.Generic.List<McpServerPolicyItem>> GetOrganizationMcpServers(
 			[UserId] int organizationUserId)
 		{
-			var result = await _mcpServersController.GetOrganizationMcpServers(organizationUserId, false);
-			return result;
+			return await _mcpServersController.GetOrganizationMcpServers(organizationUserId, false);
 		}
 
 		[HttpPost]
@@ -113,8 +110,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		public async Task<System.Collections.Generic.List<McpServerPolicyItem>> GetEffectiveMcpServers(
 			[UserId] int organizationUserId)
 		{
-			var result = await _mcpServersController.GetEffectiveMcpServers(organizationUserId, false);
-			return result;
+			return await _mcpServersController.GetEffectiveMcpServers(organizationUserId, false);
 		}
 	}
 }

@@ -276,15 +276,13 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost, Access(PeerPerm.Service_Mailboxes_View, RoleAccessType.User)]
         public async Task<bool> BeginTwoWayAuthentication([OrgItemId] int orgItemId, int accountId)
         {
-            var result = await _entraAuthenticationController.BeginTwoWayAuthentication(orgItemId, accountId);
-            return result;
+            return await _entraAuthenticationController.BeginTwoWayAuthentication(orgItemId, accountId);
         }
 
         [HttpPost, Access(PeerPerm.Service_Mailboxes_View, RoleAccessType.User), TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public async Task<bool> CheckGetUserAuthenticatorMethod([OrgItemId] int orgItemId, int accountId)
         {
-            var result = await _entraAuthenticationController.CheckGetUserAuthenticatorMethod(orgItemId, accountId);
-            return result;
+            return await _entraAuthenticationController.CheckGetUserAuthenticatorMethod(orgItemId, accountId);
         }
 
         /// <summary>
@@ -294,8 +292,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost, Access(PeerPerm.Service_Mailboxes_View, RoleAccessType.User)]
         public async Task<UserVerificationInfo> LastVerificationSecondsAgo([OrgItemId] int orgItemId, int accountId)
         {
-            var result = await _entraAuthenticationController.LastVerificationSecondsAgo(orgItemId, accountId);
-            return result;
+            return await _entraAuthenticationController.LastVerificationSecondsAgo(orgItemId, accountId);
         }
 
         /// <summary>
@@ -306,8 +303,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost, Access(PeerPerm.Service_Mailboxes_View, RoleAccessType.User)]
         public async Task<Dictionary<int, UserVerificationInfo>> LastVerificationSecondsAgoBatch([OrgItemId] int orgItemId, int[] accountIds)
         {
-            var result = await _entraAuthenticationController.LastVerificationSecondsAgoBatch(orgItemId, accountIds);
-            return result;
+            return await _entraAuthenticationController.LastVerificationSecondsAgoBatch(orgItemId, accountIds);
         }
 
         /// <summary>

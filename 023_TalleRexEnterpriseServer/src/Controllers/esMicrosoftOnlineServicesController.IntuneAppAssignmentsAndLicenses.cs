@@ -43,8 +43,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<List<int>> GetPolicyIdsByIntuneAppId([OrgItemId(PeerPerm.IntuneSettings, NullRequiresAdmin = true)] int? orgItemId, int intuneAppId)
         {
-            var result = await _microsoftOnlineServicesController.GetPolicyIdsByIntuneAppId(orgItemId, intuneAppId);
-            return result;
+            return await _microsoftOnlineServicesController.GetPolicyIdsByIntuneAppId(orgItemId, intuneAppId);
         }
 
         /// <summary>
@@ -91,8 +90,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<List<IntuneAppOrg>> GetOrgIntuneAppsByDeviceSettingId([OrgItemId(PeerPerm.IntuneDeviceSettings, NullRequiresAdmin = true)] int? orgItemId, int settingId)
         {
-            var result = await _microsoftOnlineServicesController.GetOrgIntuneAppsByDeviceSettingId(orgItemId, settingId);
-            return result;
+            return await _microsoftOnlineServicesController.GetOrgIntuneAppsByDeviceSettingId(orgItemId, settingId);
         }
 
         /// <summary>
@@ -104,8 +102,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<List<int>> GetDeviceSettingIdsByIntuneAppId([OrgItemId(PeerPerm.IntuneDeviceSettings, NullRequiresAdmin = true)] int? orgItemId, int intuneAppId)
         {
-            var result = await _microsoftOnlineServicesController.GetDeviceSettingIdsByIntuneAppId(orgItemId, intuneAppId);
-            return result;
+            return await _microsoftOnlineServicesController.GetDeviceSettingIdsByIntuneAppId(orgItemId, intuneAppId);
         }
 
         /// <summary>
@@ -138,8 +135,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<List<IntuneAppMembershipStatus>> GetDeviceSettingIntuneAppMembershipStatuses(int settingId)
         {
-            var result = await _microsoftOnlineServicesController.GetDeviceSettingIntuneAppMembershipStatuses(settingId);
-            return result;
+            return await _microsoftOnlineServicesController.GetDeviceSettingIntuneAppMembershipStatuses(settingId);
         }
 
         /// <summary>
@@ -150,8 +146,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<List<IntuneAppMembershipStatus>> GetIntuneAppDeviceSettingMembershipStatuses([OrgItemId(PeerPerm.MicrosoftOrganization, RoleAccessType.Read, NullRequiresAdmin = true)]int? orgItemId, int intuneAppId)
         {
-            var result = await _microsoftOnlineServicesController.GetIntuneAppDeviceSettingMembershipStatuses(orgItemId, intuneAppId);
-            return result;
+            return await _microsoftOnlineServicesController.GetIntuneAppDeviceSettingMembershipStatuses(orgItemId, intuneAppId);
         }
 
         /// <summary>

@@ -29,8 +29,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
     [Access(PeerPerm.OrganizationProfileSettingsProfileAccountSettingsEdit, RoleAccessType.See)]
     public async Task<byte[]> ExportIntuneDevicesPolicyFromDeviceSettings(DeviceIntuneSettings settings)
     {
-        var export = await _microsoftOnlineServicesController.ExportIntuneDevicesPolicyFromDeviceSettings(settings);
-        return export;
+        return await _microsoftOnlineServicesController.ExportIntuneDevicesPolicyFromDeviceSettings(settings);
     }
 
     /// <summary>
@@ -44,8 +43,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
     public async Task<byte[]> ExportIntuneDevicesPolicy(IntuneDeviceTemplateSetting[] settings,
         IntuneSettingsPlatformType platform)
     {
-        var export = await _microsoftOnlineServicesController.ExportIntuneDevicesPolicy(settings, platform);
-        return export;
+        return await _microsoftOnlineServicesController.ExportIntuneDevicesPolicy(settings, platform);
     }
 
     /// <summary>
@@ -89,8 +87,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
     [AiExposed]
     public async Task<IntuneApp> GetIntuneApp([OrgItemId(PeerPerm.OrganizationItemsEdit, NullRequiresAdmin = true)] int? orgItemId, int id)
     {
-        var data = await _microsoftOnlineServicesController.GetIntuneApp(orgItemId, id);
-        return data;
+        return await _microsoftOnlineServicesController.GetIntuneApp(orgItemId, id);
     }
 
     /// <summary>
@@ -103,8 +100,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
     [AiExposed]
     public async Task<List<IntuneApp>> GetIntuneApps([OrgItemId(PeerPerm.OrganizationItemsEdit, NullRequiresAdmin = true)] int? orgItemId)
     {
-        var data = await _microsoftOnlineServicesController.GetIntuneApps(orgItemId);
-        return data;
+        return await _microsoftOnlineServicesController.GetIntuneApps(orgItemId);
     }
 
     /// <summary>
@@ -119,8 +115,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
     {
         // The organization check reads the org id from the intuneApp object itself, with Create
         // access required.
-        var data = await _microsoftOnlineServicesController.CreateIntuneApp(intuneApp);
-        return data;
+        return await _microsoftOnlineServicesController.CreateIntuneApp(intuneApp);
     }
 
     /// <summary>
@@ -212,8 +207,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
     [Access(PeerPerm.AccountsItemsEdit, RoleAccessType.See)]
     public async Task<List<IntuneAppMembershipStatus>> GetAccountIntuneAppMembershipStatuses(int accountId)
     {
-        var data = await _microsoftOnlineServicesController.GetAccountIntuneAppMembershipStatuses(accountId);
-        return data;
+        return await _microsoftOnlineServicesController.GetAccountIntuneAppMembershipStatuses(accountId);
     }
 
     /// <summary>
@@ -225,8 +219,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
     [Access(PeerPerm.SettingsEdit, RoleAccessType.See)]
     public async Task<List<IntuneAppMembershipStatus>> GetIntuneAppAccountMembershipStatuses([OrgItemId(PeerPerm.SettingsEdit, RoleAccessType.See, NullRequiresAdmin = true)] int? orgItemId, int intuneAppId)
     {
-        var data = await _microsoftOnlineServicesController.GetIntuneAppAccountMembershipStatuses(orgItemId, intuneAppId);
-        return data;
+        return await _microsoftOnlineServicesController.GetIntuneAppAccountMembershipStatuses(orgItemId, intuneAppId);
     }
 
     /// <summary>
@@ -262,8 +255,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
     [Access(PeerPerm.OrganizationProfileSettingsProfileAccountSettingsEdit, RoleAccessType.See)]
     public async Task<List<IntuneAppMembershipStatus>> GetPolicyIntuneAppMembershipStatuses(int profileId)
     {
-        var data = await _microsoftOnlineServicesController.GetPolicyIntuneAppMembershipStatuses(profileId);
-        return data;
+        return await _microsoftOnlineServicesController.GetPolicyIntuneAppMembershipStatuses(profileId);
     }
 
     /// <summary>
@@ -275,8 +267,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
     [Access(PeerPerm.SettingsEdit, RoleAccessType.See)]
     public async Task<List<IntuneAppMembershipStatus>> GetIntuneAppPolicyMembershipStatuses([OrgItemId(PeerPerm.SettingsEdit, RoleAccessType.See, NullRequiresAdmin = true)] int? orgItemId, int intuneAppId)
     {
-        var data = await _microsoftOnlineServicesController.GetIntuneAppPolicyMembershipStatuses(orgItemId, intuneAppId);
-        return data;
+        return await _microsoftOnlineServicesController.GetIntuneAppPolicyMembershipStatuses(orgItemId, intuneAppId);
     }
 
     /// <summary>
@@ -325,8 +316,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
     [Access(PeerPerm.OrganizationItemsEdit, RoleAccessType.See)]
     public async Task<List<IntuneAppOrg>> GetOrgIntuneApps([OrgItemId(PeerPerm.OrganizationItemsEdit, NullRequiresAdmin = true)] int? orgItemId)
     {
-        var data = await _microsoftOnlineServicesController.GetOrgIntuneApps(orgItemId);
-        return data;
+        return await _microsoftOnlineServicesController.GetOrgIntuneApps(orgItemId);
     }
 
     [AiExposed]
@@ -336,8 +326,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
     [Access(PeerPerm.OrganizationItemsEdit, RoleAccessType.See)]
     public async Task<List<IntuneAppOrg>> GetOrgIntuneAppsByAccountId([OrgItemId(PeerPerm.OrganizationItemsEdit, NullRequiresAdmin = true)] int? orgItemId, int accountId)
     {
-        var data = await _microsoftOnlineServicesController.GetOrgIntuneAppsByAccountId(orgItemId, accountId);
-        return data;
+        return await _microsoftOnlineServicesController.GetOrgIntuneAppsByAccountId(orgItemId, accountId);
     }
 
     /// <summary>
@@ -350,8 +339,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
     [Access(PeerPerm.OrganizationItemsEdit, RoleAccessType.See)]
     public async Task<List<IntuneAppOrg>> GetOrgIntuneAppsByPolicyId([OrgItemId(PeerPerm.OrganizationItemsEdit, NullRequiresAdmin = true)] int? orgItemId, int profileId)
     {
-        var data = await _microsoftOnlineServicesController.GetOrgIntuneAppsByPolicyId(orgItemId, profileId);
-        return data;
+        return await _microsoftOnlineServicesController.GetOrgIntuneAppsByPolicyId(orgItemId, profileId);
     }
 
     /// <summary>
@@ -388,8 +376,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
     [Access(PeerPerm.OrganizationItemsEdit, RoleAccessType.See)]
     public async Task<List<int>> GetAccountIdsByIntuneAppId([OrgItemId(PeerPerm.OrganizationItemsEdit, NullRequiresAdmin = true)] int? orgItemId, int intuneAppId)
     {
-        var data = await _microsoftOnlineServicesController.GetAccountIdsByIntuneAppId(orgItemId, intuneAppId);
-        return data;
+        return await _microsoftOnlineServicesController.GetAccountIdsByIntuneAppId(orgItemId, intuneAppId);
     }
 
     /// <summary>

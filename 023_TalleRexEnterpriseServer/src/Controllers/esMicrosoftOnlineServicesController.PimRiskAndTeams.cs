@@ -255,8 +255,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         public async Task<TeamsUsersPagedResult> GetTeamsUsersPaged([OrgItemId] int itemId, string filterColumn,
             string filter, string sortColumn, string sortDirection, int startRow, int count)
         {
-            var usersPagedResult = await _teamsController.GetTeamsUsersPaged(itemId, filterColumn, filter, sortColumn, sortDirection, startRow, count);
-            return usersPagedResult;
+            return await _teamsController.GetTeamsUsersPaged(itemId, filterColumn, filter, sortColumn, sortDirection, startRow, count);
         }
 
         [HttpPost]
@@ -369,8 +368,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         public async Task<List<TeamsUser>> GetTeamsUsersByPlanId([OrgItemId] int itemId, int planId)
         {
             DemandTeamsPlanForOrganization(itemId, planId);
-            var users = await _teamsController.GetTeamsUsersByPlanId(itemId, planId);
-            return users;
+            return await _teamsController.GetTeamsUsersByPlanId(itemId, planId);
         }
 
         [HttpPost]
@@ -449,8 +447,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [PeerRolesSecurity.Access(PeerPerm.ShowPimEligibleGroups, RoleAccessType.Admin)]
         public async Task<string> GetTenantAdminRefreshToken([OrgItemId] int itemId, string tenantId, string authorizationCode, string redirectUri)
         {
-            var result = await _microsoftOnlineServicesController.GetTenantAdminRefreshToken(itemId, tenantId, authorizationCode, redirectUri);
-            return result;
+            return await _microsoftOnlineServicesController.GetTenantAdminRefreshToken(itemId, tenantId, authorizationCode, redirectUri);
         }
     }
 }

@@ -297,8 +297,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
         string azureWorkspaceId,
         string subscriptionId)
     {
-        var result = await _microsoftOnlineServicesController.GetDataCollectionRules(orgItemId, azureWorkspaceId, subscriptionId);
-        return result;
+        return await _microsoftOnlineServicesController.GetDataCollectionRules(orgItemId, azureWorkspaceId, subscriptionId);
     }
 
     /// <summary>
@@ -311,8 +310,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
         [DeviceGuid]
         Guid deviceGuid)
     {
-        var result = await _microsoftOnlineServicesController.AssociateDataCollectionRule(deviceGuid);
-        return result;
+        return await _microsoftOnlineServicesController.AssociateDataCollectionRule(deviceGuid);
     }
 
     [HttpPost]
@@ -349,8 +347,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
     public async Task<NewCreatedSubscription> CreateSubscriptionInAzurePlan(
         [OrgItemId] int orgItemId, string subscriptionFriendlyName, string aliasForNewSubscription)
     {
-        var result = await _azurePlanSubscriptionsController.CreateSubscriptionInAzurePlan(orgItemId, subscriptionFriendlyName, aliasForNewSubscription);
-        return result;
+        return await _azurePlanSubscriptionsController.CreateSubscriptionInAzurePlan(orgItemId, subscriptionFriendlyName, aliasForNewSubscription);
     }
 
     [HttpPost]
@@ -417,8 +414,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
         Guid deviceGuid,
         [OrgItemId(AllowZero = true)] int? orgItemId = null)
     {
-        var result = await _microsoftOnlineServicesController.SyncDeviceWithWindowsAutopilot(deviceGuid, orgItemId);
-        return result;
+        return await _microsoftOnlineServicesController.SyncDeviceWithWindowsAutopilot(deviceGuid, orgItemId);
     }
 
     /// <summary>

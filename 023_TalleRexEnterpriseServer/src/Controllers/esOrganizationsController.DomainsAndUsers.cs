@@ -282,8 +282,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         {
             // Both boolean flags are fixed to false here.
             // GetOrganizationUsersPagedWithOneDriveInfo is the variant that sets the first one.
-            var result = await _organizationController.GetOrganizationUsersPaged(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows, organizationLocationId, false, false, userStatus, organizationUsers,userStatusParam);
-            return result;
+            return await _organizationController.GetOrganizationUsersPaged(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows, organizationLocationId, false, false, userStatus, organizationUsers,userStatusParam);
         }
 
         [HttpPost]
@@ -293,8 +292,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         {
             // The callee takes jobTitle and department before organizationLocationId, unlike this
             // endpoint's own order. Swapping them would still compile because the types match.
-            var result = await _organizationController.GetOrganizationUsersPagedSimple(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows, jobTitle, department, organizationLocationId, false, false, userStatus, organizationUserIds, userStatusParam);
-            return result;
+            return await _organizationController.GetOrganizationUsersPagedSimple(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows, jobTitle, department, organizationLocationId, false, false, userStatus, organizationUserIds, userStatusParam);
         }
 
         [HttpPost]
@@ -327,8 +325,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             [OrgItemId]
             int itemId, int organizationLocationId, string[] facets)
         {
-            var result = await _organizationController.GetUserFacets(itemId, organizationLocationId, facets);
-            return result;
+            return await _organizationController.GetUserFacets(itemId, organizationLocationId, facets);
         }
 
         [AiExposed]
@@ -340,8 +337,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         {
             // The account ids are passed with the organization id, which is the value marked
             // OrgItemId. The account ids themselves carry no marker.
-            var result = await _organizationController.GetOrganizationUserSummariesByIds(itemId, accountIds);
-            return result;
+            return await _organizationController.GetOrganizationUserSummariesByIds(itemId, accountIds);
         }
 
         [AiExposed]
@@ -415,8 +411,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         public async Task<UserSearchResult> SearchUsers(int[] orgItemIds, UserAdvancedCriteria criteria,
             string[] fields, string[] include, string sort, string cursor, int pageSize)
         {
-            var result = await _organizationController.SearchUsers(AccessibleOrgIds(orgItemIds), criteria, fields, include, sort, cursor, pageSize);
-            return result;
+            return await _organizationController.SearchUsers(AccessibleOrgIds(orgItemIds), criteria, fields, include, sort, cursor, pageSize);
         }
 
         [AiExposed]
@@ -473,8 +468,7 @@ namespace TalleRex.EnterpriseServer.Controllers
             // Same callee as GetOrganizationUsersPaged. It differs only in passing true for the
             // first flag and an empty string for userStatusParam, so the status parameter cannot
             // be set through this endpoint.
-            var result = await _organizationController.GetOrganizationUsersPaged(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows, organizationLocationId, true, false, userStatus, organizationUsers, "");
-            return result;
+            return await _organizationController.GetOrganizationUsersPaged(itemId, filterColumn, filterValue, sortColumn, startRow, maximumRows, organizationLocationId, true, false, userStatus, organizationUsers, "");
         }
     }
 }

@@ -90,8 +90,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.organization_location, RoleAccessType.Read)]
 		public OrganizationLocation GetDefaultLocationByUserId([UserId] int userId)
 		{
-			var result = _organizationController.GetDefaultLocationByUserId(userId);
-			return result;
+			return _organizationController.GetDefaultLocationByUserId(userId);
 		}
 
 		[AiExposed()]
@@ -99,8 +98,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.organization_location, RoleAccessType.Read)]
 		public List<OrganizationLocation> GetOrganizationLocations([OrgItemId] int itemId)
 		{
-			var result = _organizationController.GetOrganizationLocations(itemId);
-			return result;
+			return _organizationController.GetOrganizationLocations(itemId);
 		}
 
 		[AiExposed()]
@@ -110,8 +108,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.server_manage_locations, RoleAccessType.Read)]
 		public List<OrganizationLocation> GetOrganizationLocationsFromDb([OrgItemId] int itemId, bool withDefault = true)
 		{
-			var result = _organizationController.GetOrganizationLocationsFromDb(itemId, withDefault);
-			return result;
+			return _organizationController.GetOrganizationLocationsFromDb(itemId, withDefault);
 		}
 
 		[AiExposed()]
@@ -119,16 +116,14 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.organization_location, RoleAccessType.Read)]
 		public List<OrganizationLocation> GetPeerAvailableOrganizationLocations([UserId] int peerUserId)
 		{
-			var result = _organizationController.GetPeerAvailableOrganizationLocations(peerUserId);
-			return result;
+			return _organizationController.GetPeerAvailableOrganizationLocations(peerUserId);
 		}
 
 		[HttpPost]
 		[Access(PeerPerm.organization_location, RoleAccessType.Manage)]
 		public int SetExchangeAccountLocationId([OrgItemId] int itemId, int accountId, int id)
 		{
-			var result = _organizationController.SetExchangeAccountLocationId(itemId, accountId, id);
-			return result;
+			return _organizationController.SetExchangeAccountLocationId(itemId, accountId, id);
 		}
 
 		[AiExposed()]
@@ -136,8 +131,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.organization_location, RoleAccessType.Read)]
 		public int GetExchangeAccountLocationId([OrgItemId] int itemId, int accountId)
 		{
-			var result = _organizationController.GetExchangeAccountLocationId(itemId, accountId);
-			return result;
+			return _organizationController.GetExchangeAccountLocationId(itemId, accountId);
 		}
 
 
@@ -157,8 +151,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.organization_exchange_email_signature_management, RoleAccessType.Read)]
 		public List<EmailSignature> GetOrganizationEmailSignatures([OrgItemId] int itemId)
 		{
-			var result = _organizationController.GetOrganizationEmailSignatures(itemId);
-			return result;
+			return _organizationController.GetOrganizationEmailSignatures(itemId);
 		}
 
 		[AiExposed()]
@@ -167,8 +160,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.organization_exchange_email_signature_management, RoleAccessType.Read)]
 		public async Task<EmailSignature[]> GetPersonalEmailSignatures([OrgItemId] int itemId, int accountId)
 		{
-			var result = await _organizationController.GetPersonalEmailSignatures(itemId, accountId);
-			return result;
+			return await _organizationController.GetPersonalEmailSignatures(itemId, accountId);
 		}
 
 		[AiExposed()]
@@ -189,8 +181,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 			int? accountId, bool includeOrganization,
 			int pageSize, int pageIndex, string searchInput, string searchField, string orderBy)
 		{
-			var result = await _organizationController.GetEmailSignaturesPaged(orgItemId, accountId, includeOrganization, pageSize, pageIndex, searchInput, searchField, orderBy);
-			return result;
+			return await _organizationController.GetEmailSignaturesPaged(orgItemId, accountId, includeOrganization, pageSize, pageIndex, searchInput, searchField, orderBy);
 		}
 
 		[HttpPost]
@@ -256,8 +247,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.organization_exchange_email_signature_management, RoleAccessType.Read)]
 		public EmailSignatureSettings GetOrganizationEmailSignatureSettings([OrgItemId] int itemId)
 		{
-			var result = _organizationController.GetOrganizationEmailSignatureSettings(itemId);
-			return result;
+			return _organizationController.GetOrganizationEmailSignatureSettings(itemId);
 		}
 
 		[AiExposed()]
@@ -265,8 +255,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.exchange_emailsignatures, RoleAccessType.Read)]
 		public async Task<EmailSignature[]> GetEmailSignaturesByAccountId([OrgItemId] int itemId, int accountId, bool personal)
 		{
-			var result = await _organizationController.GetEmailSignaturesByAccountId(itemId, accountId, personal);
-			return result;
+			return await _organizationController.GetEmailSignaturesByAccountId(itemId, accountId, personal);
 		}
 
 		[AiExposed()]
@@ -274,8 +263,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.exchange_emailsignatures, RoleAccessType.Read)]
 		public async Task<EmailSignature[]> GetAllEmailSignaturesByAccountId([OrgItemId] int orgItemId, int accountId)
 		{
-			var result = await _organizationController.GetAllEmailSignaturesByAccountId(orgItemId, accountId);
-			return result;
+			return await _organizationController.GetAllEmailSignaturesByAccountId(orgItemId, accountId);
 		}
 
 		[AiExposed()]
@@ -284,8 +272,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.organization_exchange_email_signature_management, RoleAccessType.Read)]
 		public async Task<PagedData<EmailSignatureGroup>> GetSignatureGroupsPaged([OrgItemId] int orgItemId, int pageSize, int pageIndex, string searchInput, string searchField, string orderBy)
 		{
-			var result = await _organizationController.GetSignatureGroupsPaged(orgItemId, pageSize, pageIndex, searchInput, searchField, orderBy);
-			return result;
+			return await _organizationController.GetSignatureGroupsPaged(orgItemId, pageSize, pageIndex, searchInput, searchField, orderBy);
 		}
 
 		[AiExposed()]
@@ -294,8 +281,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.organization_exchange_email_signature_management, RoleAccessType.Read)]
 		public async Task<EmailSignatureGroup> GetSignatureGroup(int groupId)
 		{
-			var result = await _organizationController.GetSignatureGroup(groupId);
-			return result;
+			return await _organizationController.GetSignatureGroup(groupId);
 		}
 
 		[HttpPost]
@@ -303,8 +289,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.organization_exchange_email_signature_management, RoleAccessType.Write)]
 		public async Task<int> CreateSignatureGroup(EmailSignatureGroup group)
 		{
-			var result = await _organizationController.CreateSignatureGroup(group);
-			return result;
+			return await _organizationController.CreateSignatureGroup(group);
 		}
 
 		[HttpPost]

@@ -22,8 +22,7 @@ public partial class esOrganizationsController : ControllerBase
 	[Access(PeerPerm.OrganizationUsers), HttpPost, AiExposed]
 	public async Task<int[]> GetOrganizationAccountsBySignatureId([OrgItemId] int orgItemId, int signatureId)
 	{
-		var res = await _organizationController.GetOrganizationAccountsBySignatureId(orgItemId, signatureId);
-		return res;
+		return await _organizationController.GetOrganizationAccountsBySignatureId(orgItemId, signatureId);
 	}
 
 	/// <summary>
@@ -40,22 +39,19 @@ public partial class esOrganizationsController : ControllerBase
 	[Access(PeerPerm.UpdateEmailMemberSignature), Access(PeerPerm.UpdateEmailSignature), HttpPost]
 	public async Task<EmailSignatureGroupAccount[]> GetEmailSignatureGroupAccounts([OrgItemId] int orgItemId, int signatureId)
 	{
-		var res = await _organizationController.GetEmailSignatureGroupAccounts(orgItemId, signatureId);
-		return res;
+		return await _organizationController.GetEmailSignatureGroupAccounts(orgItemId, signatureId);
 	}
 
 	[Access(PeerPerm.OrganizationUsers), HttpPost, AiExposed]
 	public async Task<int[]> GetOrganizationAccountsByDisclaimerId([OrgItemId] int orgItemId, int disclaimerId)
 	{
-		var res = await _organizationController.GetOrganizationAccountsByDisclaimerId(orgItemId, disclaimerId);
-		return res;
+		return await _organizationController.GetOrganizationAccountsByDisclaimerId(orgItemId, disclaimerId);
 	}
 
 	[Access(PeerPerm.OrganizationUsers), HttpPost, AiExposed]
 	public async Task<int[]> GetOrganizationAccountsWithDisclaimer([OrgItemId] int orgItemId)
 	{
-		var res = await _organizationController.GetOrganizationAccountsWithDisclaimer(orgItemId);
-		return res;
+		return await _organizationController.GetOrganizationAccountsWithDisclaimer(orgItemId);
 	}
 
 	[Access(PeerPerm.OrganizationUsers, RoleAccessType.Create), HttpPost]

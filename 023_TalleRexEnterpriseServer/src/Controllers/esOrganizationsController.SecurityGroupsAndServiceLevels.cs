@@ -626,8 +626,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 			// The result is awaited and passed on unchanged. No organization filter is applied in
 			// this method, so any narrowing of the list happens inside the organization
 			// controller.
-			var result = await _organizationController.GetOrganizationServiceLevels();
-			return result;
+			return await _organizationController.GetOrganizationServiceLevels();
 		}
 
 		/// <summary>
@@ -639,8 +638,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[PeerRolesSecurity.Access(PeerPerm.Resource148, RoleAccessType.Read, AccountTypes = PeerPermContext.HfAdmin)]
 		public async Task<List<OrganizationServiceLevel>> GetOrganizationServiceLevelsWithAssignedCount()
 		{
-			var result = await _organizationController.GetOrganizationServiceLevelsWithAssignedCount();
-			return result;
+			return await _organizationController.GetOrganizationServiceLevelsWithAssignedCount();
 		}
 
 		/// <summary>
@@ -655,8 +653,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		{
 			// The id is passed on with no organization check in this method. Access here rests
 			// only on the Resource148 read permission.
-			var result = await _organizationController.GetOrganizationServiceLevel(orgServiceLevelId);
-			return result;
+			return await _organizationController.GetOrganizationServiceLevel(orgServiceLevelId);
 		}
 
 		/// <summary>

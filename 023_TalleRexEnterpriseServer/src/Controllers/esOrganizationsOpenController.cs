@@ -96,8 +96,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [PeerRolesSecurity.AnonymousAccess]
         public async Task<string> PressShowPasswordButtonAccessTokenLink(string publicLink, int passwordAccessTokenId, string ipAddress, string microsoftAuthSessionId = null)
         {
-            var result = await _systemController.PressShowPasswordButtonAccessTokenLink(publicLink, passwordAccessTokenId, ipAddress, microsoftAuthSessionId);
-            return result;
+            return await _systemController.PressShowPasswordButtonAccessTokenLink(publicLink, passwordAccessTokenId, ipAddress, microsoftAuthSessionId);
         }
     }
 }

@@ -52,8 +52,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost, Access(PeerPerm.Passwords, RoleAccessType.View)]
         public async Task<int> GetActivePasswordsCountByUserId([UserId] int userId)
         {
-            var result = await _passwordsController.GetActivePasswordsCountByUserId(userId);
-            return result;
+            return await _passwordsController.GetActivePasswordsCountByUserId(userId);
         }
 
         [AiExposed]
@@ -97,8 +96,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost, Access(PeerPerm.Passwords, RoleAccessType.View)]
         public async Task<bool> IsOrganizationUserPasswordsExists([ExchangeAccountId] int accountId)
         {
-            var result = await _passwordsController.IsOrganizationUserPasswordsExists(accountId);
-            return result;
+            return await _passwordsController.IsOrganizationUserPasswordsExists(accountId);
         }
 
         /// <summary>
@@ -150,8 +148,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost, Access(PeerPerm.Passwords, RoleAccessType.View, typeof(PasswordViewAccessCheck))]
         public async Task<PagedData<PasswordShareHistory>> GetPasswordShareHistory([DocIdHelper] int passwordId, DataQueryOptions queryOptions)
         {
-            var passwordShareHistory = await _passwordsController.GetPasswordShareHistory(passwordId, queryOptions);
-            return passwordShareHistory;
+            return await _passwordsController.GetPasswordShareHistory(passwordId, queryOptions);
         }
 
         [HttpPost, Access(PeerPerm.Passwords, RoleAccessType.NotificationsAndAlerts)]

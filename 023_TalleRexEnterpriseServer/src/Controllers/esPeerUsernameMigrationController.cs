@@ -28,8 +28,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost, Access(PeerPerm.NewUsers, RoleAccessType.NotificationsAndAlerts)]
         public async Task<PeerUsernameMigrationResult> MigratePeerUsernames(bool dryRun = false)
         {
-            var result = await _migrationService.MigratePeerUsernamesAsync(dryRun);
-            return result;
+            return await _migrationService.MigratePeerUsernamesAsync(dryRun);
         }
     }
 }

@@ -37,8 +37,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<SchedulingGroupLite> AddSchedulingGroup([UserId] int userId, [FromBody] SchedulingGroupExt schedulingGroup)
         {
-            var result = await _schedulingGroupsController.AddSchedulingGroup(userId, schedulingGroup);
-            return result;
+            return await _schedulingGroupsController.AddSchedulingGroup(userId, schedulingGroup);
         }
 
         [HttpPost]
@@ -53,8 +52,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<SchedulingGroupExt> GetSchedulingGroup([UserId] int userId, int schedulingGroupId)
         {
-            var result = await _schedulingGroupsController.GetSchedulingGroup(userId, schedulingGroupId);
-            return result;
+            return await _schedulingGroupsController.GetSchedulingGroup(userId, schedulingGroupId);
         }
 
         /// <summary>
@@ -86,8 +84,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<List<SchedulingGroupExt>> GetSchedulingGroupsExt([UserId] int userId, int boardId, SchedulingGroupSettingsType? schedulingGroupSettingsType)
         {
-            var schedulingGroups = await _schedulingGroupsController.GetSchedulingGroupsExtFiltered(userId, boardId, schedulingGroupSettingsType);
-            return schedulingGroups;
+            return await _schedulingGroupsController.GetSchedulingGroupsExtFiltered(userId, boardId, schedulingGroupSettingsType);
         }
 
         [HttpPost]
@@ -107,8 +104,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<Dictionary<string, double>> GetAverageSkillScores([FromBody] string[] memberIdentifiers, int days = 30)
         {
-            var result = await _schedulingGroupsController.GetAverageSkillScoresAsync(memberIdentifiers, days);
-            return result;
+            return await _schedulingGroupsController.GetAverageSkillScoresAsync(memberIdentifiers, days);
         }
     }
 }

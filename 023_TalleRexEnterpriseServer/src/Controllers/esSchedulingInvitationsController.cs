@@ -83,8 +83,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [Access(PeerPerm.Appointment, Base.Users.PeerRoles.RoleAccessType.Write)]
         public async Task<SchedulingInvitation> AddOrUpdateAppointment([UserId] SchedulingInvitation invitation)
         {
-            var result = await _schedulingInvitationsController.AddOrUpdateSchedulingInvitation(invitation);
-            return result;
+            return await _schedulingInvitationsController.AddOrUpdateSchedulingInvitation(invitation);
         }
 
         /// <summary>
@@ -97,8 +96,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<CalendarData> GetInvitationCalendarData(string invitationToken, string technicianId, string ipAddress, string timeZone = null)
         {
-            var result = await _schedulingInvitationsController.GetInvitationCalendarData(invitationToken, technicianId, ipAddress, timeZone);
-            return result;
+            return await _schedulingInvitationsController.GetInvitationCalendarData(invitationToken, technicianId, ipAddress, timeZone);
         }
 
         [HttpPost]
@@ -114,8 +112,7 @@ namespace TalleRex.EnterpriseServer.Controllers
                 throw new UnauthorizedAccessException("An invitation token is required.");
             }
 
-            var result = await _schedulingInvitationsController.AddOrUpdateAppointment(bookingRequest, ipAddress);
-            return result;
+            return await _schedulingInvitationsController.AddOrUpdateAppointment(bookingRequest, ipAddress);
         }
 
         [HttpPost]
@@ -133,8 +130,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<SchedulingInvitation> ValidateAndGetInvitation(string invitationToken, string ipAddress)
         {
-            var invitation = await _schedulingInvitationsController.ValidateAndGetInvitation(invitationToken, ipAddress);
-            return invitation;
+            return await _schedulingInvitationsController.ValidateAndGetInvitation(invitationToken, ipAddress);
         }
 
         /// <summary>

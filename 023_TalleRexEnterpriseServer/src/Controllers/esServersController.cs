@@ -616,8 +616,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         public async Task<int> GetIPAddressesCountByUserId([UserId] int userId)
         {
             // The count is awaited and returned unchanged.
-            var ipAddressesCount = await _serverController.GetIPAddressesCountByUserId(userId);
-            return ipAddressesCount;
+            return await _serverController.GetIPAddressesCountByUserId(userId);
         }
 
         [HttpPost]
@@ -1171,8 +1170,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [Access(SecurityDefinitions.RESOURCES_DOMAIN_NAMES, RoleAccessType.ITAdminPeer)]
         public async Task<int> GetActiveDomainsCountByUserId([UserId] int userId)
         {
-            var domainsCount = await _serverController.GetActiveDomainsCountByUserId(userId);
-            return domainsCount;
+            return await _serverController.GetActiveDomainsCountByUserId(userId);
         }
 
         [HttpPost]
@@ -1188,8 +1186,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [Access(SecurityDefinitions.RESOURCES_DOMAIN_NAMES, RoleAccessType.ITAdminPeer)]
         public async Task<DomainStatus?> GetDomainStatus(int domainId)
         {
-            var domainStatus = await _serverController.GetDomainStatus(domainId);
-            return domainStatus;
+            return await _serverController.GetDomainStatus(domainId);
         }
 
         [HttpPost]

@@ -1944,8 +1944,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		public async Task<PagedData<NotificationGroupInfo>> GetNotificationGroups([ParameterAttributes.UserId] int userId, string filterValue, string orderBy, int pageSize, int pageIndex)
 		{
 			// Filtering, ordering and paging are applied by the user controller.
-			var groups = await _userController.GetNotificationGroups(userId, filterValue, orderBy, pageSize, pageIndex);
-			return groups;
+			return await _userController.GetNotificationGroups(userId, filterValue, orderBy, pageSize, pageIndex);
 		}
 
 		/// <summary>
@@ -1964,8 +1963,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		{
 			// The same query as GetNotificationGroups, reachable with NOTIFICATIONS_SEND instead
 			// of PORTAL_NOTIFICATIONS_EDIT, so senders can pick groups without edit rights.
-			var groups = await _userController.GetNotificationGroups(userId, filterValue, orderBy, pageSize, pageIndex);
-			return groups;
+			return await _userController.GetNotificationGroups(userId, filterValue, orderBy, pageSize, pageIndex);
 		}
 
 		/// <summary>
@@ -1981,8 +1979,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 			// recipient.
 			CheckNotificationGroupAccess(group.UserId, group.Recipients);
 			// The id of the created group is returned.
-			var groupId = await _userController.AddNotificationGroup(group);
-			return groupId;
+			return await _userController.AddNotificationGroup(group);
 		}
 
 		/// <summary>
@@ -2026,8 +2023,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		public async Task<NotificationGroupInfo> GetNotificationGroup(int groupId)
 		{
 			// Reading a single group goes through the same ownership check as update and delete.
-			var group = await GetOwnedNotificationGroup(groupId);
-			return group;
+			return await GetOwnedNotificationGroup(groupId);
 		}
 
 		/// <summary>
@@ -2092,8 +2088,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         public async Task<List<DeletedPeer>> GetDeletedPeers()
         {
             // Deleted peers are listed.
-            var accounts = await _userController.GetDeletedPeers();
-            return accounts;
+            return await _userController.GetDeletedPeers();
         }
 
         /// <summary>
@@ -2112,8 +2107,7 @@ namespace TalleRex.EnterpriseServer.Controllers
                 throw new UnauthorizedAccessException("Access to the account is denied.");
             }
             // The generated name is returned to the caller.
-            var res = await _userController.GeneratePeerUsernameForOrgUser(accountId, orgItemId);
-            return res;
+            return await _userController.GeneratePeerUsernameForOrgUser(accountId, orgItemId);
         }
 
 		#region Security Compliance

@@ -50,8 +50,7 @@ public partial class esWindowsAgentController : ControllerBase
     public async Task<bool> RemoveWindowsAutopilotTemplate(
         [OrgItemId(AllowZero = true)] int? orgItemId, int id)
     {
-        var result = await _windowsAgentController.RemoveWindowsAutopilotTemplate(orgItemId, id);
-        return result;
+        return await _windowsAgentController.RemoveWindowsAutopilotTemplate(orgItemId, id);
     }
 
     /// <summary>
@@ -63,8 +62,7 @@ public partial class esWindowsAgentController : ControllerBase
     public async Task<WindowsAutopilotTemplate> CopyWindowsAutopilotTemplate(
         [OrgItemId(AllowZero = true)] int? orgItemId, int id)
     {
-        var result = await _windowsAgentController.CopyWindowsAutopilotTemplate(orgItemId, id);
-        return result;
+        return await _windowsAgentController.CopyWindowsAutopilotTemplate(orgItemId, id);
     }
 
     /// <summary>
@@ -83,8 +81,7 @@ public partial class esWindowsAgentController : ControllerBase
     [AiExposed]
     public async Task<IEnumerable<WindowsAutopilotTemplateLocaleListItem>> GetWindowsAutopilotTemplateLocaleList()
     {
-        var result = await _windowsAgentController.GetWindowsAutopilotTemplateLocaleList();
-        return result;
+        return await _windowsAgentController.GetWindowsAutopilotTemplateLocaleList();
     }
 
     [HttpPost]
@@ -94,8 +91,7 @@ public partial class esWindowsAgentController : ControllerBase
     public async Task<PagedData<IntuneComplianceDevicesProfile>> GetIntuneComplianceProfiles(
         string? filterValue, string? orderBy, int pageSize, int pageIndex, IntuneCompliancePlatformType[] platforms)
     {
-        var result = await _windowsAgentController.GetIntuneComplianceProfiles(filterValue, orderBy, pageSize, pageIndex, platforms);
-        return result;
+        return await _windowsAgentController.GetIntuneComplianceProfiles(filterValue, orderBy, pageSize, pageIndex, platforms);
     }
 
     /// <summary>
@@ -109,8 +105,7 @@ public partial class esWindowsAgentController : ControllerBase
         string? filterValue, string? orderBy, int pageSize, int pageIndex, IntuneCompliancePlatformType[] platforms,
         [OrgItemId] int orgItemId)
     {
-        var result = await _windowsAgentController.GetIntuneComplianceAgentlessProfiles(filterValue, orderBy, pageSize, pageIndex, platforms, orgItemId);
-        return result;
+        return await _windowsAgentController.GetIntuneComplianceAgentlessProfiles(filterValue, orderBy, pageSize, pageIndex, platforms, orgItemId);
     }
 
     /// <summary>
@@ -132,8 +127,7 @@ public partial class esWindowsAgentController : ControllerBase
     [AiExposed]
     public async Task<IntuneComplianceSetting[]> GetIntuneComplianceSettings()
     {
-        var result = await _windowsAgentController.GetIntuneComplianceSettings();
-        return result;
+        return await _windowsAgentController.GetIntuneComplianceSettings();
     }
 
     /// <summary>
@@ -147,8 +141,7 @@ public partial class esWindowsAgentController : ControllerBase
     [AiExposed]
     public async Task<IntuneComplianceDevicesProfile> GetIntuneComplianceProfile(int templateId)
     {
-        var result = await _windowsAgentController.GetIntuneComplianceProfile(templateId);
-        return result;
+        return await _windowsAgentController.GetIntuneComplianceProfile(templateId);
     }
 
     [HttpPost]
@@ -156,8 +149,7 @@ public partial class esWindowsAgentController : ControllerBase
     [Access(PeerPerm.WaDeviceSettingsProfile, RoleAccessType.Edit)]
     public async Task<int> SetIntuneComplianceProfile(IntuneComplianceDevicesProfile profile)
     {
-        var result = await _windowsAgentController.SetIntuneComplianceProfile(profile);
-        return result;
+        return await _windowsAgentController.SetIntuneComplianceProfile(profile);
     }
 
     /// <summary>
@@ -176,8 +168,7 @@ public partial class esWindowsAgentController : ControllerBase
     [Access(PeerPerm.WaActionAgentlessCompliance, RoleAccessType.Edit)]
     public async Task<int> SetIntuneComplianceAgentlessProfile(IntuneComplianceAgentlessProfile profile)
     {
-        var result = await _windowsAgentController.SetIntuneComplianceAgentlessProfile(profile);
-        return result;
+        return await _windowsAgentController.SetIntuneComplianceAgentlessProfile(profile);
     }
 
     [HttpPost]
@@ -185,8 +176,7 @@ public partial class esWindowsAgentController : ControllerBase
     [AiExposed]
     public async Task<IntuneComplianceAgentlessProfile> GetIntuneComplianceAgentlessProfile(int profileId)
     {
-        var result = await _windowsAgentController.GetIntuneComplianceAgentlessProfile(profileId);
-        return result;
+        return await _windowsAgentController.GetIntuneComplianceAgentlessProfile(profileId);
     }
 
     /// <summary>

@@ -201,8 +201,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [Access(PeerPerm.Assets_UnmanagedDevices, RoleAccessType.Change)]
         public async Task<byte[]> ExportUnmanagedDevices([OrgItemId] int orgItemId, UnmanagedDevicesFilterPaged filter)
         {
-            var r = await _windowsAgentController.ExportUnmanagedDevices(orgItemId, filter);
-            return r;
+            return await _windowsAgentController.ExportUnmanagedDevices(orgItemId, filter);
         }
 
         /// <summary>
@@ -226,16 +225,14 @@ namespace TalleRex.EnterpriseServer.Controllers
             // only this endpoint's checks.
             CheckDeviceAccess(deviceId);
 
-            var r = await _windowsAgentController.GetDeviceNotificationGroups(deviceId);
-            return r;
+            return await _windowsAgentController.GetDeviceNotificationGroups(deviceId);
         }
 
         [HttpPost]
         [Access(PeerPerm.Assets_DeviceDetails, RoleAccessType.Change)]
         public async Task<NotificationGroupInfo[]> GetDeviceLinkedGlobalNotificationGroups([DeviceId] int deviceId)
         {
-            var r = await _windowsAgentController.GetDeviceLinkedGlobalNotificationGroups(deviceId);
-            return r;
+            return await _windowsAgentController.GetDeviceLinkedGlobalNotificationGroups(deviceId);
         }
 
         /// <summary>
@@ -247,8 +244,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<PagedData<DeviceInfo>> GetNotificationGroupDevices(int notificationGroupId, string filterValue, string orderBy, int pageSize, int pageIndex)
         {
-            var r = await _windowsAgentController.GetNotificationGroupDevices(notificationGroupId, filterValue, orderBy, pageSize, pageIndex);
-            return r;
+            return await _windowsAgentController.GetNotificationGroupDevices(notificationGroupId, filterValue, orderBy, pageSize, pageIndex);
         }
 
         /// <summary>
@@ -284,8 +280,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<PagedData<IntuneSetting>> GetIntuneSettings(int templateId, string filterColumn, string filterValue, string orderBy, int pageSize, int pageIndex, IntuneSettingsPlatformType platform, string category)
         {
-            var r = await _windowsAgentController.GetIntuneSettings(templateId, filterColumn, filterValue, orderBy, pageSize, pageIndex, platform, category);
-            return r;
+            return await _windowsAgentController.GetIntuneSettings(templateId, filterColumn, filterValue, orderBy, pageSize, pageIndex, platform, category);
         }
 
         [HttpPost]
@@ -295,8 +290,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<PagedData<IntuneSetting>> GetIntuneSettingsForTemplate(int templateId, string filterColumn, string filterValue, string orderBy, int pageSize, int pageIndex, IntuneSettingsPlatformType platform, string category)
         {
-            var r = await _windowsAgentController.GetIntuneSettingsForTemplate(templateId, filterColumn, filterValue, orderBy, pageSize, pageIndex, platform, category);
-            return r;
+            return await _windowsAgentController.GetIntuneSettingsForTemplate(templateId, filterColumn, filterValue, orderBy, pageSize, pageIndex, platform, category);
         }
 
         /// <summary>
@@ -320,8 +314,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [Access(PeerPerm.ConfigManager_Policies, RoleAccessType.Edit)]
         public async Task<int> CreateIntuneDeviceTemplate(IntuneDeviceTemplate template)
         {
-            var r = await _windowsAgentController.CreateIntuneDeviceTemplate(template);
-            return r;
+            return await _windowsAgentController.CreateIntuneDeviceTemplate(template);
         }
 
         [HttpPost]
@@ -331,8 +324,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<IntuneSetting[]> LoadTemplateIntuneCatalogSettings(DeviceIntuneSettings templateIntuneSettings, IntuneSettingsPlatformType platform)
         {
-            var r = await _windowsAgentController.LoadTemplateIntuneCatalogSettings(templateIntuneSettings, platform);
-            return r;
+            return await _windowsAgentController.LoadTemplateIntuneCatalogSettings(templateIntuneSettings, platform);
         }
 
         /// <summary>
@@ -347,8 +339,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<IntuneSetting[]> LoadDependentIntuneCatalogSettings(string[] setingsIds)
         {
-            var r = await _windowsAgentController.LoadDependentIntuneCatalogSettings(setingsIds);
-            return r;
+            return await _windowsAgentController.LoadDependentIntuneCatalogSettings(setingsIds);
         }
 
         [HttpPost]
@@ -358,8 +349,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<ImportedIntuneSettings> LoadIntuneCatalogSettingsFromFile(byte[] fileContent, IntuneSettingsPlatformType platform)
         {
-            var result = await _windowsAgentController.LoadIntuneCatalogSettingsFromFile(fileContent, platform);
-            return result;
+            return await _windowsAgentController.LoadIntuneCatalogSettingsFromFile(fileContent, platform);
         }
 
         [HttpPost]
@@ -370,8 +360,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<IntuneSetting[]> GetChildIntuneCatalogSettings(string settingId)
         {
-            var result = await _windowsAgentController.GetChildIntuneCatalogSettings(settingId);
-            return result;
+            return await _windowsAgentController.GetChildIntuneCatalogSettings(settingId);
         }
 
         /// <summary>
@@ -384,8 +373,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<ImportedIntuneSettings> LoadIntuneCatalogSettingsFromTemplates(int[] templateIds, IntuneSettingsPlatformType platform)
         {
-            var r = await _windowsAgentController.LoadIntuneCatalogSettingsFromTemplates(templateIds, platform);
-            return r;
+            return await _windowsAgentController.LoadIntuneCatalogSettingsFromTemplates(templateIds, platform);
         }
     }
 }

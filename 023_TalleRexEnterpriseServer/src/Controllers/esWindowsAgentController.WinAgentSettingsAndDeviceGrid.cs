@@ -393,8 +393,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         {
             // The awaited result is stored and returned unchanged. The geoLocationApiEnabled flag
             // goes to the inner controller along with the filter.
-            var devices = await _windowsAgentController.GetDevicesOnMapByFilter(filter, geoLocationApiEnabled);
-            return devices;
+            return await _windowsAgentController.GetDevicesOnMapByFilter(filter, geoLocationApiEnabled);
         }
 
         /// <summary>
