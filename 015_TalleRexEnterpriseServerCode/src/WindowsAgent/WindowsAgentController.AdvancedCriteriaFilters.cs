@@ -81,8 +81,8 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                 // Enrolment is read from IntuneCompliantStatus: values 1 and 2 count as enrolled
                 // and only 0 counts as not enrolled, so any other value matches neither branch.
                 result = c.IsMdmEnrolled.Value
-                    ? result.Where(x => (int)x.IntuneCompliantStatus == 1 || (int)x.IntuneCompliantStatus == 2)
-                    : result.Where(x => (int)x.IntuneCompliantStatus == 0);
+                    ? result.Where(x => x.IntuneCompliantStatus == (int)IntuneCompliantStatus.Compliant || x.IntuneCompliantStatus == (int)IntuneCompliantStatus.NotCompliant)
+                    : result.Where(x => x.IntuneCompliantStatus == (int)IntuneCompliantStatus.NotAvailable);
             }
             // Any element of the array that matches keeps the device. An empty array applies no
             // filter at all, which is different from an array that matches nothing.

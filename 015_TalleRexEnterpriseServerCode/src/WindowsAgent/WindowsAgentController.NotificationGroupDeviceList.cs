@@ -68,7 +68,7 @@ public partial class WindowsAgentController : IWindowsAgentController
                     ItemID = d.ItemID ?? 0,
                     Guid = d.Guid,
                     PackageId = dbContext.ServiceItems.Where(si => si.ItemID == d.ItemID)
-                        .Select(si => (int?)si.PackageID)
+                        .Select(si => si.PackageID)
                         .FirstOrDefault() ?? 0
                 })
                 .ToArrayAsync();

@@ -52,7 +52,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Helper
             try
             {
                 _jsonInfo = jsonInfo;
-                _deviseInfo = (JToken)JsonHelper.DeserializeExcludingNulls(jsonInfo);
+                _deviseInfo = JsonHelper.DeserializeExcludingNulls(jsonInfo);
                 _deviceStatusHelper = new DeviceStatusHelper();
                 // The status helper is fed the same JSON.
                 _deviceStatusHelper.DeserializeDeviceInfo(jsonInfo);
