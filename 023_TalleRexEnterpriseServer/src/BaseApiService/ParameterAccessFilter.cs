@@ -57,10 +57,10 @@ namespace TalleRex.EnterpriseServer.BaseApiService
                     if (attribute != null)
                     {
                         string message;
-                        bool flag = TryGetParamValue(context, parameter, out var value);
+                        bool found = TryGetParamValue(context, parameter, out var value);
                         // A marked parameter whose value did not bind is refused and never treated
                         // as allowed.
-                        if (!flag)
+                        if (!found)
                         {
                             message = $"no value was supplied for it";
                         }

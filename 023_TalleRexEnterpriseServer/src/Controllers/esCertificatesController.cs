@@ -57,8 +57,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [AiExposed]
         public async Task<int> GetActiveCertificatesCountByUserId([UserId] int userId)
         {
-            int certificatesCount = await this._certificatesController.GetActiveCertificatesCountByUserId(userId);
-            return certificatesCount;
+            return await this._certificatesController.GetActiveCertificatesCountByUserId(userId);
         }
 
         /// <summary>

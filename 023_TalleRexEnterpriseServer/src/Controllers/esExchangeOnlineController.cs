@@ -291,8 +291,7 @@ namespace TalleRex.EnterpriseServer.Controllers
           [OrgItemId] int itemId,
           string mailboxName)
         {
-            ExchangeOnlineMailboxSendOnBehalfItem[] sendOnBehalfUsers = await _exchangeOnlineController.GetMailboxSendOnBehalfUsers(itemId, mailboxName);
-            return sendOnBehalfUsers;
+            return await _exchangeOnlineController.GetMailboxSendOnBehalfUsers(itemId, mailboxName);
         }
 
         [Access(PeerPerm.ExchangeOnline_Mailboxes, PeerRoles.RoleAccessType.ReadStatisticsAndSettingsObjects)]
@@ -302,8 +301,7 @@ namespace TalleRex.EnterpriseServer.Controllers
           [OrgItemId] int itemId,
           string mailboxName)
         {
-            ExchangeOnlineMailboxSendAsItem[] sendAsUsers = await _exchangeOnlineController.GetMailboxSendAsUsers(itemId, mailboxName);
-            return sendAsUsers;
+            return await _exchangeOnlineController.GetMailboxSendAsUsers(itemId, mailboxName);
         }
 
         [AiExposed()]
@@ -313,8 +311,7 @@ namespace TalleRex.EnterpriseServer.Controllers
           [OrgItemId] int itemId,
           string mailboxName)
         {
-            ExchangeOnlineMailboxFullAccessItem[] mailboxFullAccessUsers = await _exchangeOnlineController.GetMailboxFullAccessUsers(itemId, mailboxName);
-            return mailboxFullAccessUsers;
+            return await _exchangeOnlineController.GetMailboxFullAccessUsers(itemId, mailboxName);
         }
 
         [Access(PeerPerm.ExchangeOnline_Mailboxes, PeerRoles.RoleAccessType.ReadStatisticsAndSettingsObjects)]
@@ -324,8 +321,7 @@ namespace TalleRex.EnterpriseServer.Controllers
           [OrgItemId] int itemId,
           string mailboxName)
         {
-            ExchangeOnlineMailboxFolderAccessItem[] calendarAccessUsers = await _exchangeOnlineController.GetMailboxCalendarAccessUsers(itemId, mailboxName);
-            return calendarAccessUsers;
+            return await _exchangeOnlineController.GetMailboxCalendarAccessUsers(itemId, mailboxName);
         }
 
         [AiExposed()]
@@ -334,8 +330,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         public async Task<ExchangeOnlineMailboxTableItem[]> GetExchangeOnlineMailboxesByItemId(
           [OrgItemId] int itemId)
         {
-            ExchangeOnlineMailboxTableItem[] onlineMailboxesByItemId = await _exchangeOnlineController.GetExchangeOnlineMailboxesByItemId(itemId);
-            return onlineMailboxesByItemId;
+            return await _exchangeOnlineController.GetExchangeOnlineMailboxesByItemId(itemId);
         }
 
         [HttpPost]
@@ -345,8 +340,7 @@ namespace TalleRex.EnterpriseServer.Controllers
           [OrgItemId] int itemId,
           string mailboxName)
         {
-            ExchangeOnlineMailboxFolderAccessItem[] contactsAccessUsers = await _exchangeOnlineController.GetMailboxContactsAccessUsers(itemId, mailboxName);
-            return contactsAccessUsers;
+            return await _exchangeOnlineController.GetMailboxContactsAccessUsers(itemId, mailboxName);
         }
 
         [Access(PeerPerm.ExchangeOnline_DistributionGroups, PeerRoles.RoleAccessType.ReadStatisticsAndSettingsObjects)]

@@ -131,8 +131,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost, Access(PeerPerm.Service_Mailboxes_View, RoleAccessType.EnterpriseAdministrator)]
         public async Task<EmailAuthMethod> CreateEmailAuthMethod([OrgItemId] int orgItemId, string userPrincipalName, string emailAddress)
         {
-            EmailAuthMethod result = await this._entraAuthenticationController.CreateEmailAuthMethod(orgItemId, userPrincipalName, emailAddress);
-            return result;
+            return await this._entraAuthenticationController.CreateEmailAuthMethod(orgItemId, userPrincipalName, emailAddress);
         }
 
         [HttpPost, Access(PeerPerm.Service_Mailboxes_View, RoleAccessType.EnterpriseAdministrator)]
@@ -144,8 +143,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost, Access(PeerPerm.Service_Mailboxes_View, RoleAccessType.EnterpriseAdministrator)]
         public async Task<PhoneAuthMethod> CreatePhoneAuthMethod([OrgItemId] int orgItemId, string userPrincipalName, string phoneNumber, AuthPhoneType phoneType)
         {
-            PhoneAuthMethod result = await this._entraAuthenticationController.CreatePhoneAuthMethod(orgItemId, userPrincipalName, phoneNumber, phoneType);
-            return result;
+            return await this._entraAuthenticationController.CreatePhoneAuthMethod(orgItemId, userPrincipalName, phoneNumber, phoneType);
         }
 
         [HttpPost, Access(PeerPerm.Service_Mailboxes_View, RoleAccessType.EnterpriseAdministrator)]
@@ -175,8 +173,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         {
             // The created pass is returned to the caller, so the response of this action can carry
             // sign-in material.
-            TemporaryAccessPassAuthMethod result = await this._entraAuthenticationController.CreateTemporaryAccessPassAuthMethod(orgItemId, userPrincipalName, lifeTimeMinutes, isUsableOnce, startDateTime);
-            return result;
+            return await this._entraAuthenticationController.CreateTemporaryAccessPassAuthMethod(orgItemId, userPrincipalName, lifeTimeMinutes, isUsableOnce, startDateTime);
         }
 
         [HttpPost, Access(PeerPerm.Service_Mailboxes_View, RoleAccessType.EnterpriseAdministrator)]
@@ -255,8 +252,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         [HttpPost, Access(PeerPerm.Service_Mailboxes_View, RoleAccessType.User), TalleRex.Base.MvcWebApi.Attributes.AiExposed]
         public async Task<bool> CheckDeltaLinkFailed([OrgItemId] int orgItemId)
         {
-            bool result = await _microsoftOnlineServicesController.CheckDeltaLinkFailedAsync(orgItemId);
-            return result;
+            return await _microsoftOnlineServicesController.CheckDeltaLinkFailedAsync(orgItemId);
         }
 
         /// <summary>

@@ -334,8 +334,7 @@ public partial class esMicrosoftOnlineServicesController : ControllerBase
         [OrgItemId] int orgItemId,
         string userPrincipalName)
     {
-        AuthMethod[] result = await _entraAuthenticationController.GetUserAuthMethods(orgItemId, userPrincipalName);
-        return result;
+        return await _entraAuthenticationController.GetUserAuthMethods(orgItemId, userPrincipalName);
     }
 
     /// <summary>

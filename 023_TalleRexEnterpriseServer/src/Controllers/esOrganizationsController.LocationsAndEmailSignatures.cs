@@ -25,8 +25,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.organization_users, RoleAccessType.Write, AccountTypes = PeerPermContext.org)]
 		public async Task<int> AddOrganizationServiceLevel(OrganizationServiceLevel orgServiceLevel)
 		{
-			int result = await _organizationController.AddOrganizationServiceLevel(orgServiceLevel);
-			return result;
+			return await _organizationController.AddOrganizationServiceLevel(orgServiceLevel);
 		}
 
 		[HttpPost]
@@ -47,8 +46,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.organization_location, RoleAccessType.Write)]
 		public int AddOrganizationLocation([OrgItemId] int itemId, OrganizationLocation location)
 		{
-			int result = _organizationController.AddOrganizationLocation(itemId, location);
-			return result;
+			return _organizationController.AddOrganizationLocation(itemId, location);
 		}
 
 		[HttpPost]
@@ -62,8 +60,7 @@ namespace TalleRex.EnterpriseServer.Controllers
 		[Access(PeerPerm.organization_location, RoleAccessType.Delete)]
 		public async Task<int> DeleteOrganizationLocation([OrgItemId] int itemId, int id)
 		{
-			int result = await _organizationController.DeleteOrganizationLocation(itemId, id);
-			return result;
+			return await _organizationController.DeleteOrganizationLocation(itemId, id);
 		}
 
 		[AiExposed()]

@@ -26,8 +26,7 @@ namespace TalleRex.EnterpriseServer.Controllers
         )
         {
             {
-                int c = await _organizationController.GetOrganizationUsersCountAsync(orgItemId);
-                return c;
+                return await _organizationController.GetOrganizationUsersCountAsync(orgItemId);
             }
         }
         [AiExposedAttribute]
@@ -38,8 +37,7 @@ namespace TalleRex.EnterpriseServer.Controllers
                                                         )
         {
             {
-                int c = await _organizationController.GetOrganizationActiveUsersCountAsync(orgItemId);
-                return c;
+                return await _organizationController.GetOrganizationActiveUsersCountAsync(orgItemId);
             }
         }
         /// <summary>
@@ -64,8 +62,7 @@ namespace TalleRex.EnterpriseServer.Controllers
                                                         )
         {
             {
-                int c = await _organizationController.GetOrganizationDisabledUsersCountAsync(orgItemId);
-                return c;
+                return await _organizationController.GetOrganizationDisabledUsersCountAsync(orgItemId);
             }
         }
         /// <summary>

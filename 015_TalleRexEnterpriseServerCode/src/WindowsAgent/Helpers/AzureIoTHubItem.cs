@@ -570,8 +570,7 @@ public class AzureIoTHubItem
         try
         {
             RegistryManager registryManager = RegistryManager.CreateFromConnectionString(GetConnectionString());
-            Device device = await registryManager.GetDeviceAsync(deviceName);
-            return device;
+            return await registryManager.GetDeviceAsync(deviceName);
         }
         catch(DeviceNotFoundException ex)
         {
