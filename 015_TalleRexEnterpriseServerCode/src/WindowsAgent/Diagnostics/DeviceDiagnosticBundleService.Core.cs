@@ -1,7 +1,3 @@
-// The bundle service's parts name its status under the names of earlier generations as types of their own.
-global using DeviceDiagnosticBundleStatus = TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics.DiagnosticBundleStatus;
-global using WindowsAgentDiagnosticBundleStatus = TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics.DiagnosticBundleStatus;
-global using DiagnosticBundleStatuses = TalleRex.EnterpriseServer.Base.WindowsAgent.Diagnostics.DiagnosticBundleStatus;
 using System;
 using System.Collections.Generic;
 using System.IO;

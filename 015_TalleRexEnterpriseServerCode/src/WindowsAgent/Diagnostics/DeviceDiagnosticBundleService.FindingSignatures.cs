@@ -41,7 +41,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
                 var bundle = await dbContext.DeviceDiagnosticBundles.FirstOrDefaultAsync(b => b.Id == bundleId);
                 // Only complete bundles are mirrored; a missing or unfinished bundle writes
                 // nothing and leaves earlier rows alone.
-                if (bundle == null || bundle.Status != (int)DiagnosticBundleStatuses.Available)
+                if (bundle == null || bundle.Status != (int)DiagnosticBundleStatus.Available)
                 {
                     return null;
                 }

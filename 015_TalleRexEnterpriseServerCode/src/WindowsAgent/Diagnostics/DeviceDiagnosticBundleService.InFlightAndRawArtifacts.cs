@@ -58,7 +58,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 			// A bundle from another org yields the same empty result as a missing one when
 			// orgItemId is given; a null orgItemId skips the org check.
 			if (bundle == null || (orgItemId.HasValue && bundle.OrgItemId != orgItemId.Value)
-				|| bundle.Status != (int)WindowsAgentDiagnosticBundleStatus.Available)
+				|| bundle.Status != (int)DiagnosticBundleStatus.Available)
 				return empty;
 
 			BundleStorage? storage = ResolveStorage(bundle.DeviceId);

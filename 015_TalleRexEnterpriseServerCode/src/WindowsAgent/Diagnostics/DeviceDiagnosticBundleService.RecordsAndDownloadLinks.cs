@@ -65,7 +65,7 @@ public partial class DeviceDiagnosticBundleService : IDeviceDiagnosticBundleServ
             DeviceId = deviceId,
             OrgItemId = orgItemId,
             Profile = (byte)profile,
-            Status = (byte)DeviceDiagnosticBundleStatus.Pending,
+            Status = (byte)DiagnosticBundleStatus.Pending,
             TriggerSource = (byte)triggerSource,
             TriggerReason = triggerReason,
             RequestedByUserId = requestedByUserId,
@@ -147,7 +147,7 @@ public partial class DeviceDiagnosticBundleService : IDeviceDiagnosticBundleServ
 
         // Links are issued only for Ready bundles. Pending or other states are rejected before
         // anything is written.
-        if (entity.Status != (byte)DeviceDiagnosticBundleStatus.Available)
+        if (entity.Status != (byte)DiagnosticBundleStatus.Available)
             return LinkRejected("Bundle is not available for download.");
 
         SystemSettings settings = _systemController.Value.GetSystemSettingsInternal(

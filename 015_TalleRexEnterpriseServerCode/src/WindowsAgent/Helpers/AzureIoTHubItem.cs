@@ -578,7 +578,7 @@ public class AzureIoTHubItem
         }
         catch (Exception ex)
         {
-            using (ITask log = taskManager.StartTask("WINDOWS_AGENT", "IOT_GETIOTDEVICE"))
+            using (RunningBackgroundTask log = taskManager.StartTask("WINDOWS_AGENT", "IOT_GETIOTDEVICE"))
             {
                 taskManager.WriteError(ex, "Unexpected error on getting device " + deviceName + " \r\n");
                 throw;
@@ -635,7 +635,7 @@ public class AzureIoTHubItem
         }
         catch (Exception ex)
         {
-            using (ITask log = taskManager.StartTask("WINDOWS_AGENT", "IOT_SENDMESSAGE"))
+            using (RunningBackgroundTask log = taskManager.StartTask("WINDOWS_AGENT", "IOT_SENDMESSAGE"))
             {
                 taskManager.WriteError(ex, $"Unexpected error for device {deviceId} ({ex.GetType().Name})");
                 throw;
@@ -688,7 +688,7 @@ public class AzureIoTHubItem
         }
         catch (Exception ex)
         {
-            using (ITask log = taskManager.StartTask("WINDOWS_AGENT", "IOT_GETTWIN"))
+            using (RunningBackgroundTask log = taskManager.StartTask("WINDOWS_AGENT", "IOT_GETTWIN"))
             {
                 taskManager.WriteError(ex, "Unexpected error for device " + deviceName + " r\n");
                 // Any failure returns null; DeviceRenamed relies on that to skip copying desired
@@ -720,7 +720,7 @@ public class AzureIoTHubItem
         }
         catch (Exception ex)
         {
-            using (ITask log = taskManager.StartTask("WINDOWS_AGENT", "IOT_UPDATE_DESIRED_PROPERTIES"))
+            using (RunningBackgroundTask log = taskManager.StartTask("WINDOWS_AGENT", "IOT_UPDATE_DESIRED_PROPERTIES"))
             {
                 taskManager.WriteError(ex, $"Unexpected error for device {deviceName}, properties {JsonConvert.SerializeObject(desiredProperties)} r\n");
             }
@@ -745,7 +745,7 @@ public class AzureIoTHubItem
         }
         catch (Exception ex)
         {
-            using (ITask log = taskManager.StartTask("WINDOWS_AGENT", "IOT_GETDEVICES"))
+            using (RunningBackgroundTask log = taskManager.StartTask("WINDOWS_AGENT", "IOT_GETDEVICES"))
             {
                 taskManager.WriteError(ex, $"Unexpected error r\n");
                 return null;
@@ -756,7 +756,7 @@ public class AzureIoTHubItem
 
     public void RemoveDevice(DeviceInfoLite device, ITaskManager taskManager)
     {
-        using (ITask log = taskManager.StartTask("WINDOWS_AGENT", "RemoveDevice"))
+        using (RunningBackgroundTask log = taskManager.StartTask("WINDOWS_AGENT", "RemoveDevice"))
         {
             try
             {

@@ -1,5 +1,3 @@
-// The task handle AzureIoTHubItem's logging scopes name (TaskManager.StartTask's result).
-global using ITask = TalleRex.EnterpriseServer.Code.Tasks.RunningBackgroundTask;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
