@@ -85,7 +85,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 			{
 				// Only IntuneCompliantStatus values 1 and 2 count as enrolled; every other value,
 				// including 0, falls into NotEnrolled.
-				facets1.IntuneEnrolled = BuildDeviceFacetBuckets(rows.Select(x => (x.IntuneCompliantStatus == 1 || x.IntuneCompliantStatus == 2) ? "Enrolled" : "NotEnrolled"));
+				facets1.IntuneEnrolled = BuildDeviceFacetBuckets(rows.Select(x => (x.IntuneCompliantStatus == (int)IntuneCompliantStatus.Compliant || x.IntuneCompliantStatus == (int)IntuneCompliantStatus.NotCompliant) ? "Enrolled" : "NotEnrolled"));
 			}
 			if (Want("AzureAdMigrationStatus"))
 			{

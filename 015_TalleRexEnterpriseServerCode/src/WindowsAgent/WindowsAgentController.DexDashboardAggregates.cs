@@ -39,10 +39,10 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
                                 .Select(g => new
                                 {
                                     Total = g.Count(),
-                                    Healthy = g.Count(d => d.DexBand == 0),
-                                    Caution = g.Count(d => d.DexBand == 1),
-                                    Degraded = g.Count(d => d.DexBand == 2),
-                                    Critical = g.Count(d => d.DexBand == 3),
+                                    Healthy = g.Count(d => d.DexBand == (byte)DexBand.Healthy),
+                                    Caution = g.Count(d => d.DexBand == (byte)DexBand.Caution),
+                                    Degraded = g.Count(d => d.DexBand == (byte)DexBand.Degraded),
+                                    Critical = g.Count(d => d.DexBand == (byte)DexBand.Critical),
                                     NoScore = g.Count(d => d.DexBand == null)
                                 })
                                 .FirstOrDefault();

@@ -139,7 +139,7 @@ public partial class WindowsAgentController : IWindowsAgentController
             }
 
             // Per-flag breakdown only applies to devices whose readiness has been evaluated.
-            if (row.CloudUpdateReadiness != 0)
+            if (row.CloudUpdateReadiness != (int)CloudUpdateReadiness.NotEvaluated)
             {
                 var reasons = (CloudUpdateReadinessReasons)row.CloudUpdateReadinessReasons;
 

@@ -43,7 +43,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
                 {
                     return ArtifactRejected(path, "Bundle not found.");
                 }
-                if (bundle.Status != 1)
+                if (bundle.Status != (byte)DiagnosticBundleStatus.Available)
                 {
                     return ArtifactRejected(path, "This bundle is not available.");
                 }
@@ -167,7 +167,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 
                 // Readiness is checked only after the code passes, so a caller without the code
                 // cannot learn whether the bundle is ready.
-                if (bundle.Status != 1)
+                if (bundle.Status != (byte)DiagnosticBundleStatus.Available)
                 {
                     return new DiagnosticBundleRedemption { Status = DiagnosticBundleRedemptionStatus.BundleUnavailable };
                 }

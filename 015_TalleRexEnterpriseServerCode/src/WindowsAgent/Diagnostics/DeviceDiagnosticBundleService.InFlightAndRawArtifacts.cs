@@ -32,7 +32,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Diagnostics
 			var row = await db.DeviceDiagnosticBundles
 				.AsNoTracking()
 				.Where(b => b.DeviceId == deviceId
-					&& b.Status == 0 /* Requested */
+					&& b.Status == (byte)DiagnosticBundleStatus.Pending
 					&& (b.RequestedAtUtc >= since || b.ProgressAtUtc >= since))
 				.OrderByDescending(b => b.RequestedAtUtc)
 				.Select(b => new { b.Id, b.BundleGuid, b.Profile, b.RequestedAtUtc })
