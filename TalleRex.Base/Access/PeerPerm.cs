@@ -517,7 +517,7 @@ namespace TalleRex.Base.Access
         ZccUsersPlans = 494,
         // The permissions esWindowsAgentController's Access attributes name and no catalog row, portal screen or
         // other line gives: like the members above without an attribute, stored under their own names as Page.
-        IntuneAgentless = 495, // agentless Intune device profiles (esWindowsAgentController.8)
+        IntuneAgentless = 495, // agentless Intune device profiles (esWindowsAgentController.IntuneProfilesAndAzureAdMigration)
         SettingsAgentProfile = 496, // device asset link, devices by user, hardware hash export (.8)
         DesktopSharing = 497, // device asset link, devices by user (.8)
         DesktopSessionAlertsProfile = 498, // device asset link (.8)

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    // The Exchange account reconciliation rule MicrosoftOnlineServicesController .9 applies to a tenant's mailboxes.
+    // The Exchange account reconciliation rule MicrosoftOnlineServicesController.ResourceGroupsAndHealth applies to a tenant's mailboxes.
     public class MailboxAccountTypeReconcilerTests
     {
         [Fact]

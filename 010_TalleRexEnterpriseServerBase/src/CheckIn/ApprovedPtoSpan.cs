@@ -9,7 +9,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
         public int UserId { get; set; }
         public PtoDayHours[] Days { get; set; }
         // The organization account linked to the user, by which the weekly total report
-        // (CheckInService.8) picks each employee's leave; DailyHours is the name it reads Days by.
+        // (CheckInService.TotalExcelReport) picks each employee's leave; DailyHours is the name it reads Days by.
         public int AccountId { get; set; }
         [Newtonsoft.Json.JsonIgnore]
         public PtoDayHours[] DailyHours => Days;

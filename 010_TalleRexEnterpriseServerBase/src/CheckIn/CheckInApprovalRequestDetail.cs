@@ -18,7 +18,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
         public DateTime? ApprovedDate { get; set; }
         public string DeclinedReason { get; set; }
 
-        // The members CheckInApprovalService.16's fuller GetApprovalRequestDetailAsync sets.
+        // The members CheckInApprovalService.ApprovalRequestDetail's fuller GetApprovalRequestDetailAsync sets.
         public int Id { get; set; }
         public string Username { get; set; }
         public string Email { get; set; }

@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
         LunchWasDeleted,
         LunchWasAdded,
         CheckOut,
-        // The names CheckInService.15 filters the history by.
+        // The names CheckInService.CheckInHistory filters the history by.
         AdminCheckInChange = CheckInWasChanged,
         AdminCheckInDelete = CheckInWasDeleted,
         AdminCheckInAdd = CheckInWasAdded,

@@ -10,7 +10,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
         // The names EsMapper gives the same two link kinds.
         AutoTaskTicket = Ticket,
         AutoTaskCustomer = Customer,
-        // The names CheckInApprovalService.16 gives them.
+        // The names CheckInApprovalService.ApprovalRequestDetail gives them.
         TicketId = Ticket,
         CustomerId = Customer,
     }

@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
         CheckIn = 0,
         CheckOut = 1,
         Lunch = 2,
-        // The name CheckInService.7 and CheckInOvertimeService give the meal break.
+        // The name CheckInService.TrackingHistoryExcelReport and CheckInOvertimeService give the meal break.
         LunchBreak = Lunch,
         // The name esCheckInController gives it.
         LunchIn = Lunch

@@ -10,7 +10,7 @@ namespace TalleRex.EnterpriseServer.Base.CheckIn
         public int AccountId { get; set; }
         public int? LockedByUserId { get; set; }
         public DateTimeOffset? LockedDateTime { get; set; }
-        // The weekly total report (CheckInService.8) reads the lock as the week's approval.
+        // The weekly total report (CheckInService.TotalExcelReport) reads the lock as the week's approval.
         [Newtonsoft.Json.JsonIgnore]
         public int? ApprovedBy => LockedByUserId;
         [Newtonsoft.Json.JsonIgnore]

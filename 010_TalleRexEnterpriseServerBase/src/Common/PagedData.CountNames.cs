@@ -2,7 +2,7 @@ namespace TalleRex.EnterpriseServer.Base.Common;
 
     public partial class PagedData<T>
     {
-        // The names 015's WindowsAgentController.3 sets the count and page under (Total and Page); not serialized twice.
+        // The names 015's WindowsAgentController.ComplianceSettingEditsAndApplications sets the count and page under (Total and Page); not serialized twice.
         [Newtonsoft.Json.JsonIgnore]
         [global::System.Text.Json.Serialization.JsonIgnore]
         [global::System.Xml.Serialization.XmlIgnore]

@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         {
         }
 
-        // The provider's page as returned: its Count and Incidents (MicrosoftOnlineServicesController .17).
+        // The provider's page as returned: its Count and Incidents (MicrosoftOnlineServicesController.SecurityAndDefenderIncidents).
         public EsMicrosoftDefenderIncidents(MicrosoftDefenderIncidents incidents)
         {
             Count = incidents?.Count ?? 0;

@@ -20,7 +20,7 @@ namespace TalleRex.EnterpriseServer.Base.HostedSolution
         public bool IsO365Account { get; set; }
         public bool IsO365PasswordSynced { get; set; }
         public bool? O365WrongAccount { get; set; }
-        // The account's primary e-mail (ExchangeAccounts.PrimaryEmailAddress; MicrosoftOnlineServicesController.44 mails the new OneDrive owner).
+        // The account's primary e-mail (ExchangeAccounts.PrimaryEmailAddress; MicrosoftOnlineServicesController.Microsoft365GroupsAndOneDrive mails the new OneDrive owner).
         public string PrimaryEmailAddress { get; set; }
     }
 }

@@ -9,7 +9,7 @@ namespace TalleRex.EnterpriseServer.Base.MicrosoftOnlineServices
         RiskDetection,
         RiskySignIn,
         RiskyUser,
-        // A risk an administrator set on the account by hand (MicrosoftOnlineServicesController.45).
+        // A risk an administrator set on the account by hand (MicrosoftOnlineServicesController.RiskDetections).
         Manual,
     }
 }

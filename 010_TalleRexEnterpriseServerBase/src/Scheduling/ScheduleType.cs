@@ -14,7 +14,7 @@ namespace TalleRex.EnterpriseServer.Base.Scheduling
         Once = OneTime,
         ONCE = OneTime,
         BiWeekly = 5,
-        // 015's WindowsAgentController.16 names the daily schedule Day.
+        // 015's WindowsAgentController.BackupSync names the daily schedule Day.
         Day = Daily
     }
 }

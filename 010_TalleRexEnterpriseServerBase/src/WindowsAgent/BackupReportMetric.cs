@@ -16,7 +16,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Online = Offline,
         DbConnection = ConnectError,
         License = LicenseError,
-        // The Azure backup report's metric (MicrosoftOnlineServicesController.59): every backup item, whatever its state.
+        // The Azure backup report's metric (MicrosoftOnlineServicesController.AzureBackupNotificationLetters): every backup item, whatever its state.
         TotalBackupItems = 6,
         // The names 041's backup report screens give the same metrics.
         DbConnectionError = ConnectError,

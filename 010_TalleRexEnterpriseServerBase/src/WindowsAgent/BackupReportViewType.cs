@@ -8,13 +8,13 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         VM = 0,
         Category = 1,
         Job = 2,
-        // 015's WindowsAgentController.16: the Veeam for Microsoft 365 views (by category, or by result of the latest
+        // 015's WindowsAgentController.BackupSync: the Veeam for Microsoft 365 views (by category, or by result of the latest
         // reports); numbered apart from the values added at the end.
         O365 = 4,
         Latest = 5,
         // The name WindowsAgentDataProvider gives the per-VM view.
         Vm = VM,
-        // A name that 015's MicrosoftOnlineServicesController .14 uses: one organization's items.
+        // A name that 015's MicrosoftOnlineServicesController.DefenderMachinesAndBackupReports uses: one organization's items.
         Organization = 3,
         // The names 041's backup report screens give the views: Overview is the page's default view (VM, "the default
         // view"), Backup the per-VM results, ReplicaJob the per-category view (its filter lists the object categories),

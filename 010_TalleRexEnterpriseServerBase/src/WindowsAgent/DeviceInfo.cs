@@ -49,7 +49,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public CloudUpdateTransitionStatus? CloudUpdateTransitionStatus { get; set; }
         public string CloudUpdateTransitionError { get; set; }
         public Guid? MsDefenderId { get; set; }
-        // DeviceFull's current-user and SLA columns and the cloud-update modes the devices grid shows (WindowsAgentController .36/.38).
+        // DeviceFull's current-user and SLA columns and the cloud-update modes the devices grid shows (WindowsAgentController.DeviceSummariesAndSettingsStatus/.DeviceFacetsAndMaintenanceCommands).
         public string CurrentUser { get; set; }
         public bool IsJoinedToIntune { get; set; }
         public bool IsOperationSystemMeetSla { get; set; }
@@ -58,7 +58,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         /// <summary>The signed-in user the agent reports, else the device's assigned user (the grids' user column).</summary>
         public string GetCurrentUserDisplayText() => !string.IsNullOrEmpty(CurrentUser) ? CurrentUser : DeviceUser;
 
-        // What GetDevice(id, withInfo) adds for the device page (WindowsAgentController.10): its applications, the local
+        // What GetDevice(id, withInfo) adds for the device page (WindowsAgentController.DevicesAndHeartbeat): its applications, the local
         // users signed in now and before, its notification groups, and its settings (read from Settings when not set).
         public ApplicationInfo[] Applications { get; set; }
         public DeviceLoadedUserInfo[] LoadedUsers { get; set; }
@@ -78,7 +78,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
             }
             set => _deviceSettings = value;
         }
-        // Whether the device's user is an Azure AD account (WindowsAgentController .14's report check).
+        // Whether the device's user is an Azure AD account (WindowsAgentController.DeviceStatusFilterAndCommands's report check).
         public bool DeviceUserIsAzureAd { get; set; }
         // The device grids' flags (041 DevicesDataTable, DevicesGridDataTable, DeviceDetails), read from the device's settings
         // and its IoT hub registration (IoTName).

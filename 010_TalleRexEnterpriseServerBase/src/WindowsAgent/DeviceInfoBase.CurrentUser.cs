@@ -2,7 +2,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 {
     public partial class DeviceInfoBase
     {
-        // DeviceFull's current-user account (WindowsAgentController .15/.38 look the organization account up by it).
+        // DeviceFull's current-user account (WindowsAgentController.DeviceSettings/.DeviceFacetsAndMaintenanceCommands look the organization account up by it).
         public int CurrentUserId { get; set; }
     }
 }

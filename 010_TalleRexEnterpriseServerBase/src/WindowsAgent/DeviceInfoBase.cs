@@ -15,7 +15,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public Guid Guid { get; set; }
         public string Name { get; set; }
         // The agent's info JSON (withInfo reads), which GetDevice(guid, withInfo) fills
-        // (MicrosoftOnlineServicesController.60/.62 read the hardware hash from it).
+        // (MicrosoftOnlineServicesController.TargetTenantDeviceSetup/.DefenderVulnerabilitiesAndAutopilotSync read the hardware hash from it).
         public string Info { get; set; }
     }
 }

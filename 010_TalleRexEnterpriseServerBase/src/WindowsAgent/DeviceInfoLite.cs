@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 {
     /// <summary>
     /// A managed device without its inventory: the fields that the enterprise server's MapDeviceInfoLite
-    /// (015 WindowsAgentController.9.cs) takes from the Devices table, named and typed as in DeviceInfo.
+    /// (015 WindowsAgentController.DeviceLite.cs) takes from the Devices table, named and typed as in DeviceInfo.
     /// </summary>
     [Serializable]
     public class DeviceInfoLite

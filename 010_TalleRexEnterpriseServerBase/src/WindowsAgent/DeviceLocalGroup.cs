@@ -20,7 +20,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 
         public DeviceLocalGroup() { }
 
-        /// <summary>The row for a group the agent reports (015's WindowsAgentController.23 stores the report with it).</summary>
+        /// <summary>The row for a group the agent reports (015's WindowsAgentController.LocalUsersAndGroups stores the report with it).</summary>
         public DeviceLocalGroup(Infos.LocalUsersInfo_Group group)
         {
             Caption = group.Caption;

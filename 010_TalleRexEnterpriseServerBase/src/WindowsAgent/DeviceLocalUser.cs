@@ -44,7 +44,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 
         public DeviceLocalUser() { }
 
-        /// <summary>The row for a user the agent reports (015's WindowsAgentController.23 stores the report with it).</summary>
+        /// <summary>The row for a user the agent reports (015's WindowsAgentController.LocalUsersAndGroups stores the report with it).</summary>
         public DeviceLocalUser(Infos.LocalUsersInfo_User user)
         {
             AccountType = user.AccountType;

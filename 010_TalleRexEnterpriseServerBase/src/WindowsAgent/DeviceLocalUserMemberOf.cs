@@ -18,7 +18,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 
         public DeviceLocalUserMemberOf() { }
 
-        /// <summary>The row for a membership the agent reports (015's WindowsAgentController.24 stores the report with it).</summary>
+        /// <summary>The row for a membership the agent reports (015's WindowsAgentController.LocalUsersReportAndLogAnalytics stores the report with it).</summary>
         public DeviceLocalUserMemberOf(Infos.LocalUsersInfo_MemberOfGroup memberOf)
         {
             UserSID = memberOf.UserSID;

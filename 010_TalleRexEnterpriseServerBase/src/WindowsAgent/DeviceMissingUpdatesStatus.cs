@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         MissingOptionalUpdates = 1,
         EndOfServicing = 2,
         MissingCriticalUpdates = 4,
-        // Important (not critical) updates pending (WindowsAgentController .14's report check; no status sets it).
+        // Important (not critical) updates pending (WindowsAgentController.DeviceStatusFilterAndCommands's report check; no status sets it).
         MissingImportantUpdates = 8
     }
 }

@@ -85,7 +85,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public string AutoDiagnosisExclusionUpdatedBy { get; set; }
         public DateTime? AutoDiagnosisExclusionUpdatedOnUtc { get; set; }
 
-        // Named by 015's WindowsAgentController.15 (the Veeam command's database type; who last changed the exclusion).
+        // Named by 015's WindowsAgentController.DeviceSettings (the Veeam command's database type; who last changed the exclusion).
         public VeeamDatabaseType VeeamDatabaseType { get; set; }
         public int? AutoDiagnosisExclusionUpdatedByUserId { get; set; }
 

@@ -17,7 +17,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 
         public string UserPrincipalName { get; set; }
 
-        // Columns GetDeviceUsers also returns (DU.Name, E.DisplayName AS AccountDisplayName), read by WindowsAgentController .9/.21.
+        // Columns GetDeviceUsers also returns (DU.Name, E.DisplayName AS AccountDisplayName), read by WindowsAgentController.DeviceLite/.SoftwareReportsAndWinAgentSettings.
         public string Name { get; set; }
         public string AccountDisplayName { get; set; }
         // Whether the user is an Azure AD account, as DeviceLoadedUserInfo.IsAzureAd (041 DeviceDetails' user list).

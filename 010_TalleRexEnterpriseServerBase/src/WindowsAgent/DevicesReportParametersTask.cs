@@ -126,7 +126,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         [Exclude(true)]
         [Display(Name = "All")]
         ALL_DEVICES = 35,
-        // The EMS compliance report's further device checks (EmsComplianceReportLogic.2).
+        // The EMS compliance report's further device checks (EmsComplianceReportLogic.UsersMfaReport).
         [Exclude(true)]
         INTUNE_APP_NOT_INSTALLED = 36,
         [Exclude(true)]

@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         NotAvailable = 0,
         Compliant = 1,
         NotCompliant = 2,
-        // Intune's grace period and not-yet-evaluated states (WindowsAgentController .14's report checks).
+        // Intune's grace period and not-yet-evaluated states (WindowsAgentController.DeviceStatusFilterAndCommands's report checks).
         Grace = 3,
         NotEvaluated = 4,
         // The names 041's device grids give the states: joined and compliant, and not joined (no state).

@@ -8,7 +8,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Personal = 0,
         Corporate = 1,
         Both = 2,
-        // A name that 015's MicrosoftOnlineServicesController .21 uses: matches only devices
+        // A name that 015's MicrosoftOnlineServicesController.DevicesGroupsSync uses: matches only devices
         // without a recorded ownership.
         No = 3
     }

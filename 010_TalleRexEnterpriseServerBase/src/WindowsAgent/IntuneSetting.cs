@@ -79,13 +79,13 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         public string Value { get; set; }
         public IntuneSettingDependency[] Dependencies { get; set; }
 
-        // The settings-catalog form MicrosoftOnlineServicesController .22 builds a profile from: the tab the setting
+        // The settings-catalog form MicrosoftOnlineServicesController.IntuneDevicesProfiles builds a profile from: the tab the setting
         // shows on and its catalog definition.
         public string TabImplementationId { get; set; }
         public IntuneDeviceTemplateSettingDefinition IntuneSetting { get; set; }
     }
 
-    /// <summary>A template setting's catalog definition: its item id, type, options and child settings (MicrosoftOnlineServicesController .22).</summary>
+    /// <summary>A template setting's catalog definition: its item id, type, options and child settings (MicrosoftOnlineServicesController.IntuneDevicesProfiles).</summary>
     [Serializable]
     public class IntuneDeviceTemplateSettingDefinition
     {

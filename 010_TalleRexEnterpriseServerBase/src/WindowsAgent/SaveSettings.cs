@@ -67,7 +67,7 @@ public class ProfileSettingsEditResult
     public ProfileSettingNotApplied[] NotApplied { get; set; } = global::System.Array.Empty<ProfileSettingNotApplied>();
     public string[] Notes { get; set; } = global::System.Array.Empty<string>();
 
-    // The results 015's WindowsAgentController.3 returns: no such profile, and a save with the settings it did not apply.
+    // The results 015's WindowsAgentController.ComplianceSettingEditsAndApplications returns: no such profile, and a save with the settings it did not apply.
     public static ProfileSettingsEditResult Missing => new ProfileSettingsEditResult { Notes = new[] { "No such profile." } };
 
     public static ProfileSettingsEditResult Ok(global::System.Collections.Generic.IEnumerable<ProfileSettingNotApplied> notApplied = null) =>

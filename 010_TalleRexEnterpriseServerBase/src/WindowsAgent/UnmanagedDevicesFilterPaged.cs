@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
 {
     /// <summary>
     /// The filter, sort ("Column [asc|desc]") and page of the unmanaged devices list of an organization, as
-    /// 015's GetUnmanagedDevices reads it (WindowsAgentController.50.cs).
+    /// 015's GetUnmanagedDevices reads it (WindowsAgentController.UnmanagedDevices.cs).
     /// </summary>
     [Serializable]
     public class UnmanagedDevicesFilterPaged

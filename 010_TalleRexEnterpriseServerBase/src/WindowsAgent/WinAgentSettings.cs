@@ -806,7 +806,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
             return clone;
         }
 
-        // The Entra ID groups MicrosoftOnlineServicesController .22 keeps for a template's devices running Windows Update
+        // The Entra ID groups MicrosoftOnlineServicesController.IntuneDevicesProfiles keeps for a template's devices running Windows Update
         // for Business and Microsoft Autopatch: named like the template's devices group ("<organizationId>-<template>"),
         // with a suffix as its profile is ("-Profile").
         public static string GetWufbDevicesGroupName(string organizationId, WinAgentSettings settings)

@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent
         Workstation,
         Server,
         Custom,
-        // 015's WindowsAgentController.28 names the profile pinned to its devices Client (the custom profile); .21 keeps
+        // 015's WindowsAgentController.VeeamO365JobsAndSettingsChangedCommands names the profile pinned to its devices Client (the custom profile); .21 keeps
         // a Template apart from its parent (no stored profile has this type; numbered apart from the values added at the end).
         Client = Custom,
         Template = 4,

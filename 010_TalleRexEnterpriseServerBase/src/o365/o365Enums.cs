@@ -23,7 +23,7 @@ namespace TalleRex.EnterpriseServer.Base.o365
     {
         MainMailbox = 0,
         ArchiveMailbox = 1,
-        // The names 015's mailbox export (MicrosoftOnlineServicesController .29, MailboxArchiveServiceGraphExport, MailboxArchiveServiceEws) uses.
+        // The names 015's mailbox export (MicrosoftOnlineServicesController.MailboxExport, MailboxArchiveServiceGraphExport, MailboxArchiveServiceEws) uses.
         Main = MainMailbox,
         Mailbox = MainMailbox,
         Archive = ArchiveMailbox,

@@ -8,7 +8,7 @@ public static partial class EsCodeCommonUtils
     /// <summary>
     /// Calls action with the attempt number (1, 2, ...) until it returns true or maxAttempts calls
     /// were made, pausing delayBetweenAttemptsInMs between calls; the action reports its own failures
-    /// (MicrosoftOnlineServicesController.49, as the older layer's Utils.RunActionWithAttempts).
+    /// (MicrosoftOnlineServicesController.TenantApplicationPermissions, as the older layer's Utils.RunActionWithAttempts).
     /// </summary>
     public static bool RunActionWithAttempts(int maxAttempts, int delayBetweenAttemptsInMs, Func<int, bool> action)
     {

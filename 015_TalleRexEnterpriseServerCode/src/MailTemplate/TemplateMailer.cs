@@ -6,7 +6,7 @@ using System.Net;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.Templates;
 
-// The param-set mailer CheckInApprovalService.3 sends its bulk approval mails through. It renders the template as the
+// The param-set mailer CheckInApprovalService.BulkAndOvertimeMails sends its bulk approval mails through. It renders the template as the
 // other letters are rendered (TalleRex.Templates.Template over the named values) and sends through IMailHelper.
 namespace TalleRex.EnterpriseServer.Base.MailTemplate
 {

@@ -19,7 +19,7 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
     // IMicrosoftOnlineServicesController members, over the provider contract members they reach.
     public partial class MicrosoftOnlineServicesController
     {
-        /// <summary>The interface's parameter order (WindowsAgentController.22 calls it so) for .ChangeDeviceGroup's ChangeDeviceGroup.</summary>
+        /// <summary>The interface's parameter order (WindowsAgentController.DeviceWinAgentSettings calls it so) for .ChangeDeviceGroup's ChangeDeviceGroup.</summary>
         public Task ChangeDeviceGroup(DeviceInfo deviceInfo, WinAgentSettings oldSettings, int newTemplateId) =>
             ChangeDeviceGroup(deviceInfo, newTemplateId, oldSettings);
 

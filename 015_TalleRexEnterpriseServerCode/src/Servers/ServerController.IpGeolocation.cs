@@ -2,7 +2,7 @@ using TalleRex.EnterpriseServer.Base.Servers;
 
 namespace TalleRex.EnterpriseServer.Code.Servers
 {
-    // The geolocation lookup in the form WindowsAgentController.13 calls it.
+    // The geolocation lookup in the form WindowsAgentController.DeviceInfoUpdates calls it.
     public partial interface IServerController
     {
         IpGeolocationDataDbModel GetIpGeolocation(string ipAddress, int organizationItemId);

@@ -26,7 +26,7 @@ namespace TalleRex.EnterpriseServer.Code.Tasks
 
 namespace TalleRex.EnterpriseServer.Code.Tasks
 {
-    // The same task sources and names under the older names ConnectWiseController.10 uses.
+    // The same task sources and names under the older names ConnectWiseController.AddSchedule uses.
     public static class WorkCategories
     {
         public const string CONNECT_WISE = EsTaskType.CONNECT_WISE;

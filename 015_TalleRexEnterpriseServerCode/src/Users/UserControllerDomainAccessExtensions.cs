@@ -1,6 +1,6 @@
 namespace TalleRex.EnterpriseServer.Code.Users;
 
-// CheckInApprovalService.2's "domain access users (OTP enabled)".
+// CheckInApprovalService.HeadRequestsAndDailyMails's "domain access users (OTP enabled)".
 public static class UserControllerDomainAccessExtensions
 {
     /// <summary>

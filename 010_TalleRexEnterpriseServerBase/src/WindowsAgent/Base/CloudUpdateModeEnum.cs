@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base
         Autopatch,
         // Names that 015's MicrosoftOnlineServicesController uses.
         WUFB = Wufb,
-        // MicrosoftOnlineServicesController .25's names: the update rings managed by policy (its comment: WufbPolicyManaged = Windows Update for Business, AutopatchPolicyManaged = Microsoft Autopatch).
+        // MicrosoftOnlineServicesController.ProfileTemplates's names: the update rings managed by policy (its comment: WufbPolicyManaged = Windows Update for Business, AutopatchPolicyManaged = Microsoft Autopatch).
         WufbPolicyManaged = Wufb,
         AutopatchPolicyManaged = Autopatch
     }

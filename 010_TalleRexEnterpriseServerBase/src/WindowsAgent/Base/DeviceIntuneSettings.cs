@@ -22,7 +22,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Base
         public Dictionary<string, int> SelectSettings { get; set; }
 
         /// <summary>
-        /// One setting value in the settings-catalog form MicrosoftOnlineServicesController .22 reads the values in:
+        /// One setting value in the settings-catalog form MicrosoftOnlineServicesController.IntuneDevicesProfiles reads the values in:
         /// the catalog item it sets and the child settings chosen under it.
         /// </summary>
         public class DeviceIntuneSetting : IntuneDeviceTemplateSetting

@@ -29,7 +29,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Infos
                 string.Equals(this.UserSID, userMemberOf.UserSID, StringComparison.InvariantCultureIgnoreCase);
         }
 
-        // The membership's key under the names 015's WindowsAgentController.24 compares it by: the group and the member.
+        // The membership's key under the names 015's WindowsAgentController.LocalUsersReportAndLogAnalytics compares it by: the group and the member.
         [Newtonsoft.Json.JsonIgnore]
         [global::System.Xml.Serialization.XmlIgnore]
         public string ClassName => GroupSID;

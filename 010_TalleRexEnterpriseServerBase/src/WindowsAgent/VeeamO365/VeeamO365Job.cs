@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.VeeamO365
         public Guid VeeamId { get; set; }
         public string Name { get; set; }
 
-        // What the agent reports with each job (015's WindowsAgentController.27 stores both).
+        // What the agent reports with each job (015's WindowsAgentController.ScreenConnectAndVeeamO365Sync stores both).
         public List<VeeamO365Object> Objects { get; set; } = new List<VeeamO365Object>();
         public List<VeeamO365JobSession> Sessions { get; set; } = new List<VeeamO365JobSession>();
     }

@@ -45,7 +45,7 @@ namespace TalleRex.EnterpriseServer.Base.WindowsAgent.VeeamO365
         public int? LastBackupDaysCount { get; set; }
         public string LastBackupDaysCountStr { get; set; }
 
-        // The row as 015's WindowsAgentController.17 fills it: the device's organization, the report row's id, job and
+        // The row as 015's WindowsAgentController.BackupReportObjects fills it: the device's organization, the report row's id, job and
         // message, the device's last heartbeat (Unix milliseconds and as text) and the backup's versions and repository.
         public int? OrganizationId { get; set; }
         public string OrganizationName { get; set; }

@@ -394,7 +394,7 @@ namespace TalleRex.Providers.Base.HostedSolution
         public string Notes { get; set; }
 
         public ExchangeAccount[] MembersAccounts { get; set; }
-        // Set when the group was not found in Microsoft 365 (015 MicrosoftOnlineServicesController .7 then skips the remote unsync).
+        // Set when the group was not found in Microsoft 365 (015 MicrosoftOnlineServicesController.ServicePlansAndLicenses then skips the remote unsync).
         public bool O365GroupNotFound { get; set; }
     }
 }

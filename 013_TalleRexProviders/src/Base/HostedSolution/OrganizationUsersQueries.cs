@@ -135,7 +135,7 @@ namespace TalleRex.Providers.Base.HostedSolution
         // Column ID of ExchangeAccountsArchives (018), which GetExchangeAccountArchives returns; 041 OrganizationUserArchives downloads by it.
         public int Id { get; set; }
 
-        // What 015's e-discovery search (MicrosoftOnlineServicesController .27) reads of an archive: its file's name, and
+        // What 015's e-discovery search (MicrosoftOnlineServicesController.EDiscoveryAndEmailRemediation) reads of an archive: its file's name, and
         // whether the path is an Azure storage blob (an http(s) address) rather than a file share path.
         public string FileName => string.IsNullOrEmpty(ArchivePath) ? ArchivePath : ArchivePath.Substring(ArchivePath.LastIndexOfAny(new[] { '/', '\\' }) + 1);
 

@@ -19,7 +19,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices
     [Serializable]
     public class DefenderDevicePackageCollection
     {
-        // What 015's Defender sync (MicrosoftOnlineServicesController .61) reads: the packages and the agent's log.
+        // What 015's Defender sync (MicrosoftOnlineServicesController.AutopilotDevicesAndDefenderSync) reads: the packages and the agent's log.
         public System.Collections.Generic.List<WindowsDefenderATP.DefenderDevicePackage> Items { get; set; }
         public TalleRex.Providers.Base.Common.ExternalLog Log { get; set; }
     }
@@ -143,7 +143,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.Office365
     [Serializable]
     public class M365AppUserDetail
     {
-        // What 015's app-usage read (MicrosoftOnlineServicesController .6) looks at: the user's principal name, which a
+        // What 015's app-usage read (MicrosoftOnlineServicesController.ServicesAndOffers) looks at: the user's principal name, which a
         // tenant that conceals names reports without an '@'.
         public string UserPrincipalName { get; set; }
     }

@@ -10,11 +10,11 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<AzureBackupsProtectedItemsSettingsEntity> AzureBackupsProtectedItemsSettings { get; set; }
         // The ESP profiles deployed to organizations (MicrosoftOnlineServicesController.Intune, .55).
         public DbSet<IntuneEspOrganizationProfileEntity> IntuneEspOrganizationProfile { get; set; }
-        // The Defender for Endpoint machines of the organizations (MicrosoftOnlineServicesController .14).
+        // The Defender for Endpoint machines of the organizations (MicrosoftOnlineServicesController.DefenderMachinesAndBackupReports).
         public DbSet<AzureDefenderMachineEntity> AzureDefenderMachine { get; set; }
-        // The data collection rule stored per organization workspace (MicrosoftOnlineServicesController .19).
+        // The data collection rule stored per organization workspace (MicrosoftOnlineServicesController.DataCollectionRules).
         public DbSet<DataCollectionRulesEntity> DataCollectionRules { get; set; }
-        // The settings-catalog templates (MicrosoftOnlineServicesController .22).
+        // The settings-catalog templates (MicrosoftOnlineServicesController.IntuneDevicesProfiles).
         public DbSet<IntuneSettingsCatalogTemplatesEntity> IntuneSettingsCatalogTemplates { get; set; }
     }
 }

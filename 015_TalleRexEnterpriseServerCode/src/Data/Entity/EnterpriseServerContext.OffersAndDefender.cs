@@ -18,7 +18,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
         public DbSet<O365OfferPriceEntity> O365OfferPrice { get; set; }
         public DbSet<PackageAddonsEntity> PackageAddons { get; set; }
 
-        // MicrosoftOnlineServicesController.62's Defender link sync: its recommendation snapshots (no 018 table) and the
+        // MicrosoftOnlineServicesController.DefenderVulnerabilitiesAndAutopilotSync's Defender link sync: its recommendation snapshots (no 018 table) and the
         // vulnerabilities under the name it reads them by (the same rows as AzureDefenderVulnerability).
         public DbSet<AzureDefenderMachineRecommendationSnapshotEntity> AzureDefenderMachineRecommendationSnapshot { get; set; }
         public DbSet<AzureDefenderVulnerabilityEntity> AzureDefenderVulnerabilities { get; set; }

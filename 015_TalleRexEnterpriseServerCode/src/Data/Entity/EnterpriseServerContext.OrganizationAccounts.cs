@@ -5,10 +5,10 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity
 {
     public partial class EnterpriseServerContext
     {
-        // WindowsAgentController.2 reads the IntuneComplianceSetting set under this name.
+        // WindowsAgentController.IntuneSettingValueEdits reads the IntuneComplianceSetting set under this name.
         public IQueryable<IntuneComplianceSettingEntity> IntuneComplianceSettingEntities => IntuneComplianceSetting;
 
-        // The organization's accounts (decrypted; read inside OpenCryptoKey), as WindowsAgentController.10 matches device users to them.
+        // The organization's accounts (decrypted; read inside OpenCryptoKey), as WindowsAgentController.DevicesAndHeartbeat matches device users to them.
         public IQueryable<ExchangeAccountsDecryptedEntity> GetOrganizationAccounts(int itemId) => ExchangeAccountsDecrypted.Where(a => a.ItemID == itemId);
     }
 }

@@ -30,7 +30,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
 
     public enum IntuneWindowsAutopilotProfileAssignmentTargetType
     {
-        // The target type MicrosoftOnlineServicesController .26/.29 write for a group.
+        // The target type MicrosoftOnlineServicesController.EspProfileSetup/.MailboxExport write for a group.
         [Description("#microsoft.graph.groupAssignmentTarget")]
         AadGroupAssignment
     }

@@ -518,7 +518,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
     {
         public string Value { get; set; }
 
-        /// <summary>The value as T (MicrosoftOnlineServicesController .22 reads integer and string options); T's default when empty.</summary>
+        /// <summary>The value as T (MicrosoftOnlineServicesController.IntuneDevicesProfiles reads integer and string options); T's default when empty.</summary>
         public T Get<T>() => string.IsNullOrEmpty(Value)
             ? default
             : (T)Convert.ChangeType(Value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
@@ -559,7 +559,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD
 
         public IntuneSettingInstance SettingInstance { get; set; }
 
-        // The settings-catalog form MicrosoftOnlineServicesController .22 builds a profile's settings in: the catalog
+        // The settings-catalog form MicrosoftOnlineServicesController.IntuneDevicesProfiles builds a profile's settings in: the catalog
         // setting's type, the value chosen, its child settings and the catalog's options.
         public string Type { get; set; }
 

@@ -27,7 +27,7 @@ namespace TalleRex.Providers.Base.MicrosoftOnlineServices.WindowsDefenderATP
     [Serializable]
     public class WindowsDefenderRecommendations : TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.GeneralApiErrorModel
     {
-        // The tenant's recommendations and the API error fields, as MicrosoftOnlineServicesController .17 (and .50's
+        // The tenant's recommendations and the API error fields, as MicrosoftOnlineServicesController.SecurityAndDefenderIncidents (and .50's
         // older form) read them.
         public System.Collections.Generic.List<WindowsDefenderRecommendation> Recommendations { get; set; } = new System.Collections.Generic.List<WindowsDefenderRecommendation>();
     }

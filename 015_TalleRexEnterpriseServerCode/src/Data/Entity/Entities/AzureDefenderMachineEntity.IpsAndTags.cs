@@ -4,7 +4,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 using Riok.Mapperly.Abstractions;
 
 // The Defender machine's address and tag rows (018 Migration4359: AzureDefenderMachineIp/AzureDefenderMachineTag,
-// MachineId references AzureDefenderMachine) and the navigations MicrosoftOnlineServicesController .14 syncs them
+// MachineId references AzureDefenderMachine) and the navigations MicrosoftOnlineServicesController.DefenderMachinesAndBackupReports syncs them
 // through. EsMapper leaves the navigations out.
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {

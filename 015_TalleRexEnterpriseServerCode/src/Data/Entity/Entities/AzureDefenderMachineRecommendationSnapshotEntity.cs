@@ -6,7 +6,7 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
-    /// A snapshot of one Defender recommendation's vulnerabilities, as MicrosoftOnlineServicesController.62's
+    /// A snapshot of one Defender recommendation's vulnerabilities, as MicrosoftOnlineServicesController.DefenderVulnerabilitiesAndAutopilotSync's
     /// link sync writes it. No 018 migration creates this table (nor AzureDefenderMachineRecommendationVulnerability):
     /// the columns are the ones the sync reads and writes, so the sync fails at its database step until a migration does.
     /// </summary>

@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of CustomersPendingForDelete: a Partner Center customer whose relationship removal has started
-    /// (MicrosoftOnlineServicesController .4/.5: one row per tenant, dropped once the relationship is gone).
+    /// (MicrosoftOnlineServicesController.UserSync/.UserImport: one row per tenant, dropped once the relationship is gone).
     /// No 018 migration creates the table; its columns are the ones those parts read and write.
     /// </summary>
     public partial class CustomersPendingForDeleteEntity

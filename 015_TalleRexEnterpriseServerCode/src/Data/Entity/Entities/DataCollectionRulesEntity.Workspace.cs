@@ -2,7 +2,7 @@ using System.ComponentModel.DataAnnotations;
 
 namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
-    // The columns MicrosoftOnlineServicesController.19's GetDataCollectionRule reads: the rule (its ARM resource id,
+    // The columns MicrosoftOnlineServicesController.DataCollectionRules's GetDataCollectionRule reads: the rule (its ARM resource id,
     // which EsMapper copies to DataCollectionRuleModel.Id) stored for an organization's Log Analytics workspace
     // (no 018 migration creates the table).
     public partial class DataCollectionRulesEntity

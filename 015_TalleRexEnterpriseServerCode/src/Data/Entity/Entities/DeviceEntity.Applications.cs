@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     public partial class DeviceEntity
     {
-        // The applications found on the device (018's ApplicationsDevices join table; WindowsAgentController .3/.4/.21).
+        // The applications found on the device (018's ApplicationsDevices join table; WindowsAgentController.ComplianceSettingEditsAndApplications/.ApplicationBlockListAndAutopilotTemplates/.SoftwareReportsAndWinAgentSettings).
         public ICollection<ApplicationsEntity> Application { get; set; } = new List<ApplicationsEntity>();
     }
 
@@ -19,7 +19,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     public partial class WindowsAutopilotTemplateEntity
     {
-        // When the template was created and last changed (WindowsAgentController .4/.5 set them; no 018 migration names the table).
+        // When the template was created and last changed (WindowsAgentController.ApplicationBlockListAndAutopilotTemplates/.AutopilotTemplateEditsAndConnectionAlerts set them; no 018 migration names the table).
         public global::System.DateTime CreatedDate { get; set; }
         public global::System.DateTime? UpdatedDate { get; set; }
     }
@@ -29,7 +29,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     public partial class DeviceEntity
     {
-        // Device.ApiKey (encrypted with dbo.NewFieldEncrypt; WindowsAgentController .9 reads it through NewFieldDecrypt).
+        // Device.ApiKey (encrypted with dbo.NewFieldEncrypt; WindowsAgentController.DeviceLite reads it through NewFieldDecrypt).
         public string ApiKey { get; set; }
     }
 }
@@ -38,7 +38,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     public partial class ServiceItemTypesEntity
     {
-        // ServiceItemTypes.TypeName (the provider type; WindowsAgentController .9 names an item's type with it).
+        // ServiceItemTypes.TypeName (the provider type; WindowsAgentController.DeviceLite names an item's type with it).
         public string TypeName { get; set; }
     }
 }
@@ -47,7 +47,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     public partial class VeeamO365JobsEntity
     {
-        // The job's device (VeeamO365Jobs.DeviceId; WindowsAgentController.16 reaches the device's owner through it).
+        // The job's device (VeeamO365Jobs.DeviceId; WindowsAgentController.BackupSync reaches the device's owner through it).
         [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(DeviceId))] public DeviceEntity Device { get; set; }
     }
 
@@ -62,7 +62,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     public partial class VeeamO365ReportsEntity
     {
-        // What WindowsAgentController.17 shows of a report row beside the 018 columns: no VeeamO365Reports column holds
+        // What WindowsAgentController.BackupReportObjects shows of a report row beside the 018 columns: no VeeamO365Reports column holds
         // them (018 Migrations 3361/4742), so they are not mapped and stay empty.
         [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public string JobName { get; set; }
         [global::System.ComponentModel.DataAnnotations.Schema.NotMapped] public string Message { get; set; }
@@ -75,7 +75,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     public partial class DeviceEntity
     {
-        // The device's local users (DeviceLocalUser.DeviceId; WindowsAgentController.10 loads them with the device).
+        // The device's local users (DeviceLocalUser.DeviceId; WindowsAgentController.DevicesAndHeartbeat loads them with the device).
         [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(DeviceLocalUserEntity.DeviceId))]
         public global::System.Collections.Generic.ICollection<DeviceLocalUserEntity> DeviceLocalUser { get; set; } = new global::System.Collections.Generic.List<DeviceLocalUserEntity>();
     }

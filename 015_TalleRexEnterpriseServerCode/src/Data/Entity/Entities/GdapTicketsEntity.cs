@@ -6,7 +6,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of GdapTickets: the ConnectWise ticket opened for an expiring GDAP admin relationship.
-    /// Id is the ConnectWise ticket id (MicrosoftOnlineServicesController.33 stores it as the key).
+    /// Id is the ConnectWise ticket id (MicrosoftOnlineServicesController.GdapTicketsAndO365Groups stores it as the key).
     /// No 018 migration creates this table; the columns are the ones the GDAP check reads and writes.
     /// </summary>
     public class GdapTicketsEntity

@@ -5,7 +5,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of HostingPlanQuotas: a quota's value in a hosting plan (the columns
-    /// MicrosoftOnlineServicesController.39/.42 read), with its plan and quota.
+    /// MicrosoftOnlineServicesController.O365Offers/.UserO365Roles read), with its plan and quota.
     /// </summary>
     [PrimaryKey(nameof(PlanID), nameof(QuotaID))]
     public class HostingPlanQuotasEntity

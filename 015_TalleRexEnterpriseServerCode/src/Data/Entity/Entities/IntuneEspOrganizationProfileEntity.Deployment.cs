@@ -16,7 +16,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public IntuneEspProfileEntity EspProfile { get; set; }
     }
 
-    // The organization's ESP profile an assignment belongs to (MicrosoftOnlineServicesController .29 includes it).
+    // The organization's ESP profile an assignment belongs to (MicrosoftOnlineServicesController.MailboxExport includes it).
     public partial class IntuneEspProfileAssignmentEntity
     {
         // The key column is named on the organization profile's collection (EspOrganizationProfileId).

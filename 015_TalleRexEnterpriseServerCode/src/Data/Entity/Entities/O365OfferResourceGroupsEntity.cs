@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     /// <summary>
     /// A row of O365OfferResourceGroups: links an offer to one of its resource groups
-    /// (the columns MicrosoftOnlineServicesController.38 reads; 018's migrations clear it by OfferId).
+    /// (the columns MicrosoftOnlineServicesController.ComplianceAndNewCommerceOffers reads; 018's migrations clear it by OfferId).
     /// </summary>
     public class O365OfferResourceGroupsEntity
     {
@@ -12,7 +12,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
         public int ID { get; set; }
         public string OfferId { get; set; }
         public int ResourceGroupId { get; set; }
-        // The resource group (O365ResourceGroups.Id), as MicrosoftOnlineServicesController .11 matches it by name.
+        // The resource group (O365ResourceGroups.Id), as MicrosoftOnlineServicesController.TenantSettings matches it by name.
         [global::System.ComponentModel.DataAnnotations.Schema.ForeignKey(nameof(ResourceGroupId))]
         public O365ResourceGroupsEntity ResourceGroup { get; set; }
     }

@@ -7,7 +7,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
     [Microsoft.EntityFrameworkCore.PrimaryKey(nameof(OfferId))]
     public partial class O365OffersEntity
     {
-        // The offer's resource groups (O365OfferResourceGroups.OfferId), as MicrosoftOnlineServicesController .11 reads
+        // The offer's resource groups (O365OfferResourceGroups.OfferId), as MicrosoftOnlineServicesController.TenantSettings reads
         // them.
         [ForeignKey(nameof(O365OfferResourceGroupsEntity.OfferId))]
         public List<O365OfferResourceGroupsEntity> O365OfferResourceGroups { get; set; } = new List<O365OfferResourceGroupsEntity>();

@@ -4,7 +4,7 @@ namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
 {
     public partial class O365ResourceGroupsEntity
     {
-        // The name MicrosoftOnlineServicesController .13 keys the loaded catalogue by (read after loading, not queried).
+        // The name MicrosoftOnlineServicesController.AzureDefenderSync keys the loaded catalogue by (read after loading, not queried).
         [NotMapped]
         public int ID => Id;
     }
