@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Serves a net48 ASP.NET application folder (the server agent 044, the portal 041) under Mono:
+# Serves a net48 ASP.NET application folder (the server agent TalleRex.Server, the portal TalleRex.Portal.Modules) under Mono:
 # fastcgi-mono-server4 behind nginx, on 127.0.0.1:PORT. Build the application first. Mono's file watcher is off (it
 # would take every inotify instance of the user): a rebuilt bin, an edited web.config or page is taken only after
 # stop and start. Needs mono-fastcgi-server4 and nginx-light (apt-get install).

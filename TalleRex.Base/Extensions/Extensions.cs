@@ -99,7 +99,7 @@ namespace TalleRex.Base.Extensions
                 collection.Add(item);
         }
 
-        // 015's AssetManagerController sets a flag on each row of an EF query this way (the rows are tracked).
+        // TalleRex.EnterpriseServer.Code's AssetManagerController sets a flag on each row of an EF query this way (the rows are tracked).
         public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
         {
             foreach (var item in items)

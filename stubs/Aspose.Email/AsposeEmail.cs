@@ -1,5 +1,5 @@
 // Stand-in for Aspose.Email (not to be used in this build). Only the members that the Microsoft 365
-// provider's PST export (019) and 015's mailbox export (FtsToMapi) call. The PST and MAPI formats are
+// provider's PST export (TalleRex.Providers.MicrosoftOnline) and TalleRex.EnterpriseServer.Code's mailbox export (FtsToMapi) call. The PST and MAPI formats are
 // that library's engine and are not rebuilt: every call that would read or write one throws
 // NotSupportedException; a message is only held in memory as the property bags its caller fills.
 using System;
@@ -82,7 +82,7 @@ namespace Aspose.Email.Mapi
         }
     }
 
-    // The in-memory message model that 015's FtsToMapi fills: property bags keyed by property tag
+    // The in-memory message model that TalleRex.EnterpriseServer.Code's FtsToMapi fills: property bags keyed by property tag
     // (id in the high 16 bits, type in the low 16), recipients and attachments as lists.
     public enum MapiRecipientType
     {
@@ -227,7 +227,7 @@ namespace Aspose.Email.Mapi
             throw StandIn.Refuse("MapiContact.FromVCard");
         }
 
-        // The contact's fields as 015's Graph archive fills them (MailboxArchiveServiceGraph.Contacts).
+        // The contact's fields as TalleRex.EnterpriseServer.Code's Graph archive fills them (MailboxArchiveServiceGraph.Contacts).
         public MapiContactPhysicalAddressPropertySet PhysicalAddresses { get; } = new MapiContactPhysicalAddressPropertySet();
 
         public MapiContactProfessionalPropertySet ProfessionalInfo { get; } = new MapiContactProfessionalPropertySet();

@@ -1,5 +1,5 @@
 // Stand-in for Aspose.Email (not to be used in this build): the mail, calendar, task and contact
-// items that 015's Graph and EWS mailbox archives (MailboxArchiveServiceGraph and its
+// items that TalleRex.EnterpriseServer.Code's Graph and EWS mailbox archives (MailboxArchiveServiceGraph and its
 // Calendars/Contacts parts, MailboxArchiveServiceEws) fill before saving each as an Outlook
 // message file. Reading MIME, iCalendar or message files (MailMessage.Load, Appointment.Load,
 // MapiMessage.FromMailMessage) is the library's engine too and refuses. The items hold what their caller

@@ -1,7 +1,7 @@
 // Stand-in for the Authorize.Net SDK (package AuthorizeNet, which no registry here serves). The
 // payment gateway is a billing service and is not rebuilt: every controller answers with an error
 // response, so no payment, profile or credential check ever succeeds through it. Only the members
-// that 045 (TalleRex.Providers.Ecommerce.Authorize) and 015's AuthorizeClient call are here.
+// that TalleRex.Providers.Ecommerce.Authorize (TalleRex.Providers.Ecommerce.Authorize) and TalleRex.EnterpriseServer.Code's AuthorizeClient call are here.
 using System;
 
 namespace AuthorizeNet

@@ -1,7 +1,7 @@
 // Stand-in for ConnectWiseProxy's ConnectWiseApi, the generated client of the ConnectWise Manage REST API
 // (a cloud PSA service), which no registry serves. Each call is the plain REST request the API documents:
 // {apiUrl}/{path} with the conditions/orderBy/fields/page query, the clientId header and basic authentication
-// "companyId+publicKey:privateKey"; an answer other than 2xx throws ApiException. Only the members 015 calls.
+// "companyId+publicKey:privateKey"; an answer other than 2xx throws ApiException. Only the members TalleRex.EnterpriseServer.Code calls.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,5 @@
 // Stand-in for the models of ConnectWiseProxy.GeneratedProxy (the ConnectWise Manage REST API's objects), which no
-// registry serves: plain data classes with only the properties 015 reads or sets, named as the API's JSON names them.
+// registry serves: plain data classes with only the properties TalleRex.EnterpriseServer.Code reads or sets, named as the API's JSON names them.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;

@@ -1,5 +1,5 @@
 // Stand-in for the support types of ConnectWiseProxy.GeneratedProxy (its exception, file parameter and enums), which no
-// registry serves. Only the members 015 uses.
+// registry serves. Only the members TalleRex.EnterpriseServer.Code uses.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,7 +1,7 @@
 // Stand-in for Google's GData contacts library (packages Google.GData.Client / Google.GData.Contacts /
 // Google.GData.Extensions, which no registry here serves). The contact types hold their fields for real; the Domain
 // Shared Contacts service is a cloud API and is not rebuilt: every request throws GDataRequestException as an
-// unreachable service would, so callers take their own failure paths. Only the members 015's Google sync
+// unreachable service would, so callers take their own failure paths. Only the members TalleRex.EnterpriseServer.Code's Google sync
 // (GoogleApi/GoogleApiClientBase, GoogleApiClientDomainSharedContacts, Google/GoogleDomainSharedContactsSyncTaskLogic) calls.
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 // Stand-in for Microsoft.Azure.Devices (the Azure IoT Hub service SDK), which no registry here serves.
 // Plain stand-in: there is no hub. Connection strings are parsed for real (a malformed one throws as the SDK's
 // would); every call that would reach the hub fails as an unreachable service (IotHubCommunicationException).
-// Only the members 015 calls.
+// Only the members TalleRex.EnterpriseServer.Code calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;

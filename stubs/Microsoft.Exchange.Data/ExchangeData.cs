@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.Exchange.Data (Exchange's assembly, not served). Only the members that the
-// Exchange provider (017) calls: plain value holders for what the Exchange shell returns and takes.
+// Exchange provider (TalleRex.Providers.HostedSolution) calls: plain value holders for what the Exchange shell returns and takes.
 using System;
 using System.Collections.Generic;
 using System.Net;

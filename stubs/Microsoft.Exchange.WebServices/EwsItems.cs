@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.Exchange.WebServices (EWS Managed API): the property sets and the mailbox
-// items (mail, appointment, task, their bodies, recipients, recurrences and attachments) that 015's
+// items (mail, appointment, task, their bodies, recipients, recurrences and attachments) that TalleRex.EnterpriseServer.Code's
 // EWS mailbox export reads from a response. Items hold what a response would fill; loading an
 // item or an attachment is a request, and refuses as ExchangeService's requests do.
 using System;

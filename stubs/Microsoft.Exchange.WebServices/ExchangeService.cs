@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.Exchange.WebServices (EWS Managed API): the service object, its OAuth
-// credentials and connection settings, and the requests that 015's EWS mailbox export
+// credentials and connection settings, and the requests that TalleRex.EnterpriseServer.Code's EWS mailbox export
 // (MailboxArchiveServiceEws, RequestsLimiter, ProcessEwsMailboxOptions, FolderWithMessageCounter)
 // makes. The service keeps what its caller sets; there is no Exchange server here, so each request
 // (folder hierarchy sync, item search, item bind, property and attachment loads) refuses with

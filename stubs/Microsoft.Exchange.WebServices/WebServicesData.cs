@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.Exchange.WebServices (EWS Managed API), not served by any registry here.
-// Only the names that 015's Exchange Online mailbox export passes around: which mailbox root a
+// Only the names that TalleRex.EnterpriseServer.Code's Exchange Online mailbox export passes around: which mailbox root a
 // pass starts from, and the credentials slot of its options. No EWS request is made by this build.
 namespace Microsoft.Exchange.WebServices.Data
 {

@@ -2,7 +2,7 @@
 // serves. Plain stand-in: there is no protection service. The local objects (context, profile, settings, descriptors)
 // are created as the callers expect; adding a file engine asks the caller's auth delegate for a token and then fails
 // as an unreachable protection service (labels and protection keys come only from that service). Only the members
-// 015 calls.
+// TalleRex.EnterpriseServer.Code calls.
 using System;
 using System.Collections.Generic;
 using System.IO;

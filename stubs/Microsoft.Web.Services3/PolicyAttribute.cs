@@ -1,5 +1,5 @@
 // Stands in for WSE 3.0's Microsoft.Web.Services3.PolicyAttribute: names the security policy that guards a web
-// service class ([Policy("ServerPolicy")] on 011's services); 023's Authentication reads PolicyName.
+// service class ([Policy("ServerPolicy")] on TalleRex.Providers.WebServices's services); TalleRex.EnterpriseServer's Authentication reads PolicyName.
 using System;
 
 namespace Microsoft.Web.Services3

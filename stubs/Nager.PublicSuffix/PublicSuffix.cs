@@ -1,4 +1,4 @@
-// Stand-in for the Nager.PublicSuffix package, which no registry serves: the members 015 calls (TldRule, TldRuleDivision,
+// Stand-in for the Nager.PublicSuffix package, which no registry serves: the members TalleRex.EnterpriseServer.Code calls (TldRule, TldRuleDivision,
 // DomainParser.Parse, DomainInfo.RegistrableDomain, ParseException). The matching follows the
 // Public Suffix List's own algorithm (publicsuffix.org/list): the exception rule wins, else the longest matching rule,
 // else "*" (the last label); the registrable domain is the public suffix plus one label.

@@ -1,5 +1,5 @@
 // Stand-in for the package SyslogNet.Client (which no registry here serves), with the members that
-// 025's SyslogTraceListener calls. It does the work: a message goes to the local syslog daemon as
+// TalleRex.Core.Unix's SyslogTraceListener calls. It does the work: a message goes to the local syslog daemon as
 // an RFC 3164 datagram on the Unix socket /dev/log.
 using System;
 using System.Globalization;

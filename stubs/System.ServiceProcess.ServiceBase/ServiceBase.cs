@@ -1,5 +1,5 @@
 // Stand-in for System.ServiceProcess.ServiceBase (the Windows Service Control Manager's host), with the members
-// 020's scheduler service calls. Run starts the service in this process, as the SCM's start command would, and stops
+// TalleRex.SchedulerService's scheduler service calls. Run starts the service in this process, as the SCM's start command would, and stops
 // it when the process is asked to end (Ctrl+C, SIGTERM), as the SCM's stop command would, also while it is starting.
 using System.Runtime.InteropServices;
 using System.Threading;

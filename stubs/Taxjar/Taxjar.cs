@@ -1,6 +1,6 @@
 // Stand-in for the TaxJar client (package Taxjar, which no registry here serves). TaxJar is a
 // cloud tax-rate service and is not rebuilt: every call throws TaxjarException as an unreachable
-// service would, so callers take their own failure paths. Only the members that 045
+// service would, so callers take their own failure paths. Only the members that TalleRex.Providers.Ecommerce.Authorize
 // (TalleRex.Providers.Ecommerce.Authorize) calls are here.
 using System;
 using System.Collections.Generic;

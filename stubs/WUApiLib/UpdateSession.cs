@@ -3,7 +3,7 @@
 // UpdateCollection and AutomaticUpdates are the interfaces of the agent's creatable classes (their
 // CLSIDs as the callers name them), so "new UpdateSession()" and a cast of the object made from the
 // CLSID both reach the agent; the others are the agent's interfaces, called through IDispatch. The
-// interface ids and DispIds are those the interop fragments of 027 and 048 (WUApiLib)
+// interface ids and DispIds are those the interop fragments of TalleRex.Desktop.Agent.Common and NetFwTypeLib (WUApiLib)
 // give; an interface they do not name is asked for as IDispatch, which every automation object
 // answers, and a member without a DispId is bound by its name. Off Windows, creating an object fails
 // as COM does there.

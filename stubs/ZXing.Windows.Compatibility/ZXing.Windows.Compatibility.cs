@@ -1,5 +1,5 @@
 // Stands in for the package ZXing.Windows.Compatibility, which no registry serves: the two members
-// 015's QrCodeImageDecoder uses, BarcodeReader and BitmapLuminanceSource, over the ZXing.Net core.
+// TalleRex.EnterpriseServer.Code's QrCodeImageDecoder uses, BarcodeReader and BitmapLuminanceSource, over the ZXing.Net core.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;

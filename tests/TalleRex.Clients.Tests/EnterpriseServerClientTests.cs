@@ -13,7 +13,7 @@ using Xunit;
 namespace TalleRex.Clients.Tests
 {
     /// <summary>
-    /// 021/Client: the portal's proxies of the enterprise server (JSON POST to esX/Method).
+    /// TalleRex.EnterpriseServer.Client: the portal's proxies of the enterprise server (JSON POST to esX/Method).
     /// </summary>
     public class EnterpriseServerClientTests
     {

@@ -9,7 +9,7 @@ using Xunit;
 namespace TalleRex.Clients.Tests
 {
     /// <summary>
-    /// 001: the enterprise server's proxies of the server agent on a managed server.
+    /// TalleRex.CoreEsToServerProxy: the enterprise server's proxies of the server agent on a managed server.
     /// </summary>
     public class ServerAgentProxyTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace TalleRex.Clients.Tests
 {
-    /// <summary>021/Client's esWindowsAgent calls whose bodies are built as named types rather than anonymous objects.</summary>
+    /// <summary>TalleRex.EnterpriseServer.Client's esWindowsAgent calls whose bodies are built as named types rather than anonymous objects.</summary>
     public class WindowsAgentClientTests
     {
         [Fact]

@@ -8,7 +8,7 @@ using Xunit;
 namespace TalleRex.DesktopAgent.Tests
 {
     /// <summary>
-    /// The agent's Veeam Backup for Microsoft 365 client (VeeamO365HttpClient over 024's API
+    /// The agent's Veeam Backup for Microsoft 365 client (VeeamO365HttpClient over TalleRex.Desktop.Agent.VeeamO365's API
     /// classes) against a stand-in REST server on 127.0.0.1.
     /// </summary>
     public class VeeamO365Tests

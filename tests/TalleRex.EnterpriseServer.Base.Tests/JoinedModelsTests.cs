@@ -13,7 +13,7 @@ using ServiceStatus = TalleRex.EnterpriseServer.Base.StorageSpaces.WebsiteMigrat
 namespace TalleRex.EnterpriseServer.Base.Tests
 {
     /// <summary>
-    /// Jobs of 010's models: kept secrets, strong-auth types, licences, payment profiles and website migration.
+    /// Jobs of TalleRex.EnterpriseServer.Base's models: kept secrets, strong-auth types, licences, payment profiles and website migration.
     /// </summary>
     public class JoinedModelsTests
     {
@@ -34,7 +34,7 @@ namespace TalleRex.EnterpriseServer.Base.Tests
         [Fact]
         public void TheEnforcedStrongAuthTypesAreReadByTheIdsTheSettingsStore()
         {
-            // 018's Migration3286 stores PhoneAppNotification as 5 and TwoWayVoiceMobile as 7.
+            // TalleRex.EnterpriseServer.DataBase's Migration3286 stores PhoneAppNotification as 5 and TwoWayVoiceMobile as 7.
             var types = EmsSettingsHelper.GetEmsSettingsEnforceStrongAuthTypes(
                 new OrganizationAzureSecuritySettings { EmsSettingsEnforceStrongAuthType = "5, 7, x" });
             Assert.Equal(new[] { "PhoneAppNotification", "TwoWayVoiceMobile" }, types.Select(t => t.AzureValue));

@@ -10,7 +10,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
     // The daily approval result letter to the requester fills every value its stored template
-    // (018's DailyChangeRequestApprovalEmailForUser) reads; the service level licence offers live in Migration4496's table.
+    // (TalleRex.EnterpriseServer.DataBase's DailyChangeRequestApprovalEmailForUser) reads; the service level licence offers live in Migration4496's table.
     public class ApprovalResultLetterTests
     {
         private static string Root()
@@ -39,7 +39,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Null(CheckInApprovalService.ApprovalResultLetter(head, new List<CheckInApprovalRequestsEntity>(), (null, null), "Bob Boss", "", null));
 
             // Every #RequestUser.x#, #AuthorizerUser.x# and #entry.x# the stored template reads is a member the letter fills.
-            var template = File.ReadAllText(Path.Combine(Root(), "018_TalleRexEnterpriseServer/src/DataBase/Migrations/Migration4632.cs"));
+            var template = File.ReadAllText(Path.Combine(Root(), "TalleRex.EnterpriseServer.DataBase/src/DataBase/Migrations/Migration4632.cs"));
             var read = Regex.Matches(template, @"#(RequestUser|AuthorizerUser|entry)\.(\w+)#");
             Assert.Contains(read, m => m.Value == "#RequestUser.DateForApproval#");
             foreach (Match used in read)
@@ -52,7 +52,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
         [Fact]
         public void Service_level_licence_offers_are_read_and_written_in_the_SupportServiceLevelsLicenses_table()
         {
-            var migrations = Path.Combine(Root(), "018_TalleRexEnterpriseServer/src/DataBase/Migrations");
+            var migrations = Path.Combine(Root(), "TalleRex.EnterpriseServer.DataBase/src/DataBase/Migrations");
             var procedures = File.ReadAllText(Path.Combine(migrations, "Migration5053.cs"));
             Assert.Equal(3, Regex.Matches(procedures, @"\[dbo\]\.\[SupportServiceLevelsLicenses\]").Count);
             Assert.DoesNotMatch(@"CREATE\s+TABLE", procedures);

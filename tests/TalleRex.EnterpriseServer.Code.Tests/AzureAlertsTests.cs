@@ -9,7 +9,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    // AzureAlertsController's stored alert templates: the rows as 018's tables hold them and the templates EsMapper makes
+    // AzureAlertsController's stored alert templates: the rows as TalleRex.EnterpriseServer.DataBase's tables hold them and the templates EsMapper makes
     // of them (no database runs here: the SQL is only generated).
     public class AzureAlertsTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    // Reads 015's DataProvider sources and 018's migrations (no SQL Server): every parameter that a stored
+    // Reads TalleRex.EnterpriseServer.Code's DataProvider sources and TalleRex.EnterpriseServer.DataBase's migrations (no SQL Server): every parameter that a stored
     // procedure's latest CREATE/ALTER requires (no default, not a table-valued READONLY one) must be passed by
     // each DataProvider method that calls that procedure.
     public class DataProviderProcedureParametersTests
@@ -17,10 +17,10 @@ namespace TalleRex.EnterpriseServer.Code.Tests
         {
             var root = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "TalleRex.slnx"))) root = Path.GetDirectoryName(root);
-            var procedures = Procedures(Path.Combine(root, "018_TalleRexEnterpriseServer"));
+            var procedures = Procedures(Path.Combine(root, "TalleRex.EnterpriseServer.DataBase"));
 
             var methods = new List<(string Name, string Text)>();
-            foreach (var file in Directory.GetFiles(Path.Combine(root, "015_TalleRexEnterpriseServerCode/src/Data"), "DataProvider*.cs"))
+            foreach (var file in Directory.GetFiles(Path.Combine(root, "TalleRex.EnterpriseServer.Code/src/Data"), "DataProvider*.cs"))
             {
                 var text = File.ReadAllText(file);
                 var starts = Regex.Matches(text, @"\n[ \t]+(?:public|private|internal|static)[^\n;=(]*?\b(\w+)\s*\(").ToList();

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    // EsMapper (Riok.Mapperly-generated with 015's own hand-written parts) between the EF rows and the models.
+    // EsMapper (Riok.Mapperly-generated with TalleRex.EnterpriseServer.Code's own hand-written parts) between the EF rows and the models.
     public class EsMapperTests
     {
         [Fact]

@@ -20,7 +20,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
     /// </summary>
     public class PeerRolesSecurityTests
     {
-        // An action as 023's esAccessItemsController declares it: the item id and its kind, marked.
+        // An action as TalleRex.EnterpriseServer's esAccessItemsController declares it: the item id and its kind, marked.
         private static void Action([LinkedItemIdHelper] int linkedItemId, [LinkedItemTypeHelper] int linkedItemTypeInt) { }
 
         private static bool View(PeerPerm perm, LinkedItemType type)

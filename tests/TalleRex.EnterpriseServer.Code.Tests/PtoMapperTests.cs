@@ -32,7 +32,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
         [Fact]
         public void DeviceOwnerType_MapsByName_NotByValue()
         {
-            // The two enums order their members differently (Aad: Company = 0; 010: Unknown = 0).
+            // The two enums order their members differently (Aad: Company = 0; TalleRex.EnterpriseServer.Base: Unknown = 0).
             Assert.Equal(DeviceOwnerTypeEnum.Company, EsMapper.ToDeviceOwnerTypeEnum(AadManagedDeviceOwnerType.Company));
             Assert.Equal(DeviceOwnerTypeEnum.Unknown, EsMapper.ToDeviceOwnerTypeEnum(AadManagedDeviceOwnerType.Unknown));
             Assert.Equal(AadManagedDeviceOwnerType.Personal, EsMapper.ToAadManagedDeviceOwnerType(DeviceOwnerTypeEnum.Personal));

@@ -14,9 +14,9 @@ namespace TalleRex.EnterpriseServer.Code.Tests
         {
             if (OperatingSystem.IsWindows())
                 return;
-            // Its own executable (beside this test's output, in 020's folder), as the README starts it; nothing listens
+            // Its own executable (beside this test's output, in TalleRex.SchedulerService's folder), as the README starts it; nothing listens
             // on port 1, so the database wait begins at once.
-            var folder = AppContext.BaseDirectory.Replace(Path.Combine("tests", "TalleRex.EnterpriseServer.Code.Tests"), "020_TalleRexSchedulerService");
+            var folder = AppContext.BaseDirectory.Replace(Path.Combine("tests", "TalleRex.EnterpriseServer.Code.Tests"), "TalleRex.SchedulerService");
             var start = new ProcessStartInfo(Path.Combine(folder, "TalleRex.SchedulerService")) { RedirectStandardOutput = true };
             start.Environment["ConnectionStrings__EnterpriseServer"] = "Server=tcp:127.0.0.1,1;Database=TalleRex;User ID=sa;Password=x;Connect Timeout=1;Encrypt=false";
             start.Environment["DOTNET_USE_POLLING_FILE_WATCHER"] = "1";

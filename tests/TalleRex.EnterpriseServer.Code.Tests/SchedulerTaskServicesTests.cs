@@ -16,7 +16,7 @@ namespace TalleRex.EnterpriseServer.Code.Tests
     {
         /// <summary>
         /// The Scheduler builds a task from the TaskType its ScheduleTasks row stores (CreateInstance: ActivatorUtilities over
-        /// the task's constructor): every task of 015 must find each service its constructor asks for among those 020's
+        /// the task's constructor): every task of TalleRex.EnterpriseServer.Code must find each service its constructor asks for among those TalleRex.SchedulerService's
         /// Program.ConfigureServices registers. The constructors are not run: some services read SQL Server when built.
         /// </summary>
         [Fact]

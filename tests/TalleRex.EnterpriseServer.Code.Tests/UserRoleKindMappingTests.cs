@@ -6,7 +6,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
-    // The UserRoles rules after their setting kinds were mapped onto 010's UserRoleSettingKind; no database runs here.
+    // The UserRoles rules after their setting kinds were mapped onto TalleRex.EnterpriseServer.Base's UserRoleSettingKind; no database runs here.
     public class UserRoleKindMappingTests
     {
         [Fact]

@@ -32,10 +32,10 @@ namespace TalleRex.EnterpriseServer.Database.Tests
         static string ScriptPath(string name)
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "018_TalleRexEnterpriseServer")))
+            while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "TalleRex.EnterpriseServer.DataBase")))
                 dir = dir.Parent;
             Assert.NotNull(dir);
-            return Path.Combine(dir.FullName, "018_TalleRexEnterpriseServer", "src", "DataBase", "Properties", name + ".sql");
+            return Path.Combine(dir.FullName, "TalleRex.EnterpriseServer.DataBase", "src", "DataBase", "Properties", name + ".sql");
         }
 
         /// <summary>The batches FluentMigrator's SQL Server processor sends for one Execute.Sql text.</summary>

@@ -11,7 +11,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Database.Tests
 {
     /// <summary>
-    /// EnterpriseServerContext's model (015) against the scripts and migrations: every table or view an
+    /// EnterpriseServerContext's model (TalleRex.EnterpriseServer.Code) against the scripts and migrations: every table or view an
     /// entity maps is one that install_db or a migration creates (or renames a table to).
     /// </summary>
     public class EntityTableTests

@@ -17,7 +17,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Host.Tests
 {
     /// <summary>
-    /// The portal and the enterprise server meet: each route the client (021) posts, every "esX/Method" string its
+    /// The portal and the enterprise server meet: each route the client (TalleRex.EnterpriseServer.Client) posts, every "esX/Method" string its
     /// compiled code holds, is one the server maps as Startup builds its endpoints, or one the README names as unserved.
     /// </summary>
     public class ClientRoutesTests

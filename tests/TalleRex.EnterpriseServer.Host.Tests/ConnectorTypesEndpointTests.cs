@@ -23,7 +23,7 @@ using Xunit;
 
 namespace TalleRex.EnterpriseServer.Host.Tests
 {
-    /// <summary>Signs every request in, so the [Authorize] controllers of 023 are reached.</summary>
+    /// <summary>Signs every request in, so the [Authorize] controllers of TalleRex.EnterpriseServer are reached.</summary>
     public class SignedInHandler(IOptionsMonitor<AuthenticationSchemeOptions> options, ILoggerFactory logger, UrlEncoder encoder)
         : AuthenticationHandler<AuthenticationSchemeOptions>(options, logger, encoder)
     {

@@ -22,7 +22,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Host.Tests
 {
     /// <summary>
-    /// The desktop agent's api/v2 routes (DesktopAgentApiController) through 023's Startup, against the calls the
+    /// The desktop agent's api/v2 routes (DesktopAgentApiController) through TalleRex.EnterpriseServer's Startup, against the calls the
     /// agent's own code makes.
     /// </summary>
     public class DesktopAgentApiTests
@@ -43,9 +43,10 @@ namespace TalleRex.EnterpriseServer.Host.Tests
             var root = new DirectoryInfo(AppContext.BaseDirectory);
             while (!File.Exists(Path.Combine(root.FullName, "TalleRex.slnx")))
                 root = root.Parent;
-            // The desktop agent's folders (README: 049 with 046, 047, 027 and its programs).
-            var named = root.GetDirectories("0*_*")
-                .Where(d => new[] { "002", "005", "027", "031", "032", "034", "046", "047", "049", "050", "051" }.Contains(d.Name[..3]))
+            // The desktop agent's folders (README: TalleRex.Desktop.Agent.Service with TalleRex.Desktop.Agent.Common.Service, TalleRex.Desktop.Agent.Common.User, TalleRex.Desktop.Agent.Common and its programs).
+            var named = new[] { "ApplicationsUpdater", "Communication", "Common", "EmailX64", "Configuration", "EmailX86",
+                    "Common.Service", "Common.User", "Service", "UserMigrator", "WindowsUpdate" }
+                .Select(name => new DirectoryInfo(Path.Combine(root.FullName, "TalleRex.Desktop.Agent." + name)))
                 .SelectMany(d => d.EnumerateFiles("*.cs", SearchOption.AllDirectories))
                 .SelectMany(f => Regex.Matches(File.ReadAllText(f.FullName), @"/api/v2/\w+/\w+").Select(m => m.Value.TrimStart('/')))
                 .Distinct().ToList();

@@ -17,7 +17,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Host.Tests
 {
     /// <summary>
-    /// 023's MethodAccessFilter on esPasswordsController.GetMfaSecretKeyByPasswordId, whose [Access] names Passwords
+    /// TalleRex.EnterpriseServer's MethodAccessFilter on esPasswordsController.GetMfaSecretKeyByPasswordId, whose [Access] names Passwords
     /// and AlsoRequires ViewPasswordMfaSecretKey and ViewPasswordItems: a peer role lacking one of them is refused.
     /// </summary>
     public class PeerRolesSecurityFilterTests

@@ -18,7 +18,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Host.Tests
 {
     /// <summary>
-    /// The client's (021) request bodies as the server's actions bind them, through the server as Program starts it:
+    /// The client's (TalleRex.EnterpriseServer.Client) request bodies as the server's actions bind them, through the server as Program starts it:
     /// a [FromBody] model posted beside the other arguments, the "TalleRex__" names and the value tuples of the
     /// generated Microsoft 365 calls; a model posted as the whole body (a peer role's module, a mailbox rule).
     /// </summary>

@@ -19,7 +19,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Host.Tests
 {
     /// <summary>
-    /// The enterprise server as Program starts it: 023's Startup with its appsettings.json, every service
+    /// The enterprise server as Program starts it: TalleRex.EnterpriseServer's Startup with its appsettings.json, every service
     /// RegisterEsServices registers, its middleware and endpoints (no SQL Server here: no call below needs one).
     /// </summary>
     public class StartupPipelineTests
@@ -109,7 +109,7 @@ namespace TalleRex.EnterpriseServer.Host.Tests
             Assert.Equal(HttpStatusCode.InternalServerError, signedIn.StatusCode);
             Assert.Contains("connection to SQL Server", await signedIn.Content.ReadAsStringAsync());
 
-            // The Microsoft 365 controller is served: 015's controller behind it reads the configured database as it is made.
+            // The Microsoft 365 controller is served: TalleRex.EnterpriseServer.Code's controller behind it reads the configured database as it is made.
             var microsoft365 = Call("ann:secret");
             microsoft365.RequestUri = new Uri("/esMicrosoftOnlineServices/HasMicrosoftOnlineService", UriKind.Relative);
             microsoft365.Content = Json("{\"orgItemId\":5}");

@@ -16,7 +16,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Host.Tests
 {
     /// <summary>
-    /// esTelemetryRelayController through 023's Startup: anonymous, it checks the telemetry token itself and streams
+    /// esTelemetryRelayController through TalleRex.EnterpriseServer's Startup: anonymous, it checks the telemetry token itself and streams
     /// the device's relay messages for a token TelemetryHubTokenService issued for that device.
     /// </summary>
     public class TelemetryRelayEndpointTests

@@ -12,7 +12,7 @@ using Xunit;
 namespace TalleRex.EnterpriseServer.Host.Tests
 {
     /// <summary>
-    /// esWindowsAgentController through 023's Startup: the class's [Authorize] (in esWindowsAgentController.cs) covers
+    /// esWindowsAgentController through TalleRex.EnterpriseServer's Startup: the class's [Authorize] (in esWindowsAgentController.cs) covers
     /// the actions of its other parts, while the two redeem actions marked anonymous reach WindowsAgentController.
     /// </summary>
     public class WindowsAgentEndpointTests

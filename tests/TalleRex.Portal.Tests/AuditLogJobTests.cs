@@ -8,7 +8,7 @@ using Xunit;
 namespace TalleRex.Portal.Tests
 {
     /// <summary>
-    /// The audit log of a VPS 2016 space (041's Vdc_AuditLog places UserControls.AuditLogControl) against the
+    /// The audit log of a VPS 2016 space (TalleRex.Portal.Modules's Vdc_AuditLog places UserControls.AuditLogControl) against the
     /// enterprise-server stand-in on 127.0.0.1.
     /// </summary>
     [Collection("HttpContext")]

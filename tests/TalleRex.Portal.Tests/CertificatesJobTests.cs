@@ -8,7 +8,7 @@ using Xunit;
 namespace TalleRex.Portal.Tests
 {
     /// <summary>
-    /// The documentation certificates grid (041's CertificatesDataTable) against the enterprise-server stand-in on 127.0.0.1.
+    /// The documentation certificates grid (TalleRex.Portal.Modules's CertificatesDataTable) against the enterprise-server stand-in on 127.0.0.1.
     /// </summary>
     [Collection("HttpContext")]
     public class CertificatesJobTests : IDisposable

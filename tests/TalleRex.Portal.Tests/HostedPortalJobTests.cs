@@ -78,7 +78,7 @@ namespace TalleRex.Portal.Tests
     }
 
     /// <summary>
-    /// The portal's own site (041's web.config, Default.aspx, App_Data, modules and bin), copied once with the
+    /// The portal's own site (TalleRex.Portal.Modules's web.config, Default.aspx, App_Data, modules and bin), copied once with the
     /// enterprise server's address pointed at a stand-in and hosted in ASP.NET's request pipeline, as the served portal runs it.
     /// </summary>
     public sealed class HostedPortal : IDisposable
@@ -89,7 +89,7 @@ namespace TalleRex.Portal.Tests
 
         public HostedPortal()
         {
-            var portal = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
+            var portal = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../TalleRex.Portal.Modules"));
             var folders = new[] { "App_Data", "App_GlobalResources", "DesktopModules", "Skins", "bin" };
             var files = folders.SelectMany(d => Directory.GetFiles(Path.Combine(portal, d), "*", SearchOption.AllDirectories))
                 .Select(f => f.Substring(portal.Length + 1));

@@ -8,7 +8,7 @@ using Xunit;
 namespace TalleRex.Portal.Tests
 {
     /// <summary>
-    /// The documentation notes grid (041's NotesDataTable) against the enterprise-server stand-in on 127.0.0.1.
+    /// The documentation notes grid (TalleRex.Portal.Modules's NotesDataTable) against the enterprise-server stand-in on 127.0.0.1.
     /// </summary>
     [Collection("HttpContext")]
     public class NotesJobTests : IDisposable

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace TalleRex.Portal.Tests
 {
-    /// <summary>The served portal's own site definition (041's App_Data), as Default.aspx reads it.</summary>
+    /// <summary>The served portal's own site definition (TalleRex.Portal.Modules's App_Data), as Default.aspx reads it.</summary>
     [Collection("HttpContext")]
     public class ServedSiteJobTests : IDisposable
     {
@@ -25,7 +25,7 @@ namespace TalleRex.Portal.Tests
         [Fact]
         public void PeerRolesScreenIsPlacedAndSignedInUsersLandOffTheLoginPage()
         {
-            var appData = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal/App_Data"));
+            var appData = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../TalleRex.Portal.Modules/App_Data"));
             PortalConfiguration.Load(Path.Combine(appData, "SiteSettings.config"), Path.Combine(appData, "ModulesDefinitions.config"), Path.Combine(appData, "Pages.config"));
 
             // The peer-roles grid links each role to the PeerRoles module's editor; the screen itself redirects to pid=PeerRoles.
@@ -41,7 +41,7 @@ namespace TalleRex.Portal.Tests
         [Fact]
         public void PeerRoleEditorOffersTheSitesConfigurationAndReportingPages()
         {
-            var appData = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal/App_Data"));
+            var appData = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../TalleRex.Portal.Modules/App_Data"));
             var settings = Path.GetTempFileName();
             using (var server = new EnterpriseServerStandIn())
             {
@@ -63,7 +63,7 @@ namespace TalleRex.Portal.Tests
         [Fact]
         public void JournalRulesPageIsClosedToAnonymousVisitors()
         {
-            var appData = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal/App_Data"));
+            var appData = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../TalleRex.Portal.Modules/App_Data"));
             PortalConfiguration.Load(Path.Combine(appData, "SiteSettings.config"), Path.Combine(appData, "ModulesDefinitions.config"), Path.Combine(appData, "Pages.config"));
             System.Web.HttpContext.Current = null;
 
@@ -73,7 +73,7 @@ namespace TalleRex.Portal.Tests
         [Fact]
         public void HostingPlansAndAddonsArePlacedSoTheirGridsLinkToTheirModules()
         {
-            var appData = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal/App_Data"));
+            var appData = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../TalleRex.Portal.Modules/App_Data"));
             PortalConfiguration.Load(Path.Combine(appData, "SiteSettings.config"), Path.Combine(appData, "ModulesDefinitions.config"), Path.Combine(appData, "Pages.config"));
 
             var plan = PageControlDataTable.EditUrlStat("HostingPlans", "HostingPlans", "PlanID", "3", "edit_plan");
@@ -87,7 +87,7 @@ namespace TalleRex.Portal.Tests
         [Fact]
         public void MailboxUserAndSpaceLinksOpenTheControlsThatServeThem()
         {
-            var appData = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal/App_Data"));
+            var appData = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../TalleRex.Portal.Modules/App_Data"));
             PortalConfiguration.Load(Path.Combine(appData, "SiteSettings.config"), Path.Combine(appData, "ModulesDefinitions.config"), Path.Combine(appData, "Pages.config"));
             var exchange = PortalConfiguration.ModuleDefinitions["ExchangeServer"].Controls;
 
@@ -107,14 +107,14 @@ namespace TalleRex.Portal.Tests
             // Each entry's control stands; each key of EditUrl (any argument; EditUrlStat's fifth), of a tab and of a
             // "ctl=" link has an entry.
             var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
-            var controls = System.Xml.Linq.XDocument.Load(Path.Combine(root, "041_TalleRexPortal/App_Data/ModulesDefinitions.config")).Descendants("Control").ToList();
+            var controls = System.Xml.Linq.XDocument.Load(Path.Combine(root, "TalleRex.Portal.Modules/App_Data/ModulesDefinitions.config")).Descendants("Control").ToList();
             var known = new System.Collections.Generic.HashSet<string>(controls.Select(c => (string)c.Attribute("key")));
             var faults = new System.Collections.Generic.SortedSet<string>(controls.Select(c => (string)c.Attribute("src"))
-                .Where(src => !File.Exists(Path.Combine(root, "041_TalleRexPortal/DesktopModules", src))));
+                .Where(src => !File.Exists(Path.Combine(root, "TalleRex.Portal.Modules/DesktopModules", src))));
             var readme = File.ReadAllText(Path.Combine(root, "README.md"));
             var section = Regex.Match(readme, "## Portal control keys without a control\n(?:.|\n)*?(?=\n## )").Value;
             known.UnionWith(Regex.Matches(section, "`(\\w+)`").Cast<Match>().Select(m => m.Groups[1].Value));
-            foreach (var file in new[] { "041_TalleRexPortal", "012_TalleRexWebPortal" }.SelectMany(d => Directory.GetFiles(Path.Combine(root, d), "*.*", SearchOption.AllDirectories))
+            foreach (var file in new[] { "TalleRex.Portal.Modules", "TalleRex.WebPortal" }.SelectMany(d => Directory.GetFiles(Path.Combine(root, d), "*.*", SearchOption.AllDirectories))
                 .Where(f => f.EndsWith(".cs") || f.EndsWith(".ascx")))
             {
                 var text = File.ReadAllText(file);
@@ -217,7 +217,7 @@ namespace TalleRex.Portal.Tests
             // A code-behind handler (object, EventArgs) named after an unwired control of the markup (its ID, or the ID's
             // type prefix with its first or last word: btnAddSmartHost_Click for btnAddSmtp) runs only when an attribute
             // or a += of the code names it.
-            var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
+            var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../TalleRex.Portal.Modules"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
             var faults = new System.Collections.Generic.List<string>();
             var code = CodeByClass(root, new System.Collections.Generic.HashSet<string>());
@@ -305,7 +305,7 @@ namespace TalleRex.Portal.Tests
             // A command that a grid's RowCommand handler in the code takes (CommandName == "X", case "X":) is sent by a
             // control of its markup (CommandName="X"), or the handler is the row command of a data table there, whose
             // rows carry their commands.
-            var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../041_TalleRexPortal"));
+            var root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../TalleRex.Portal.Modules"));
             var modules = typeof(TalleRex.Portal.UserControls.PasswordControl).Assembly;
             var markupBuilt = new System.Collections.Generic.HashSet<string>();
             var code = CodeByClass(root, markupBuilt);

@@ -9,7 +9,7 @@ using Xunit;
 namespace TalleRex.Portal.Tests
 {
     /// <summary>
-    /// The VPS 2016 network grids through 012's module adapters and 041's data tables, with the enterprise server's
+    /// The VPS 2016 network grids through TalleRex.WebPortal's module adapters and TalleRex.Portal.Modules's data tables, with the enterprise server's
     /// address pointed at the stand-in on 127.0.0.1.
     /// </summary>
     [Collection("HttpContext")]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace TalleRex.Providers.Remote.Tests
 {
-    /// <summary>The Belnetia provider (035) through the Unity API SDK client (040) against a stand-in of the API.</summary>
+    /// <summary>The Belnetia provider (TalleRex.Providers.Belnetia) through the Unity API SDK client (Belnetia.UnityAPI.SDK.Client) against a stand-in of the API.</summary>
     public class BelnetiaProviderTests
     {
         private const string TokenJson = "{\"access_token\":\"tok-5\",\"expires_in\":3600,\"refresh_token\":\"ref-5\",\"token_type\":\"bearer\"}";

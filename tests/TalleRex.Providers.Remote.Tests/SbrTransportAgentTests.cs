@@ -9,7 +9,7 @@ using Xunit;
 namespace TalleRex.Providers.Remote.Tests
 {
     /// <summary>
-    /// The sender-based routing agent (007) loaded by the transport host stand-in the way Exchange loads it, asking
+    /// The sender-based routing agent (TalleRex.SbrAgent) loaded by the transport host stand-in the way Exchange loads it, asking
     /// a stand-in of the enterprise server for the routing domains.
     /// </summary>
     public class SbrTransportAgentTests

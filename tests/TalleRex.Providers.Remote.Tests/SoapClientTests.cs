@@ -4,7 +4,7 @@ using Xunit;
 
 namespace TalleRex.Providers.Remote.Tests
 {
-    /// <summary>The wsdl-generated SOAP clients (004 statistics, 028 mail server) against a SOAP stand-in.</summary>
+    /// <summary>The wsdl-generated SOAP clients (TalleRex.Providers.Statistics statistics, TalleRex.Providers.Mail.SM mail server) against a SOAP stand-in.</summary>
     public class SoapClientTests
     {
         /// <summary>A SOAP 1.1 answer: the given body element inside an envelope.</summary>

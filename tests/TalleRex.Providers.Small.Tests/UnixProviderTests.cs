@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TalleRex.Providers.Small.Tests
 {
-    /// <summary>The Unix OS provider (025) on this machine's file system.</summary>
+    /// <summary>The Unix OS provider (TalleRex.Core.Unix) on this machine's file system.</summary>
     public class UnixProviderTests : IDisposable
     {
         private readonly string dir = Directory.CreateTempSubdirectory("unixos").FullName;
@@ -20,7 +20,7 @@ namespace TalleRex.Providers.Small.Tests
         {
             if (OperatingSystem.IsWindows()) return;
 
-            // As 033's RemoteServer.TraceRoute takes it.
+            // As TalleRex.Core.Web's RemoteServer.TraceRoute takes it.
             Assert.IsType<Unix>((IOperatingSystem)TalleRex.Core.Runtime.OS);
         }
 

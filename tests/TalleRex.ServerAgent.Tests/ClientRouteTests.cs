@@ -46,7 +46,7 @@ namespace TalleRex.ServerAgent.Tests
     }
 
     /// <summary>
-    /// The enterprise server's client (001) against the agent's routes, in the forms each sends: the agent errors
+    /// The enterprise server's client (TalleRex.CoreEsToServerProxy) against the agent's routes, in the forms each sends: the agent errors
     /// come back with their own message, as the web.config's customErrors Off lets them.
     /// </summary>
     [Collection("TalleRex.Core.Settings")]

@@ -67,7 +67,7 @@ namespace TalleRex.ServerAgent.Tests
         [Fact]
         public void ServerDescribesItselfAtTheUrlItWasCalledBy()
         {
-            // Read as the enterprise server's client reads it (001's proxy does this on a thread of its own, where no
+            // Read as the enterprise server's client reads it (TalleRex.CoreEsToServerProxy's proxy does this on a thread of its own, where no
             // request context of this in-memory host is).
             var answer = new HttpClient(server).GetAsync("http://agent.test:9003/AutoDiscovery/GetServerInfo").Result;
             var info = Newtonsoft.Json.JsonConvert.DeserializeObject<ServerInfoAnswer>(answer.Content.ReadAsStringAsync().Result);

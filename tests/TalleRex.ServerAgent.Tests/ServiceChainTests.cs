@@ -27,7 +27,7 @@ namespace TalleRex.ServerAgent.Tests
         public void DeleteDomain(string domainName) { Calls.Add(ProviderSettings["EdgePool"] + " delete " + domainName); }
     }
 
-    /// <summary>019's Microsoft 365 provider, its SyncUserOffice and mailbox list recorded instead of sent to Graph and Exchange Online (internal: xunit does not scan its inherited members).</summary>
+    /// <summary>TalleRex.Providers.MicrosoftOnline's Microsoft 365 provider, its SyncUserOffice and mailbox list recorded instead of sent to Graph and Exchange Online (internal: xunit does not scan its inherited members).</summary>
     internal class RecordingMicrosoftOnline : TalleRex.Providers.MicrosoftOnline.MicrosoftOnlineServices, TalleRex.Providers.MicrosoftOnlineServices.IMicrosoftOnlineServices, TalleRex.Providers.ExchangeOnlineServices.IExchangeOnlineServer
     {
         public static readonly List<string> Calls = new List<string>();

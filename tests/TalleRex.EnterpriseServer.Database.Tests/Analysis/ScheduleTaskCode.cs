@@ -19,7 +19,7 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
     }
 
     /// <summary>
-    /// What 015's IL does with task ids and parameter names: the ids it schedules (CreateOneTimeTask*, ScheduleInfo.TaskId)
+    /// What TalleRex.EnterpriseServer.Code's IL does with task ids and parameter names: the ids it schedules (CreateOneTimeTask*, ScheduleInfo.TaskId)
     /// and the parameters each method reads (BackgroundTask.GetParamValue, ScheduleTaskParametersHelper.Get*Parameter),
     /// also through methods that hand their own argument on to such a call (AddScheduleTask, a helper taking the name).
     /// A readonly string field set from one constant counts as that constant, an enum constant's ToString as its name.
@@ -81,7 +81,7 @@ namespace TalleRex.EnterpriseServer.Database.Tests.Analysis
         }
 
         /// <summary>Readonly string fields that their type's constructors set from one constant only (ldstr; stfld or
-        /// stsfld), as 010's ScheduleTaskParamters and a task's own field names hold them.</summary>
+        /// stsfld), as TalleRex.EnterpriseServer.Base's ScheduleTaskParamters and a task's own field names hold them.</summary>
         static Dictionary<string, string> ConstantFields(IEnumerable<ModuleDefinition> modules)
         {
             var values = new Dictionary<string, string>();

@@ -1,8 +1,0 @@
-namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
-{
-    public partial class ExchangeAccountsEntity
-    {
-        // Hash of the lower-cased Azure object id (dbo.CYNEDEXHash, 018's Migration4822), for lookups by object id.
-        public byte[] AzureObjectIdHash { get; set; }
-    }
-}

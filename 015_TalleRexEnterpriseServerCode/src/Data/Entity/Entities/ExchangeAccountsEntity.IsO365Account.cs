@@ -1,8 +1,0 @@
-namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
-{
-    public partial class ExchangeAccountsEntity
-    {
-        // ExchangeAccounts.IsO365Account (018's procedures read ea.IsO365Account): the account lives in Microsoft 365.
-        public bool IsO365Account { get; set; }
-    }
-}

@@ -1,8 +1,0 @@
-namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
-{
-    public partial class ScheduleEntity
-    {
-        /// <summary>The scheduler instance that claimed the schedule (018's Migration2023); null when free.</summary>
-        public int? SchedulerInstanceId { get; set; }
-    }
-}

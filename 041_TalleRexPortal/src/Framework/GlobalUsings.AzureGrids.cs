@@ -1,7 +1,0 @@
-// As GlobalUsings.ProviderModels.cs: the Azure, Office 365 and organization-location grids name these models through the
-// old namespaces, where 013 holds a second (or empty) copy; the proxies (021) hand back the copy aliased here.
-global using AlertTemplate = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureMonitor.AlertTemplate;
-global using GuestUser = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureAD.GuestUser;
-global using AzureResource = TalleRex.Providers.Base.MicrosoftOnlineServices.AzureRM.AzureResource;
-global using ExchangeAcceptedDomainType = TalleRex.Providers.Base.HostedSolution.ExchangeAcceptedDomainType;
-global using OrganizationLocation = TalleRex.EnterpriseServer.Base.HostedSolution.OrganizationLocation;

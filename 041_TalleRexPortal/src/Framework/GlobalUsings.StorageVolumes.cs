@@ -1,3 +1,0 @@
-// As GlobalUsings.AzureGrids.cs: the storage-volume screens name the volume through both its namespaces; the proxy (021)
-// takes and hands back the copy aliased here.
-global using StorageVolume = TalleRex.EnterpriseServer.Base.StorageSpaces.StorageVolume;

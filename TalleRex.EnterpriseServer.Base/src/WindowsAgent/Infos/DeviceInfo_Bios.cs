@@ -1,0 +1,42 @@
+// The enterprise server's copy of the agent inventory class of the same name in TalleRex.Providers.Base
+// (TalleRex.Providers.WinAgent.Infos), as the other DeviceInfo_* classes of this folder are.
+using System;
+using System.Runtime.Serialization;
+
+namespace TalleRex.EnterpriseServer.Base.WindowsAgent.Infos
+{
+    [AutoDataContract]
+    [DataContract]
+    public class DeviceInfo_Bios : DeviceInfo_Data
+    {
+        [DataMember]
+        public string Name { get; set; }
+
+        [DataMember]
+        public string Caption { get; set; }
+
+        [DataMember]
+        public string Description { get; set; }
+
+        [DataMember]
+        public string InstallDate { get; set; }
+
+        [DataMember]
+        public string ReleaseDate { get; set; }
+
+        [DataMember]
+        public string Manufacturer { get; set; }
+
+        [DataMember]
+        public string SerialNumber { get; set; }
+
+        [DataMember]
+        public string Version { get; set; }
+
+        [DataMember]
+        public string BuildNumber { get; set; }
+
+        [DataMember]
+        public string BIOSVersion { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of ConnectWiseEmailSecurityAlert (columns as TalleRex.EnterpriseServer.DataBase's migrations create them).
+    /// </summary>
+    public partial class ConnectWiseEmailSecurityAlertEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public int ItemId { get; set; }
+        public int TicketId { get; set; }
+        public string EmailSecurityAlertId { get; set; }
+        public DateTime CreatedDate { get; set; }
+        public bool IsTicketClosed { get; set; }
+    }
+}

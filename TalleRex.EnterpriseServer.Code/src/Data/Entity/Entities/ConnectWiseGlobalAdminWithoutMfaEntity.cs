@@ -1,0 +1,19 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of ConnectWiseGlobalAdminWithoutMfa (columns as TalleRex.EnterpriseServer.DataBase's migrations create them).
+    /// </summary>
+    public partial class ConnectWiseGlobalAdminWithoutMfaEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public int ItemId { get; set; }
+        public int TicketId { get; set; }
+        public string UserId { get; set; }
+        public bool IsTicketClosed { get; set; }
+        public DateTime CreatedDate { get; set; }
+        [Timestamp] public byte[] RowTimestamp { get; set; }
+    }
+}

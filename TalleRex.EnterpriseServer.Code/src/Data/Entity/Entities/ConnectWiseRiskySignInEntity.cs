@@ -1,0 +1,18 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of ConnectWiseRiskySignIn (columns as TalleRex.EnterpriseServer.DataBase's migrations create them).
+    /// </summary>
+    public partial class ConnectWiseRiskySignInEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public int ItemId { get; set; }
+        public int TicketId { get; set; }
+        public string RiskySignInId { get; set; }
+        public DateTime CreatedDate { get; set; }
+        [Timestamp] public byte[] RowTimestamp { get; set; }
+    }
+}

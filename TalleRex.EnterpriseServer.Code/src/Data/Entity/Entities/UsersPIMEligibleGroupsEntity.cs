@@ -1,0 +1,15 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace TalleRex.EnterpriseServer.Code.Data.Entity.Entities
+{
+    /// <summary>
+    /// A row of UsersPIMEligibleGroups (columns as TalleRex.EnterpriseServer.DataBase's migrations create them).
+    /// </summary>
+    public partial class UsersPIMEligibleGroupsEntity
+    {
+        [Key]
+        public int Id { get; set; }
+        public int UserId { get; set; }
+        public string PimEntraGroupId { get; set; }
+    }
+}
