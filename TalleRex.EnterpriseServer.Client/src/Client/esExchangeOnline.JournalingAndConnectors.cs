@@ -234,42 +234,41 @@ namespace TalleRex.EnterpriseServer.Client
             }
         }
 
-        public void AttachToEmailRoute(int emailRouteId, string connectorIdentity)
+        public void AttachToEmailRoute(int itemId, int emailRouteId, string connectorIdentity)
         {
-            // This call carries no itemId. The route and connector are addressed only by
-            // emailRouteId and connectorIdentity, so any scoping to an organization item has to
-            // come from the server side.
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esExchangeOnline/AttachToEmailRoute"), new {emailRouteId, connectorIdentity}));
+            // itemId names the organization the route must belong to; the route and connector are
+            // addressed by emailRouteId and connectorIdentity.
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esExchangeOnline/AttachToEmailRoute"), new {itemId, emailRouteId, connectorIdentity}));
             if (!response.IsSuccess) 
             {
                 throw response.GetException();
             }
         }
 
-        public async Task AttachToEmailRouteAsync(int emailRouteId, string connectorIdentity)
+        public async Task AttachToEmailRouteAsync(int itemId, int emailRouteId, string connectorIdentity)
         {
-            var response = await SendPostRequestAsync(EnviromentHelper.GetUri("esExchangeOnline/AttachToEmailRoute"), new {emailRouteId, connectorIdentity});
+            var response = await SendPostRequestAsync(EnviromentHelper.GetUri("esExchangeOnline/AttachToEmailRoute"), new {itemId, emailRouteId, connectorIdentity});
             if (!response.IsSuccess) 
             {
                 throw response.GetException();
             }
         }
 
-        public void DeattachToEmailRoute(int emailRouteId, string connectorIdentity)
+        public void DeattachToEmailRoute(int itemId, int emailRouteId, string connectorIdentity)
         {
-            // This mirrors AttachToEmailRoute with the same two fields. The endpoint path keeps
+            // This mirrors AttachToEmailRoute with the same three fields. The endpoint path keeps
             // the spelling DeattachToEmailRoute, and the server route must match it exactly or the
             // call fails.
-            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esExchangeOnline/DeattachToEmailRoute"), new {emailRouteId, connectorIdentity}));
+            var response = AsyncHelpers.RunSync(() => SendPostRequestAsync(EnviromentHelper.GetUri("esExchangeOnline/DeattachToEmailRoute"), new {itemId, emailRouteId, connectorIdentity}));
             if (!response.IsSuccess) 
             {
                 throw response.GetException();
             }
         }
 
-        public async Task DeattachToEmailRouteAsync(int emailRouteId, string connectorIdentity)
+        public async Task DeattachToEmailRouteAsync(int itemId, int emailRouteId, string connectorIdentity)
         {
-            var response = await SendPostRequestAsync(EnviromentHelper.GetUri("esExchangeOnline/DeattachToEmailRoute"), new {emailRouteId, connectorIdentity});
+            var response = await SendPostRequestAsync(EnviromentHelper.GetUri("esExchangeOnline/DeattachToEmailRoute"), new {itemId, emailRouteId, connectorIdentity});
             if (!response.IsSuccess) 
             {
                 throw response.GetException();

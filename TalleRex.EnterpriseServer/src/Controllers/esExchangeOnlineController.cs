@@ -15,6 +15,8 @@ using TalleRex.EnterpriseServer.Code.Common.PeerRolesSecurity;
 using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.ExchangeOnline;
+using TalleRex.EnterpriseServer.Code.EmailSecurity;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
 using System;
 using TalleRex.EnterpriseServer.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
@@ -34,17 +36,23 @@ namespace TalleRex.EnterpriseServer.Controllers
         private readonly IExchangeOnlineController _exchangeOnlineController;
         private readonly IDbContextFactory _dbContextFactory;
         private readonly SecurityContext _securityContext;
+        private readonly IOrganizationController _organizationController;
+        private readonly IEmailSecurityController _emailSecurityController;
 
         public esExchangeOnlineController(
             IExchangeOnlineController exchangeOnlineController,
             IDataProvider dataProvider,
             IDbContextFactory dbContextFactory,
-            SecurityContext securityContext)
+            SecurityContext securityContext,
+            IOrganizationController organizationController,
+            IEmailSecurityController emailSecurityController)
         {
             _securityContext = securityContext;
             _exchangeOnlineController = exchangeOnlineController;
             _dataProvider = dataProvider;
             _dbContextFactory = dbContextFactory;
+            _organizationController = organizationController;
+            _emailSecurityController = emailSecurityController;
         }
 
         [HttpPost]
@@ -1021,7 +1029,7 @@ namespace TalleRex.EnterpriseServer.Controllers
                 return;
             _exchangeOnlineController.SetInboundConnector(itemId, connector);
             if (string.IsNullOrWhiteSpace(connector.Identity))
-                AttachToEmailRoute(emailRouteId, connector.Name);
+                AttachToEmailRoute(itemId, emailRouteId, connector.Name);
         }
 
         [HttpPost]
@@ -1035,15 +1043,16 @@ namespace TalleRex.EnterpriseServer.Controllers
                 return;
             _exchangeOnlineController.UpdateEnhancedFiltersInboundConnector(itemId, connector);
             if (string.IsNullOrWhiteSpace(connector.Identity))
-                AttachToEmailRoute(emailRouteId, connector.Name);
+                AttachToEmailRoute(itemId, emailRouteId, connector.Name);
         }
 
         [HttpPost]
         [Access(PeerPerm.ExchangeOnline_ClassificationAsACondition, PeerRoles.RoleAccessType.WriteStatisticsAndSettingsObjects)]
-        public void AttachToEmailRoute(int emailRouteId, string connectorIdentity)
+        public void AttachToEmailRoute([OrgItemId] int itemId, int emailRouteId, string connectorIdentity)
         {
             if (!string.IsNullOrWhiteSpace(connectorIdentity))
             {
+                CheckEmailRouteBelongsToOrganization(emailRouteId, itemId);
                 using (EnterpriseServerContext context = _dbContextFactory.Create())
                 {
                     if (!context.EmailRouteConnectors.Any(x => x.EmailRouteId == emailRouteId && x.ConnectorIdentity == connectorIdentity))
@@ -1061,10 +1070,11 @@ namespace TalleRex.EnterpriseServer.Controllers
 
         [HttpPost]
         [Access(PeerPerm.ExchangeOnline_ClassificationAsACondition, PeerRoles.RoleAccessType.WriteStatisticsAndSettingsObjects)]
-        public void DeattachToEmailRoute(int emailRouteId, string connectorIdentity)
+        public void DeattachToEmailRoute([OrgItemId] int itemId, int emailRouteId, string connectorIdentity)
         {
             if (!string.IsNullOrWhiteSpace(connectorIdentity))
             {
+                CheckEmailRouteBelongsToOrganization(emailRouteId, itemId);
                 using (EnterpriseServerContext context = _dbContextFactory.Create())
                 {
                     EmailRouteConnectorsEntity routeConnectorsEntity = context.EmailRouteConnectors.FirstOrDefault(x => x.EmailRouteId == emailRouteId && x.ConnectorIdentity == connectorIdentity);
@@ -1075,6 +1085,14 @@ namespace TalleRex.EnterpriseServer.Controllers
                     }
                 }
             }
+        }
+
+        // An email route belongs to the organization when the organization's package offers it.
+        private void CheckEmailRouteBelongsToOrganization(int emailRouteId, int itemId)
+        {
+            int packageId = _organizationController.GetOrganization(itemId)?.PackageId ?? 0;
+            if (_emailSecurityController.GetEmailSecurityRoutesByPackageId(packageId)?.Any(r => r.ID == emailRouteId) != true)
+                throw new UnauthorizedAccessException($"Email route {emailRouteId} does not belong to organization {itemId}.");
         }
 
         [HttpPost]
@@ -1095,7 +1113,7 @@ namespace TalleRex.EnterpriseServer.Controllers
           string identity)
         {
             _exchangeOnlineController.RemoveInboundConnector(itemId, identity);
-            DeattachToEmailRoute(emailRouteId, identity);
+            DeattachToEmailRoute(itemId, emailRouteId, identity);
         }
 
         [AiExposed()]
