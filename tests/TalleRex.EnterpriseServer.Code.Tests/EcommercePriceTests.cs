@@ -1,5 +1,14 @@
+using System;
 using System.Collections.Generic;
+using Microsoft.AspNetCore.Http;
+using TalleRex.Base.Defer;
 using TalleRex.EnterpriseServer.Base.Ecommerce;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.Ecommerce;
+using TalleRex.EnterpriseServer.Code.Users;
+using TalleRex.Providers.Base.Common;
 using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
@@ -24,6 +33,60 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                 }
             };
             Assert.Equal(25m, tiered.GetPrice(15, null));
+        }
+
+        // Answers every peer-role access question with one stored level; every other call gets a default.
+        public class RoleAccess : global::System.Reflection.DispatchProxy
+        {
+            public int Level;
+
+            protected override object Invoke(global::System.Reflection.MethodInfo method, object[] args)
+            {
+                if (method.Name == nameof(IDataProvider.GetPeerRoleAccess))
+                    return Level;
+                return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+            }
+        }
+
+        // Users 7 (owned by 3), 9 (owned by 4) and their resellers 3 and 4.
+        public class Users : global::System.Reflection.DispatchProxy
+        {
+            protected override object Invoke(global::System.Reflection.MethodInfo method, object[] args)
+            {
+                if (method.Name == nameof(IUserController.GetUserInternally) && args[0] is int id)
+                    return new UserInfoInternal { UserId = id, OwnerId = id switch { 7 => 3, 9 => 4, _ => 1 }, RoleId = id > 4 ? 3 : 2 };
+                return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+            }
+        }
+
+        private static EcommerceController Controller(int level, UserInfo caller)
+        {
+            var data = global::System.Reflection.DispatchProxy.Create<IDataProvider, RoleAccess>();
+            ((RoleAccess)(object)data).Level = level;
+            var users = global::System.Reflection.DispatchProxy.Create<IUserController, Users>();
+            var security = new SecurityContext(new HttpContextAccessor(), data, null, new Defer<IUserController>(() => users), null, null);
+            security.Initialize(user: caller);
+            return new EcommerceController(security, new Defer<IUserController>(() => users), null, null, null, null, null, null, null, data,
+                null, null, null, null, null, null);
+        }
+
+        [Fact]
+        public void Overriding_a_client_price_needs_edit_access_to_client_pricing_and_view_access_is_not_enough()
+        {
+            var peer = new UserInfo { UserId = 8, OwnerId = 1, RoleId = 3, IsPeer = true, PeerRoleId = 5 };
+
+            Assert.False(Controller(1, peer).AllowChangeOverriddenPrice());
+            Assert.Throws<BusinessErrorException>(() => Controller(1, peer).SetOverriddenPriceValue(2, 3, 4m, default));
+            Assert.True(Controller(2, peer).AllowChangeOverriddenPrice());
+        }
+
+        [Fact]
+        public void A_user_gets_no_balance_or_transaction_count_of_another_users_payment_profile()
+        {
+            var controller = Controller(0, new UserInfo { UserId = 7, OwnerId = 3, RoleId = 3 });
+
+            Assert.Throws<BusinessErrorException>(() => controller.GetPaymentProfileBalance(9, 1));
+            Assert.Throws<BusinessErrorException>(() => controller.GetPaymentProfileTransactionsDataSourceCount(9, 1));
         }
     }
 }

@@ -317,6 +317,10 @@ public partial class EcommerceController : IEcommerceController
 
 	public int GetPaymentProfileTransactionsDataSourceCount(int userId, int paymenProfileId)
 	{
+		if (!IsEcommerceCustomer(userId))
+		{
+			throw BusinessErrorCodes.Exception(BusinessErrorCodes.E_EC_InsufficientPermissions);
+		}
 		return _ecommerceDataProvider.GetPaymentProfileTransactionsDataSourceCount(userId, paymenProfileId);
 	}
 
@@ -331,6 +335,10 @@ public partial class EcommerceController : IEcommerceController
 
 	public decimal GetPaymentProfileBalance(int userid, int paymenProfileId)
 	{
+		if (!IsEcommerceCustomer(userid))
+		{
+			throw BusinessErrorCodes.Exception(BusinessErrorCodes.E_EC_InsufficientPermissions);
+		}
 		return _ecommerceDataProvider.GetPaymentProfileTransactionsSum(userid, paymenProfileId);
 	}
 

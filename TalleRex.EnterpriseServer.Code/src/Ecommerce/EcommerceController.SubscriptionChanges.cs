@@ -59,7 +59,7 @@ public partial class EcommerceController : IEcommerceController
 
     public bool AllowChangeOverriddenPrice()
     {
-        return _securityContext.HasPeerPerm(PeerPerm.PRICING_FOR_CLIENTS, RoleAccessType.View);
+        return _securityContext.HasPeerPerm(PeerPerm.PRICING_FOR_CLIENTS, RoleAccessType.Edit);
     }
 
     public bool AllowAttachSpaceAddon()

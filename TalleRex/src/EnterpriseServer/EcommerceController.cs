@@ -332,6 +332,7 @@ namespace TalleRex.EnterpriseServer
 
         public int GetPaymentProfileTransactionsDataSourceCount(int userId, int paymenProfileId)
         {
+            if (!IsEcommerceCustomer(userId)) throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_ECOMMERCE_NOT_OWNER);
             return Singleton<EcommerceDataProvider>.Inst.GetPaymentProfileTransactionsDataSourceCount(userId, paymenProfileId);
         }
 
@@ -343,6 +344,7 @@ namespace TalleRex.EnterpriseServer
 
         public decimal GetPaymentProfileBalance(int userid, int paymenProfileId)
         {
+            if (!IsEcommerceCustomer(userid)) throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_ECOMMERCE_NOT_OWNER);
             return Singleton<EcommerceDataProvider>.Inst.GetPaymentProfileTransactionsSum(userid, paymenProfileId, null);
         }
 

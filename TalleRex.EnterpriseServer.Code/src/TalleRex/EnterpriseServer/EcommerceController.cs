@@ -321,6 +321,9 @@ namespace TalleRex.EnterpriseServer
 
         public int GetPaymentProfileTransactionsDataSourceCount(int userId, int paymenProfileId)
         {
+            if (!IsEcommerceCustomer(userId))
+                throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_INSUFFICIENT_PRIVILEGES, false);
+
             return EcommerceDataProvider.Inst.GetPaymentProfileTransactionsDataSourceCount(userId, paymenProfileId);
         }
 
@@ -335,6 +338,9 @@ namespace TalleRex.EnterpriseServer
 
         public decimal GetPaymentProfileBalance(int userid, int paymenProfileId)
         {
+            if (!IsEcommerceCustomer(userid))
+                throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_INSUFFICIENT_PRIVILEGES, false);
+
             return EcommerceDataProvider.Inst.GetPaymentProfileTransactionsSum(userid, paymenProfileId);
         }
 
