@@ -631,6 +631,15 @@ namespace TalleRex.EnterpriseServer.Code.Documentation.Access
                         privateMode = certificate.IsPrivate;
                         var createdByIdCert = certificate.CreatedBy;
                         break;
+                    case LinkedItemType.Album:
+                        var album = ObjectUtils.FillObjectFromDataReader<GalleryAlbumViewModel>(_documentationDataProvider.GetGalleryAlbumById(linkedItemId));
+                        if (album == null)
+                        {
+                            AddToLogIfNeed(currentUserId, linkedItemId, string.Format("Album (ID = {0}) not found", linkedItemId.ToString()), addToLog, linkedItemType);
+                            return false;
+                        }
+                        privateMode = album.IsPrivate;
+                        break;
                 }
 
                 _taskManager.Value.WriteParameter("CURRENT_USER_ROLE", currentUser.Role);
