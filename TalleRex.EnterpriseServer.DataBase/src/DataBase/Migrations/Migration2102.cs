@@ -35,6 +35,17 @@ CREATE PROCEDURE [dbo].[GetStorageVolumesPaged]
 	@MaximumRows int
 )
 AS
+DECLARE @SortName nvarchar(50) = RTRIM(@SortColumn)
+IF @SortName LIKE '% ASC'
+	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 4))
+ELSE IF @SortName LIKE '% DESC'
+	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 5))
+IF @SortName LIKE '%[^A-Za-z0-9_.]%' OR @FilterColumn LIKE '%[^A-Za-z0-9_.]%'
+BEGIN
+	RAISERROR('Invalid filter or sort column', 16, 1)
+	RETURN
+END
+
 EXEC OpenCYNEDEXKey
 
 -- build query and run it to the temporary table
@@ -215,6 +226,17 @@ CREATE PROCEDURE [dbo].[GetStorageSpaceLevelsPaged]
 	@MaximumRows int
 )
 AS
+DECLARE @SortName nvarchar(50) = RTRIM(@SortColumn)
+IF @SortName LIKE '% ASC'
+	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 4))
+ELSE IF @SortName LIKE '% DESC'
+	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 5))
+IF @SortName LIKE '%[^A-Za-z0-9_.]%' OR @FilterColumn LIKE '%[^A-Za-z0-9_.]%'
+BEGIN
+	RAISERROR('Invalid filter or sort column', 16, 1)
+	RETURN
+END
+
 -- build query and run it to the temporary table
 DECLARE @sql nvarchar(2000)
 
