@@ -71,7 +71,12 @@ END
 IF @SortColumn IS NULL OR @SortColumn = '' OR @SortColumn = 'ServerName'
 SET @SortColumn = 'IP.ExternalIP ASC'
 
-IF @SortColumn LIKE '%[^A-Za-z0-9_., ]%'
+DECLARE @SortName nvarchar(50) = RTRIM(@SortColumn)
+IF @SortName LIKE '% ASC'
+	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 4))
+ELSE IF @SortName LIKE '% DESC'
+	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 5))
+IF @SortName LIKE '%[^A-Za-z0-9_.]%'
 BEGIN
 	RAISERROR('Invalid sort column', 16, 1)
 	RETURN

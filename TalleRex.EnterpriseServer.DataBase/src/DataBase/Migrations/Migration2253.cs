@@ -13,7 +13,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
     {
         /// <summary>
         /// Filter and sort columns are spliced into dynamic SQL as text, so they are reduced to
-        /// letters, digits, underscore and dot (sort also allows comma and space) or emptied.
+        /// letters, digits, underscore and dot (the sort once a trailing ASC or DESC is dropped) or emptied.
         /// Filter values and ids are passed as parameters instead. A ServerName filter drops the
         /// filter, and a ServerName sort falls back to ExternalIP ascending. With no filter column,
         /// the value is matched against all the listed text columns.
@@ -79,7 +79,12 @@ BEGIN
 			OR ISNULL(Username,'''') LIKE @FilterValue)'
 END
 
-IF @SortColumn LIKE '%[^a-zA-Z0-9_., ]%'
+DECLARE @SortName nvarchar(50) = RTRIM(@SortColumn)
+IF @SortName LIKE '% ASC'
+	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 4))
+ELSE IF @SortName LIKE '% DESC'
+	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 5))
+IF @SortName LIKE '%[^a-zA-Z0-9_.]%'
 	SET @SortColumn = ''
 
 IF @SortColumn IS NULL OR @SortColumn = '' OR @SortColumn = 'ServerName'

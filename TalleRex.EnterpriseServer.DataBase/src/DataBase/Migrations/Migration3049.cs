@@ -33,6 +33,17 @@ CREATE PROCEDURE [dbo].[GetLocationsIPAddresses]
 AS
 BEGIN
 
+DECLARE @SortName nvarchar(300) = RTRIM(@SortColumn)
+IF @SortName LIKE '% ASC'
+	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 4))
+ELSE IF @SortName LIKE '% DESC'
+	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 5))
+IF @SortName LIKE '%[^A-Za-z0-9_.]%' OR @FilterColumn LIKE '%[^A-Za-z0-9_.]%'
+BEGIN
+	RAISERROR('Invalid filter or sort column', 16, 1)
+	RETURN
+END
+
 DECLARE @condition nvarchar(700)
 SET @condition = '
 ((@Recursive = 0 AND (@PackageID = 0 OR @PackageID <> 0 AND PA.PackageID = @PackageID))
@@ -162,6 +173,17 @@ CREATE PROCEDURE [dbo].[GetIPAddressesPaged]
 )
 AS
 BEGIN
+
+DECLARE @SortName nvarchar(300) = RTRIM(@SortColumn)
+IF @SortName LIKE '% ASC'
+	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 4))
+ELSE IF @SortName LIKE '% DESC'
+	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 5))
+IF @SortName LIKE '%[^A-Za-z0-9_.]%' OR @FilterColumn LIKE '%[^A-Za-z0-9_.]%'
+BEGIN
+	RAISERROR('Invalid filter or sort column', 16, 1)
+	RETURN
+END
 
 
 DECLARE @IsAdmin bit

@@ -90,7 +90,12 @@ AND (@PoolID = 0 OR @PoolID <> 0 AND IP.PoolID = @PoolID)
 AND (@OrgID = 0 OR @OrgID <> 0 AND PA.OrgID = @OrgID)
 AND (@LocationID = 0 OR @LocationID <> 0 AND PA.LocationID = @LocationID)
 '
-IF @FilterColumn LIKE '%[^A-Za-z0-9_.]%' OR @SortColumn LIKE '%[^A-Za-z0-9_., ]%'
+DECLARE @SortName nvarchar(300) = RTRIM(@SortColumn)
+IF @SortName LIKE '% ASC'
+	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 4))
+ELSE IF @SortName LIKE '% DESC'
+	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 5))
+IF @FilterColumn LIKE '%[^A-Za-z0-9_.]%' OR @SortName LIKE '%[^A-Za-z0-9_.]%'
 BEGIN
 	RAISERROR('Invalid filter or sort column', 16, 1)
 	RETURN

@@ -53,6 +53,29 @@ BEGIN
 		SET @SortColumn = 'u.Name ASC'
 	END
 
+	DECLARE @sortField nvarchar(300)
+	DECLARE @sortDirection nvarchar(10)
+	SET @SortColumn = LTRIM(RTRIM(@SortColumn))
+	SET @sortDirection = 'ASC'
+	IF UPPER(RIGHT(@SortColumn, 5)) = ' DESC'
+	BEGIN
+		SET @sortDirection = 'DESC'
+		SET @sortField = RTRIM(LEFT(@SortColumn, LEN(@SortColumn) - 5))
+	END
+	ELSE IF UPPER(RIGHT(@SortColumn, 4)) = ' ASC'
+		SET @sortField = RTRIM(LEFT(@SortColumn, LEN(@SortColumn) - 4))
+	ELSE
+		SET @sortField = @SortColumn
+
+	IF LOWER(LEFT(@sortField, 2)) = 'u.'
+		SET @sortField = SUBSTRING(@sortField, 3, 300)
+	SET @sortField = REPLACE(REPLACE(@sortField, '[', ''), ']', '')
+
+	IF COL_LENGTH('dbo.DeviceLocalUser', @sortField) IS NULL
+		SET @sortField = 'Name'
+
+	SET @SortColumn = 'u.' + QUOTENAME(@sortField) + ' ' + @sortDirection
+
 	DECLARE @fromSql nvarchar(700)
 	SET @fromSql = '
 	FROM [dbo].[DeviceLocalUser] u'
@@ -160,7 +183,12 @@ BEGIN
 			OR ISNULL(Username,'''') LIKE @FilterValue)'
 END
 
-IF @SortColumn LIKE '%[^A-Za-z0-9_., ]%'
+DECLARE @SortName nvarchar(300) = RTRIM(@SortColumn)
+IF @SortName LIKE '% ASC'
+	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 4))
+ELSE IF @SortName LIKE '% DESC'
+	SET @SortName = RTRIM(LEFT(@SortName, LEN(@SortName) - 5))
+IF @SortName LIKE '%[^A-Za-z0-9_.]%'
 BEGIN
 	RAISERROR('Invalid sort column', 16, 1)
 	RETURN
