@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using FluentMigrator.Expressions;
 using FluentMigrator.Runner.BatchParser;
 using FluentMigrator.Runner.BatchParser.Sources;
@@ -141,6 +142,25 @@ namespace TalleRex.EnterpriseServer.Database.Tests
                 }
             }
             Assert.True(report.Length == 0, report.ToString());
+        }
+
+        /// <summary>
+        /// Each definition the migrations run of these paged procedures, which put the caller's filter and sort
+        /// columns into dynamic SQL, passes them through QUOTENAME or lets only a name through (the sort once its
+        /// ASC or DESC is dropped): no space, comma or bracket, so "Name DESC" passes and an expression does not.
+        /// </summary>
+        [Fact]
+        public void PagedProceduresCheckTheirFilterAndSortColumns()
+        {
+            var procedures = new[] { "GetStorageSpaceLevelsPaged", "GetStorageVolumesPaged", "GetLocationsIPAddresses", "GetDeviceLocalUsers" };
+            const string nameOnly = @"(NOT )?LIKE '%\[\^A-Za-z0-9_\.\]%'";
+            var sort = new Regex(@"QUOTENAME\((PARSENAME\()?@Sort|@SortName " + nameOnly, RegexOptions.IgnoreCase);
+            var filter = new Regex(@"QUOTENAME\((PARSENAME\()?@FilterColumn|@FilterColumn " + nameOnly, RegexOptions.IgnoreCase);
+            var open = MigrationSql.Collect().SelectMany(s => s.Operations.Select(o => (s.Migration, o)))
+                .Where(x => x.o.Kind == SqlObjectKind.Procedure && x.o.Action is SqlAction.Create or SqlAction.Alter or SqlAction.CreateOrAlter && procedures.Contains(x.o.Name, StringComparer.OrdinalIgnoreCase))
+                .Where(x => !sort.IsMatch(x.o.Text) || !filter.IsMatch(x.o.Text))
+                .Select(x => $"{x.Migration}: {x.o.Name}").ToList();
+            Assert.Empty(open);
         }
 
         static string Callers(IEnumerable<ProcedureCall> calls) =>
