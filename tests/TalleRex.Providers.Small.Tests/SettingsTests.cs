@@ -42,6 +42,13 @@ namespace TalleRex.Providers.Small.Tests
         }
 
         [Fact]
+        public void UnsafeCertificatesAreRefusedUnlessTheSectionAllowsThem()
+        {
+            Assert.False(Open("").Security.AllowUnsafeCertificates);
+            Assert.False(new TalleRexSection().Security.AllowUnsafeCertificates);
+        }
+
+        [Fact]
         public void AUrlOfTheWrongSchemeIsRefusedWhenTheSectionIsRead()
         {
             var ex = Assert.ThrowsAny<ConfigurationErrorsException>(() => Open(@"<Server HttpsUrl=""http://agent.example:9003"" />"));

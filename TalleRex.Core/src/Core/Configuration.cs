@@ -68,10 +68,10 @@ namespace TalleRex.Core
             set { this["TcpCertificate"] = value; }
         }
 
-        [ConfigurationProperty("AllowUnsafeCertificates", IsRequired = false, DefaultValue = true)]
+        [ConfigurationProperty("AllowUnsafeCertificates", IsRequired = false, DefaultValue = false)]
         public bool AllowUnsafeCertificates
         {
-            get { return (bool?)this["AllowUnsafeCertificates"] ?? true; }
+            get { return (bool?)this["AllowUnsafeCertificates"] ?? false; }
             set { this["AllowUnsafeCertificates"] = value; }
         }
 
