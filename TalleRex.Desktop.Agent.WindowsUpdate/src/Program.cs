@@ -1,5 +1,6 @@
 using System;
 using TalleRex.Desktop.Agent.Common.Helpers;
+using TalleRex.Desktop.Agent.Common.Model;
 using TalleRex.Desktop.Agent.Common.Services;
 using TalleRex.Desktop.Agent.Common.WebClient;
 using TalleRex.Providers.WinAgent.Commands;
@@ -14,13 +15,13 @@ namespace TalleRex.Desktop.Agent.WindowsUpdate
             Log.For(null).Info("TalleRex.Desktop.Agent.WindowsUpdate.exe process starting...");
             try
             {
-                // Expects exactly four positional arguments: command id, login, password, callback
-                // URL. A missing argument or a non-numeric id throws here, is logged by the catch
-                // below, and no report is sent.
+                // Expects exactly three positional arguments: command id, login, callback URL; the
+                // password is read from the credential store. A missing argument or credential or a
+                // non-numeric id throws here, is logged by the catch below, and no report is sent.
                 int commandId = int.Parse(args[0]);
                 string login = args[1];
-                string password = args[2];
-                string callbackUrl = args[3];
+                string password = CredentialService.Inst.Get("SyteraMapDriveClient", CredentialTypeModel.Generic).Password;
+                string callbackUrl = args[2];
 
                 // The password is replaced by a fixed mask so it never reaches the log.
                 Log.For(null).Info($"Process arguments: {commandId} {login} {"***"} {callbackUrl}");

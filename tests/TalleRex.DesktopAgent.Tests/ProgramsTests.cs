@@ -35,6 +35,7 @@ namespace TalleRex.DesktopAgent.Tests
         public void Dispose()
         {
             DeviceSettingsHelper.SetCredentials(DeviceSettings.Inst, DeviceSettingKeys.ApiKey, null);
+            TalleRex.Desktop.Agent.Common.Services.CredentialService.Inst.Delete("SyteraMapDriveClient", CredentialTypeModel.Generic);
             AuthenticationService.Inst.ResetToken();
         }
 
@@ -167,14 +168,17 @@ namespace TalleRex.DesktopAgent.Tests
             using (var server = new HttpStandIn(r => Tuple.Create(200, "")))
             {
                 SystemApiService.Inst.SetApiKey(new ApiKeyModel { Url = server.BaseUrl, Key = "key-wu" });
+                TalleRex.Desktop.Agent.Common.Services.CredentialService.Inst.Save("SyteraMapDriveClient", CredentialTypeModel.Generic, new CredentialModel("anna@example.com", "pw"));
                 var main = Type.GetType("TalleRex.Desktop.Agent.WindowsUpdate.Program, TalleRex.Desktop.Agent.WindowsUpdate")
                     .GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
 
-                main.Invoke(null, new object[] { new[] { "42", "anna@example.com", "pw", server.BaseUrl + "/api/device/commandexecuted" } });
+                // The password is not among the arguments: the program reads it from the credential store.
+                main.Invoke(null, new object[] { new[] { "42", "anna@example.com", server.BaseUrl + "/api/device/commandexecuted" } });
 
                 var report = JObject.Parse(server.Requests.Single(r => r.Path == "/api/device/commandexecuted").Body);
                 Assert.Equal(42, (int)report["CommandId"]);
                 Assert.Equal("anna@example.com", (string)report["Login"]);
+                Assert.Equal("pw", (string)report["Password"]);
                 Assert.Equal("key-wu", (string)report["ApiKey"]);
                 Assert.Equal(GuidService.Inst.GetDeviceGuid(), report["DeviceGuid"].ToObject<Guid>());
             }

@@ -50,10 +50,11 @@ namespace TalleRex.Desktop.Agent.Common.CommandRunners
                 // launched.
                 if (processes.Length == 0)
                 {
-                    // Arguments are space-separated in the order commandId, username, password,
-                    // url, so a value containing spaces would shift the later fields.
+                    // Arguments are space-separated in the order commandId, username, url, so a
+                    // value containing spaces would shift the later fields. The password stays off the
+                    // command line: the update process reads it from the credential store itself.
                     AppHelper.GetServiceManager().StartProcess(processPath,
-                        $"{commandId} {credentials.Username} {credentials.Password} {url}", ProcessWindowStyle.Hidden,
+                        $"{commandId} {credentials.Username} {url}", ProcessWindowStyle.Hidden,
                         "runas", true);
                 }
             }
