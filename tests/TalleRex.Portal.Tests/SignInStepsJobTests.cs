@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Web;
 using TalleRex.EnterpriseServer;
 using TalleRex.EnterpriseServer.Base.Common.WebPortal;
@@ -119,6 +120,28 @@ namespace TalleRex.Portal.Tests
             var login = JObject.Parse(_server.Bodies[_server.Paths.IndexOf("/esAuth/Login")]);
             Assert.Equal(new[] { "ann", "secret", "123456" }, new[] { (string)login["Login"], (string)login["Password"], (string)login["TwoFactorCode"] });
             Assert.Equal("ann", HttpContext.Current.User.Identity.Name);
+        }
+
+        [Fact]
+        public void SignInCookiesHoldNoPasswordWhileLaterCallsStillSignWithIt()
+        {
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("Default.aspx", "http://localhost/Default.aspx?pid=Login", "pid=Login"), new HttpResponse(new StringWriter()));
+            System.Web.SessionState.SessionStateUtility.AddHttpSessionStateToContext(HttpContext.Current, new System.Web.SessionState.HttpSessionStateContainer("sign-in",
+                new System.Web.SessionState.SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, System.Web.SessionState.SessionStateMode.InProc, false));
+            HttpContext.Current.User = new System.Security.Principal.GenericPrincipal(new System.Security.Principal.GenericIdentity(""), new string[0]);
+            Func<string, string[]> cookieValues = name => Microsoft.Owin.Security.CookieAuthenticationManager.Unprotect(HttpContext.Current.Response.Cookies[".AspNet." + name].Value)
+                .Identity.Claims.Select(c => c.Value).ToArray();
+
+            new TalleRex.WebPortal.Code.NetIdentity.TwoFactor.TwoFactorAuthManager().IssueTwoFactorAuthToken("secret", "hash", false, false, new UserInfo { UserId = 40, Username = "ann" });
+            Assert.DoesNotContain("secret", cookieValues("TwoFactorCookie"));
+            Assert.Equal("secret", new TalleRex.WebPortal.Code.NetIdentity.TwoFactor.TwoFactorAuthManager().GetPassword());
+
+            new AuthManager().IssueAuthToken("secret", "hash", true, false, new UserInfo { UserId = 40, Username = "ann" });
+            Assert.DoesNotContain("secret", cookieValues("ApplicationCookie"));
+            var users = new TalleRex.EnterpriseServer.Client.esUsers();
+            PortalUtils.ConfigureEnterpriseServerProxy(users);
+            Assert.Equal(new[] { "ann", "secret" }, new[] { users.Username, users.Password });
         }
 
         private class SignInForm : Login

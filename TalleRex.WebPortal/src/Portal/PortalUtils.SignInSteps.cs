@@ -9,7 +9,7 @@ namespace TalleRex.Portal
 {
     // The sign-in and account steps the portal's screens call through PortalUtils: sign-out, deleting an
     // account, and the second step of a two-factor sign-in, over the two-factor cookie AuthenticateUser issues
-    // (result 102: user name, password and flags in its claims).
+    // (result 102: user name and flags in its claims, the password kept on the server under the key it holds).
     public static partial class PortalUtils
     {
         /// <summary>Ends the sign-in (both cookies).</summary>

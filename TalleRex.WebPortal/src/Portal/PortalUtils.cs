@@ -58,7 +58,7 @@ namespace TalleRex.Portal
             if (principal?.Identity != null && principal.Identity.IsAuthenticated)
             {
                 proxy.Username = principal.Identity.Name;
-                proxy.Password = principal.FindFirst("Password")?.Value ?? principal.FindFirst("PasswordHash")?.Value;
+                proxy.Password = TalleRex.WebPortal.Code.NetIdentity.AuthManager.GetPassword(principal.FindFirst("PasswordKey")?.Value) ?? principal.FindFirst("PasswordHash")?.Value;
             }
         }
 

@@ -1,6 +1,9 @@
+using System;
 using System.Linq;
 using System.Security.Claims;
+using System.Security.Cryptography;
 using System.Web;
+using System.Web.Caching;
 using Microsoft.AspNet.Identity;
 using TalleRex.EnterpriseServer;
 using TalleRex.WebPortal.Code.NetIdentity.TwoFactor;
@@ -28,7 +31,7 @@ namespace TalleRex.WebPortal.Code.NetIdentity
             _userManager.CurrentUser = user;
 
             var identity = _userManager.CreateIdentity(user, "ApplicationCookie");
-            identity.AddClaim(new Claim("Password", password));
+            identity.AddClaim(new Claim("PasswordKey", KeepPassword(password)));
             identity.AddClaim(new Claim("PasswordHash", passwordHash));
             identity.AddClaim(new Claim("IsPersistent", rememberLogin ? "1" : "0"));
             identity.AddClaim(new Claim("IsExpired", isExpired ? "1" : "0"));
@@ -43,6 +46,7 @@ namespace TalleRex.WebPortal.Code.NetIdentity
 
         public void SignOut()
         {
+            HttpRuntime.Cache.Remove("Password." + GetClaimValue("PasswordKey"));
             _authenticationManager.SignOut();
         }
 
@@ -58,7 +62,27 @@ namespace TalleRex.WebPortal.Code.NetIdentity
 
         public string GetPassword()
         {
-            return GetClaimValue("Password");
+            return GetPassword(GetClaimValue("PasswordKey")) ?? "";
+        }
+
+        /// <summary>The password of the sign-in whose cookie holds this key (null where none is kept under it).</summary>
+        public static string GetPassword(string passwordKey)
+        {
+            return HttpRuntime.Cache["Password." + passwordKey] as string;
+        }
+
+        /// <summary>
+        /// Keeps the password on the server until 14 days (as long as a sign-in cookie lasts) after it was last read, under
+        /// a random key that the cookie holds in its place.
+        /// </summary>
+        protected static string KeepPassword(string password)
+        {
+            byte[] key = new byte[32];
+            using (var rng = RandomNumberGenerator.Create())
+                rng.GetBytes(key);
+            string passwordKey = HttpServerUtility.UrlTokenEncode(key);
+            HttpRuntime.Cache.Insert("Password." + passwordKey, password, null, Cache.NoAbsoluteExpiration, TimeSpan.FromDays(14), CacheItemPriority.NotRemovable, null);
+            return passwordKey;
         }
 
         public string GetPasswordHash()

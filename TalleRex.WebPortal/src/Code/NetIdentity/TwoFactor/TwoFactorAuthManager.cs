@@ -17,7 +17,7 @@ namespace TalleRex.WebPortal.Code.NetIdentity.TwoFactor
             _userManager.CurrentUser = user;
             ClaimsIdentity identity = _userManager.CreateIdentity(user, "TwoFactorCookie");
 
-            identity.AddClaim(new Claim("Password", password));
+            identity.AddClaim(new Claim("PasswordKey", KeepPassword(password)));
             identity.AddClaim(new Claim("PasswordHash", passwordHash));
             identity.AddClaim(new Claim("IsPersistent", rememberLogin ? "1" : "0"));
             identity.AddClaim(new Claim("IsExpired", isExpired ? "1" : "0"));
