@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Http;
 using TalleRex.Base.Defer;
@@ -35,35 +34,15 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Equal(25m, tiered.GetPrice(15, null));
         }
 
-        // Answers every peer-role access question with one stored level; every other call gets a default.
-        public class RoleAccess : global::System.Reflection.DispatchProxy
-        {
-            public int Level;
-
-            protected override object Invoke(global::System.Reflection.MethodInfo method, object[] args)
-            {
-                if (method.Name == nameof(IDataProvider.GetPeerRoleAccess))
-                    return Level;
-                return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
-            }
-        }
-
-        // Users 7 (owned by 3), 9 (owned by 4) and their resellers 3 and 4.
-        public class Users : global::System.Reflection.DispatchProxy
-        {
-            protected override object Invoke(global::System.Reflection.MethodInfo method, object[] args)
-            {
-                if (method.Name == nameof(IUserController.GetUserInternally) && args[0] is int id)
-                    return new UserInfoInternal { UserId = id, OwnerId = id switch { 7 => 3, 9 => 4, _ => 1 }, RoleId = id > 4 ? 3 : 2 };
-                return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
-            }
-        }
-
+        // A peer-role access level for every access question; users 7 (owned by 3), 9 (owned by 4) and their resellers 3 and 4.
         private static EcommerceController Controller(int level, UserInfo caller)
         {
-            var data = global::System.Reflection.DispatchProxy.Create<IDataProvider, RoleAccess>();
-            ((RoleAccess)(object)data).Level = level;
-            var users = global::System.Reflection.DispatchProxy.Create<IUserController, Users>();
+            var data = global::System.Reflection.DispatchProxy.Create<IDataProvider, ProvisioningTests.Responder>();
+            ((ProvisioningTests.Responder)(object)data).Answer = (name, args) => name == nameof(IDataProvider.GetPeerRoleAccess) ? level : null;
+            var users = global::System.Reflection.DispatchProxy.Create<IUserController, ProvisioningTests.Responder>();
+            ((ProvisioningTests.Responder)(object)users).Answer = (name, args) => name == nameof(IUserController.GetUserInternally) && args[0] is int id
+                ? new UserInfoInternal { UserId = id, OwnerId = id switch { 7 => 3, 9 => 4, _ => 1 }, RoleId = id > 4 ? 3 : 2 }
+                : null;
             var security = new SecurityContext(new HttpContextAccessor(), data, null, new Defer<IUserController>(() => users), null, null);
             security.Initialize(user: caller);
             return new EcommerceController(security, new Defer<IUserController>(() => users), null, null, null, null, null, null, null, data,
