@@ -1791,7 +1791,7 @@ namespace TalleRex.EnterpriseServer
         {
             var userId = _securityContext.Value.User.UserId;
             var user = _userController.Value.GetUser(userId);
-            if (user.Role != UserRole.Administrator && !user.IsPeer)
+            if (user.Role != UserRole.Administrator && !(user.IsPeer && _userController.Value.GetUser(user.OwnerId).Role == UserRole.Administrator))
                 throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_USER_NOT_ROLE);
 
             var list = Singleton<EcommerceDataProvider>.Inst.GetBalanceReport();
@@ -1810,7 +1810,7 @@ namespace TalleRex.EnterpriseServer
         {
             var userId = _securityContext.Value.User.UserId;
             var user = _userController.Value.GetUser(userId);
-            if (user.Role != UserRole.Administrator && !user.IsPeer)
+            if (user.Role != UserRole.Administrator && !(user.IsPeer && _userController.Value.GetUser(user.OwnerId).Role == UserRole.Administrator))
                 throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_USER_NOT_ROLE);
 
             return Singleton<EcommerceDataProvider>.Inst.GetPastDueInvoices(daysPastDue, 0)
@@ -1835,7 +1835,7 @@ namespace TalleRex.EnterpriseServer
         {
             var adminUserId = _securityContext.Value.User.UserId;
             var adminUser = _userController.Value.GetUser(adminUserId);
-            if (adminUser.Role != UserRole.Administrator && !adminUser.IsPeer) throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_USER_NOT_ROLE);
+            if (adminUser.Role != UserRole.Administrator && !(adminUser.IsPeer && _userController.Value.GetUser(adminUser.OwnerId).Role == UserRole.Administrator)) throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_USER_NOT_ROLE);
 
             var paymentInvoices = Singleton<EcommerceDataProvider>.Inst.GetPaidInvoices();
 
@@ -1860,7 +1860,7 @@ namespace TalleRex.EnterpriseServer
         {
             var adminUserId = _securityContext.Value.User.UserId;
             var adminUser = _userController.Value.GetUser(adminUserId);
-            if (adminUser.Role != UserRole.Administrator && !adminUser.IsPeer) throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_USER_NOT_ROLE);
+            if (adminUser.Role != UserRole.Administrator && !(adminUser.IsPeer && _userController.Value.GetUser(adminUser.OwnerId).Role == UserRole.Administrator)) throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_USER_NOT_ROLE);
 
             var accountStatement = GetAccountStatementForUser(DateTime.Today, userId, subscriptionId);
             var pdfGenerator = new AccountStatementPdfGenerator(accountStatement, _userController, _organizationController);
@@ -1871,7 +1871,7 @@ namespace TalleRex.EnterpriseServer
         {
             int adminUserId = _securityContext.Value.User.UserId;
             var adminUser = _userController.Value.GetUser(adminUserId);
-            if (adminUser.Role != UserRole.Administrator && !adminUser.IsPeer) throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_USER_NOT_ROLE);
+            if (adminUser.Role != UserRole.Administrator && !(adminUser.IsPeer && _userController.Value.GetUser(adminUser.OwnerId).Role == UserRole.Administrator)) throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_USER_NOT_ROLE);
 
             var trans = Singleton<EcommerceDataProvider>.Inst.GetTransaction(userId, transactionId, null);
             var paymentReceiptModel = new PaymentReceipt()

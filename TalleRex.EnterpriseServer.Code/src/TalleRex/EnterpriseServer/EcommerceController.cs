@@ -1905,7 +1905,7 @@ namespace TalleRex.EnterpriseServer
         public List<BalanceReportItem> GetBalanceReport()
         {
             var currentUser = UserController.GetUser(SecurityContext.User.UserId);
-            if (currentUser.Role != UserRole.Administrator && !currentUser.IsPeer)
+            if (currentUser.Role != UserRole.Administrator && !(currentUser.IsPeer && UserController.GetUser(currentUser.OwnerId).Role == UserRole.Administrator))
             {
                 throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_ECOMMERCE_BALANCE_REPORT_GENERATION_NOT_ALLOWED, false);
             }
@@ -1927,7 +1927,7 @@ namespace TalleRex.EnterpriseServer
         public List<EcInvoice> GetPastDueInvoices(int daysPastDue)
         {
             var currentUser = UserController.GetUser(SecurityContext.User.UserId);
-            if (currentUser.Role != UserRole.Administrator && !currentUser.IsPeer)
+            if (currentUser.Role != UserRole.Administrator && !(currentUser.IsPeer && UserController.GetUser(currentUser.OwnerId).Role == UserRole.Administrator))
             {
                 throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_ECOMMERCE_BALANCE_REPORT_GENERATION_NOT_ALLOWED, false);
             }
@@ -1954,7 +1954,7 @@ namespace TalleRex.EnterpriseServer
         public byte[] GetInvoicePdf(int invoiceId, int userId)
         {
             var currentUser = UserController.GetUser(SecurityContext.User.UserId);
-            if (currentUser.Role != UserRole.Administrator && !currentUser.IsPeer)
+            if (currentUser.Role != UserRole.Administrator && !(currentUser.IsPeer && UserController.GetUser(currentUser.OwnerId).Role == UserRole.Administrator))
             {
                 throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_ECOMMERCE_BALANCE_REPORT_GENERATION_NOT_ALLOWED, false);
             }
@@ -1984,7 +1984,7 @@ namespace TalleRex.EnterpriseServer
         public byte[] GetAccountStatementPdf(int userId, int subscriptionId)
         {
             var currentUser = UserController.GetUser(SecurityContext.User.UserId);
-            if (currentUser.Role != UserRole.Administrator && !currentUser.IsPeer)
+            if (currentUser.Role != UserRole.Administrator && !(currentUser.IsPeer && UserController.GetUser(currentUser.OwnerId).Role == UserRole.Administrator))
             {
                 throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_ECOMMERCE_BALANCE_REPORT_GENERATION_NOT_ALLOWED, false);
             }
@@ -1998,7 +1998,7 @@ namespace TalleRex.EnterpriseServer
         public byte[] GetPaymentReceiptPdf(int transactionId, int userId)
         {
             var currentUser = UserController.GetUser(SecurityContext.User.UserId);
-            if (currentUser.Role != UserRole.Administrator && !currentUser.IsPeer)
+            if (currentUser.Role != UserRole.Administrator && !(currentUser.IsPeer && UserController.GetUser(currentUser.OwnerId).Role == UserRole.Administrator))
             {
                 throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_ECOMMERCE_BALANCE_REPORT_GENERATION_NOT_ALLOWED, false);
             }
