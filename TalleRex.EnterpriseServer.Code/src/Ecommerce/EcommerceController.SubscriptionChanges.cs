@@ -596,7 +596,7 @@ public partial class EcommerceController : IEcommerceController
         // no invoice allocations or attachments.
         if (paymentProfileId == null)
         {
-            _ecommerceDataProvider.ProcessEcSubscriptionOfflinePayment(this, userId, id, paymentProfileId, -amount,
+            _ecommerceDataProvider.ProcessEcSubscriptionOfflinePayment(this, userId, id, paymentProfileId, amount,
                 new List<EcInvoicePayments>(), comment, null, EsTransactionType.OfflinePayment, null, false);
             return;
         }

@@ -817,7 +817,7 @@ namespace TalleRex.EnterpriseServer
             if(!paymentProfileId.HasValue)
             {
                 Singleton<EcommerceDataProvider>.Inst.ProcessEcSubscriptionOfflinePayment(this, userId, id, paymentProfileId,
-                    -amount, new List<EcInvoicePayments>(), comment, null, EsTransactionType.Refund, null, false);
+                    amount, new List<EcInvoicePayments>(), comment, null, EsTransactionType.Refund, null, false);
                 return;
             }
             

@@ -838,7 +838,7 @@ namespace TalleRex.EnterpriseServer
                 throw BusinessErrorCodes.Throw(BusinessErrorCodes.ERROR_INSUFFICIENT_PRIVILEGES, false);
 
             if (paymentProfileId == null)
-                EcommerceDataProvider.Inst.ProcessEcSubscriptionOfflinePayment(userId, id, paymentProfileId, -amount, new List<EcInvoicePayments>(), comment, null, EsTransactionType.Credit, null, false);
+                EcommerceDataProvider.Inst.ProcessEcSubscriptionOfflinePayment(userId, id, paymentProfileId, amount, new List<EcInvoicePayments>(), comment, null, EsTransactionType.Credit, null, false);
             else
                 CreateTransaction(new EsTransaction { UserId = userId, SubscriptionId = id, Amount = amount, PaymentProfileId = paymentProfileId, TransactionType = EsTransactionType.Credit, Comment = comment });
         }
