@@ -601,7 +601,7 @@ public partial class EcommerceController : IEcommerceController
             return;
         }
 
-        // With a profile, the refund goes through CreateTransaction as a cash payment carrying the
+        // With a profile, the refund goes through CreateTransaction as a refund carrying the
         // positive amount.
         CreateTransaction(new EsTransaction
         {
@@ -609,7 +609,7 @@ public partial class EcommerceController : IEcommerceController
             SubscriptionId = id,
             Amount = amount,
             PaymentProfileId = paymentProfileId,
-            TransactionType = EsTransactionType.OfflinePayment,
+            TransactionType = EsTransactionType.Refund,
             Comment = comment
         });
     }
