@@ -86,10 +86,6 @@ namespace TalleRex.EnterpriseServer
 
                     new SqlCommandBuilder()
                             .AddObject(new { UserId = userId })
-                            .GetDeleteCommand($"{nameof(EcSubscriptions)}")
-                        .ExecuteNonQuery(transaction);
-                    new SqlCommandBuilder()
-                            .AddObject(new { UserId = userId })
                             .GetCommand(@"
                             DELETE EcSubscriptionsPackageData
                             WHERE SubscriptionId IN (SELECT Id FROM EcSubscriptions WHERE UserId=@UserId)
@@ -102,6 +98,11 @@ namespace TalleRex.EnterpriseServer
                             DELETE EcSubscriptionsPriceData
                             WHERE SubscriptionId IN (SELECT Id FROM EcSubscriptions WHERE UserId=@UserId)
                             ")
+                        .ExecuteNonQuery(transaction);
+
+                    new SqlCommandBuilder()
+                            .AddObject(new { UserId = userId })
+                            .GetDeleteCommand($"{nameof(EcSubscriptions)}")
                         .ExecuteNonQuery(transaction);
 
                     new SqlCommandBuilder()
