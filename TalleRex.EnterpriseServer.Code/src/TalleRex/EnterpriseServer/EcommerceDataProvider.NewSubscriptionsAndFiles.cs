@@ -198,8 +198,8 @@ namespace TalleRex.EnterpriseServer
 					}
 				}
 
-				// Returns null when no postAction is given.
-				return postAction?.Invoke(result);
+				// Returns the created subscriptions when no postAction is given.
+				return postAction != null ? postAction(result) : result;
 			}
 			catch
 			{
