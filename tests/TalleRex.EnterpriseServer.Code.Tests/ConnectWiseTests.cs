@@ -1,18 +1,76 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using ConnectWiseProxy.GeneratedProxy;
 using Microsoft.Extensions.Logging.Abstractions;
+using TalleRex.Base.Defer;
+using TalleRex.EnterpriseServer.Base.ConnectWise;
+using TalleRex.EnterpriseServer.Base.ConnectWise.Api;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.ConnectWise.Api;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Helpers;
+using TalleRex.EnterpriseServer.Code.ConnectWise.Models;
+using TalleRex.EnterpriseServer.Code.ConnectWise.Services;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Telemetry;
+using TalleRex.EnterpriseServer.Code.Users;
+using TalleRex.Providers.Base.HostedSolution;
 using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
 {
     public class ConnectWiseTests
     {
+        private static T Fake<T>(Func<string, object[], object> answer)
+        {
+            T fake = DispatchProxy.Create<T, SchedulerTasks2Tests.Answering>();
+            ((SchedulerTasks2Tests.Answering)(object)fake).Answer = answer;
+            return fake;
+        }
+
+        // A ConnectWise server holding one project ticket of Contoso closed today at noon: as the real one, a
+        // condition that asks for open tickets (closedFlag=false) does not match it. Service tickets and all
+        // other lists are empty.
+        private sealed class ClosedProjectTicketServer : HttpMessageHandler, IHttpClientFactory
+        {
+            public HttpClient CreateClient(string name) => new HttpClient(this, false);
+
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                var url = Uri.UnescapeDataString(request.RequestUri.ToString());
+                var json = url.Contains("/project/tickets?") && !url.Contains("closedFlag=false")
+                    ? "[{\"id\":5,\"closedDate\":\"" + DateTime.Today.AddHours(12).ToString("yyyy-MM-ddTHH:mm:ss") + "\",\"company\":{\"identifier\":\"Contoso\"}}]"
+                    : "[]";
+                return Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(json) });
+            }
+        }
+
+        [Fact]
+        public async Task ClosedProjectTicketsCountAsResolved()
+        {
+            var users = Fake<IUserController>((name, args) => name switch
+            {
+                nameof(IUserController.GetUser) => new UserInfoInternal { ConnectWiseCompanyId = "Contoso" },
+                nameof(IUserController.GetUserSettings) => new UserSettings(),
+                _ => null
+            });
+            var client = new ConnectWiseApiClient("https://cw.test/v4_6_release/apis/3.0", "co", "pub", "priv", "client",
+                new ClosedProjectTicketServer(), new Defer<IUserController>(() => users), null);
+
+            var week = await client.GetResolvedTicketsWeekCountAsync(7);
+            Assert.Equal(1, week[DateTime.Today.DayOfWeek]);
+            Assert.Equal(1, week.Values.Sum());
+
+            Assert.Equal(1, (await client.GetTicketsCountAsync())[ConnectWiseApiTicketScores.TicketsResolvedToday]);
+        }
+
         [Fact]
         public void PagedRequestsStopAtTheFirstShortPage()
         {

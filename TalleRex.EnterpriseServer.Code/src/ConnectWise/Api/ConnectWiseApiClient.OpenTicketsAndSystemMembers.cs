@@ -128,7 +128,7 @@ public partial class ConnectWiseApiClient
         var ticketsResolvedToday = await GetTicketsAsync($"{GetConditionForAllTickets(userPolicy)} AND company/identifier = '{ConnectWiseCondition.SingleQuoted(companyId)}' AND closedDate >= [{beginDate.ToCwDate()}] AND closedDate < [{endDate.ToCwDate()}]", "id,mergedParentTicket,closedDate,company");
 
         // Add project tickets to the list for the calculation
-        var projectTicketsResolvedToday = await GetProjectTicketsAsync($"{GetConditionForOpenProjectTickets(userPolicy)} AND company/identifier = '{ConnectWiseCondition.SingleQuoted(companyId)}' AND closedDate >= [{beginDate.ToCwDate()}] AND closedDate < [{endDate.ToCwDate()}]", "id,closedDate,company");
+        var projectTicketsResolvedToday = await GetProjectTicketsAsync(GetConditionBoards(userPolicy, $"company/identifier = '{ConnectWiseCondition.SingleQuoted(companyId)}' AND closedDate >= [{beginDate.ToCwDate()}] AND closedDate < [{endDate.ToCwDate()}]"), "id,closedDate,company");
         ticketsResolvedToday.AddRange(projectTicketsResolvedToday.ToList(EsMapper.ToTicket));
         
         // Tickets merged into a parent are skipped so a merge is not counted as several closures.

@@ -41,7 +41,7 @@ public partial class ConnectWiseApiClient
             $"{GetConditionForAllTickets(cwUserSettings)} AND closedDate >= [{todayDayStart.ToCwDate()}] AND closedDate < [{todayDayEnd.ToCwDate()}]",
             "id,mergedParentTicket,resources");
         var projectTicketsResolvedTodayTask = GetProjectTicketsAsync(
-            $"{GetConditionForOpenProjectTickets(cwUserSettings)} AND closedDate >= [{todayDayStart.ToCwDate()}] AND closedDate < [{todayDayEnd.ToCwDate()}]",
+            GetConditionBoards(cwUserSettings, $"closedDate >= [{todayDayStart.ToCwDate()}] AND closedDate < [{todayDayEnd.ToCwDate()}]"),
             "id");
         var scheduledTask = GetScheduleEntriesAsync("dateStart > [" + DateTime.Now.ToCwDate() + "]");
         var timeEntriesTask = GetTimeEntriesAsync(GetConditionBoards(cwUserSettings,

@@ -212,7 +212,7 @@ public partial class ConnectWiseApiClient
             $"id,summary,company,status,board,resources,_info");
         var ticketsResolvedTask = GetTicketsAsync($"{GetConditionForAllTickets(policy)} AND closedDate >= [{dateFrom.ToCwDate()}] AND closedDate < [{dateTo.ToCwDate()}]",
             $"id,mergedParentTicket,resources,closedDate,board");
-        var projectTicketsResolvedTask = GetProjectTicketsAsync($"{GetConditionForOpenProjectTicketsAllBoards(policy)} AND closedDate >= [{dateFrom.ToCwDate()}] AND closedDate < [{dateTo.ToCwDate()}]",
+        var projectTicketsResolvedTask = GetProjectTicketsAsync($"closedDate >= [{dateFrom.ToCwDate()}] AND closedDate < [{dateTo.ToCwDate()}]",
             $"id,resources,closedDate,board");
         // Schedule windows are measured from the local clock at call time, not from
         // dateFrom/dateTo, so the 48h buckets shift with each call.
