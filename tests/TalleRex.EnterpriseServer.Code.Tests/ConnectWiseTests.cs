@@ -71,6 +71,37 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Equal(1, (await client.GetTicketsCountAsync())[ConnectWiseApiTicketScores.TicketsResolvedToday]);
         }
 
+        // The duplicate-contacts sheet of the contacts sync report shows the issue, the contacts found with the
+        // email and the one used, as the sync worked them out.
+        [Fact]
+        public void DuplicateContactRowsCarryTheIssueAndTheContactsFoundAndUsed()
+        {
+            var ann = new ConnectWiseApiCompanyContact { Id = 12, FirstName = "Ann", LastName = "Lee" };
+            var match = new ConnectWiseContactMatch
+            {
+                Contact = ann,
+                Candidates = { ann, new ConnectWiseApiCompanyContact { Id = 15, FirstName = "Ann", LastName = "Lee" } }
+            };
+            var items = ConnectWiseSyncTaskLogic.BuildDuplicateContactReportItems("ann@contoso.test", "Ann", "Lee", match);
+            var logic = new ConnectWiseSyncTaskLogic(Fake<ITaskManager>((_, _) => null), null, null, null, null, null, null, null, null, null,
+                null, null, null, null, null, null, null, null, null, null);
+            var reportData = new List<ConnectWiseSyncTaskReportData>
+            {
+                new ConnectWiseSyncTaskReportData
+                {
+                    Customer = new UserInfo { UserName = "reseller" }, Organization = new Organization { Name = "Contoso" },
+                    ContactsReportData = new ConnectWiseSyncContactsReportData { Items = items }
+                }
+            };
+
+            var rows = (List<ConnectWiseSyncContactsReportExcelData>)typeof(ConnectWiseSyncTaskLogic)
+                .GetMethod("PrepareReportExcelDataForContactsSyncReport", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(logic, new object[] { reportData });
+
+            var row = Assert.Single(rows);
+            Assert.Equal(("ann@contoso.test", "2 active contacts have this email", "#12 Ann Lee; #15 Ann Lee", "#12 Ann Lee"),
+                (row.Identifier, row.Issue, row.ContactsFound, row.ContactUsed));
+        }
+
         [Fact]
         public void PagedRequestsStopAtTheFirstShortPage()
         {

@@ -389,7 +389,10 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
                 SourceApplication = ConnectWiseSyncContactsReportDataItemApplication.Cynedex,
                 DestinationApplication = ConnectWiseSyncContactsReportDataItemApplication.ConnectWise,
                 Identifier = userEmail,
-                ErrorMessage = errorMessage
+                ErrorMessage = errorMessage,
+                Issue = errorMessage,
+                ContactsFound = contactsFound,
+                ContactUsed = contactUsed
             });
 
             if (match.ActiveCount > 1)

@@ -169,7 +169,10 @@ public partial class ConnectWiseSyncTaskLogic : IConnectWiseSyncTaskLogic
                         Action = reportDataItem.Action.GetDescription(),
                         SourceApplication = reportDataItem.SourceApplication.GetDescription(),
                         DestinationApplication = reportDataItem.DestinationApplication.GetDescription(),
-                        ErrorMessage = reportDataItem.ErrorMessage
+                        ErrorMessage = reportDataItem.ErrorMessage,
+                        Issue = reportDataItem.Issue,
+                        ContactsFound = reportDataItem.ContactsFound,
+                        ContactUsed = reportDataItem.ContactUsed
                     });
                 }
             }
