@@ -329,12 +329,13 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
 
             // Recomputes the priority from every "Risk Level: <word> " entry in the accumulated
             // description, so the ticket keeps the highest level ever appended. Example: entries
-            // "low", "high", "medium" give high. Words that don't parse count as none, and the
-            // trailing \s means an entry at the very end without a following whitespace is not
-            // matched.
+            // "low", "high", "medium" give high. Words that don't parse count as none, as does a
+            // description with no entry at all, and the trailing \s means an entry at the very end
+            // without a following whitespace is not matched.
             var maxExistingRiskLevel = Regex.Matches(existingTicketInitialDescription, "Risk Level:\\s\\w+\\s")
                 .Select(x => x.Value.Trim().Split(':')[1].Trim())
                 .Select(s => Enum.TryParse(s, out RiskyUserRiskLevelEnum value) ? value : RiskyUserRiskLevelEnum.None)
+                .DefaultIfEmpty(RiskyUserRiskLevelEnum.None)
                 .Max();
 
             var updatedTicketPriority = GetTicketPriorityName(connectWisePolicySettings, maxExistingRiskLevel);
