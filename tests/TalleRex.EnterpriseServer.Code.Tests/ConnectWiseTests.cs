@@ -102,6 +102,18 @@ namespace TalleRex.EnterpriseServer.Code.Tests
                 (row.Identifier, row.Issue, row.ContactsFound, row.ContactUsed));
         }
 
+        // When an organization's general settings can't be read, the sync goes on with the global policy.
+        [Fact]
+        public void UnreadableOrganizationSettingsGiveTheGlobalPolicy()
+        {
+            var organizations = Fake<IOrganizationController>((name, args) => throw new InvalidOperationException("no database"));
+            var logic = new ConnectWiseSyncTaskLogic(Fake<ITaskManager>((_, _) => null), null, new Defer<IOrganizationController>(() => organizations),
+                null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null, null);
+            var global = new ConnectWisePolicySettingsModel { TicketRiskDetectionBoardName = "Security" };
+
+            Assert.Same(global, logic.GetConnectWiseSettingsForOrganization(7, global));
+        }
+
         [Fact]
         public void PagedRequestsStopAtTheFirstShortPage()
         {

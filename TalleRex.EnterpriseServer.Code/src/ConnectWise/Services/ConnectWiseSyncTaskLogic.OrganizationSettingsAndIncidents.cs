@@ -151,8 +151,8 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
 
         /// <summary>
         /// Merges one organization's ticket policy overrides over the global policy. It returns the
-        /// global object itself when the organization has no general settings, a new copy when it
-        /// does, and null when reading fails.
+        /// global object itself when the organization has no general settings or reading them fails,
+        /// and a new copy when it has them.
         /// </summary>
         private ConnectWisePolicySettingsModel GetConnectWiseSettingsForOrganization(int orgId, ConnectWisePolicySettingsModel connectWiseSettings, out int? orgServiceLevelId)
         {
@@ -269,9 +269,7 @@ namespace TalleRex.EnterpriseServer.Code.ConnectWise.Services
             {
                 _taskManager.WriteWarning($"Error on get connect wise settings for ord id:'{orgId}'." +
                     $" The global policy values will be used. Exception:'{e}'.");
-                // Despite the warning text, this returns null rather than the global settings, so
-                // callers must handle a null result themselves.
-                return null;
+                return connectWiseSettings;
             }
         }
 
