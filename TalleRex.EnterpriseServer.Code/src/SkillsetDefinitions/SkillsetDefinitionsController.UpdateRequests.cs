@@ -179,26 +179,14 @@ namespace TalleRex.EnterpriseServer.Code.SkillsetDefinitions
                     "The peer who made this request was deleted; the request can only be rejected.");
             }
 
-            entity.Status = "Approved";
-            entity.DecisionComment = comment;
-            entity.DecidedByPeerId = decidedByPeerId;
-            entity.DecisionDateUtc = DateTime.UtcNow;
-            entity.UpdatedDateUtc = DateTime.UtcNow;
-
-            await dbContext.SaveChangesAsync();
-            // Notification and skill application run after the status change is committed, so an
-            // exception further down does not roll the request back to Pending.
-            SendDecisionNotifications(userId, MapToModel(entity), isApproved: true, decidedByPeerId, decidedByName);
-
             // Apply Skills Update
             var request = MapToModel(entity);
             if (request.Skills.Any() || request.CertificationIds.Any())
             {
                 // Skills and certifications are keyed by the ConnectWise member identifier found
                 // through the peer's email, so a peer with no matching member cannot have changes
-                // applied. By this point the request is already saved as Approved and the decision
-                // mail has gone out, so this exception leaves an approved request whose changes
-                // were never applied.
+                // applied. The request is still Pending here and no decision mail has gone out, so
+                // it can be approved again once the member exists.
                 var cMem = _connectWiseController.GetSystemMemberByEmail(request.PeerEmail);
                 if (cMem == null || string.IsNullOrEmpty(cMem.Identifier))
                 {
@@ -210,7 +198,7 @@ namespace TalleRex.EnterpriseServer.Code.SkillsetDefinitions
                 if (request.Skills.Any())
                 {
                     // A separate context is used for skill writes; its SaveChangesAsync is
-                    // independent of the request status save above, so the two are not one
+                    // independent of the request status save below, so the two are not one
                     // transaction.
                     using var skillsDb = _dbContextFactory.Create();
                     
@@ -285,6 +273,17 @@ namespace TalleRex.EnterpriseServer.Code.SkillsetDefinitions
                     }
                 }
             }
+
+            entity.Status = "Approved";
+            entity.DecisionComment = comment;
+            entity.DecidedByPeerId = decidedByPeerId;
+            entity.DecisionDateUtc = DateTime.UtcNow;
+            entity.UpdatedDateUtc = DateTime.UtcNow;
+
+            await dbContext.SaveChangesAsync();
+            // The status is committed and the decision mailed only after the changes are applied,
+            // so a failure above leaves the request Pending to be approved again.
+            SendDecisionNotifications(userId, MapToModel(entity), isApproved: true, decidedByPeerId, decidedByName);
         }
 
         public async Task RejectSkillsetUpdateRequestAsync(int userId, int requestId, string? comment, int decidedByPeerId, string? decidedByName)
