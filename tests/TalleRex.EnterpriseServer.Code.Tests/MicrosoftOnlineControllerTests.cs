@@ -1,7 +1,21 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
+using NodaTime;
+using TalleRex.Base.Defer;
+using TalleRex.EnterpriseServer.Base.Users;
+using TalleRex.EnterpriseServer.Code.Common;
+using TalleRex.EnterpriseServer.Code.Data;
+using TalleRex.EnterpriseServer.Code.HostedSolution;
+using TalleRex.EnterpriseServer.Code.Packages;
+using TalleRex.EnterpriseServer.Code.Scheduling;
+using TalleRex.EnterpriseServer.Code.Servers;
+using TalleRex.EnterpriseServer.Code.Tasks;
+using TalleRex.EnterpriseServer.Code.Users;
+using TalleRex.Providers.Base.HostedSolution;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
@@ -118,6 +132,49 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 
             Assert.Equal(3u, Fill("Global Admin"));
             Assert.Equal(0u, Fill("Helpdesk Admin"));
+        }
+
+        private static T Stand<T>(Func<string, object[], object> answer)
+        {
+            T proxy = DispatchProxy.Create<T, ProvisioningTests.Responder>();
+            ((ProvisioningTests.Responder)(object)proxy).Answer = answer;
+            return proxy;
+        }
+
+        private static MicrosoftOnlineServicesController Controller(IOrganizationController organizations, SecurityContext security = null,
+            IUserController users = null, ISchedulerController scheduler = null, IServerController servers = null, IPackageController packages = null,
+            IMicrosoftOnlineServiceUtils utils = null, ITaskManager tasks = null, IDbContextFactory db = null, IClock clock = null) =>
+            new MicrosoftOnlineServicesController(security, new Defer<IServerController>(() => servers), null,
+                new Defer<IPackageController>(() => packages), new Defer<IUserController>(() => users), new Defer<ISchedulerController>(() => scheduler),
+                new Defer<IMicrosoftOnlineServiceUtils>(() => utils), new Defer<IOrganizationController>(() => organizations), null, null, null, null,
+                tasks, null, null, null, null, null, null, null, db, null, clock, null, null, null, null, null, null, null, null, null, null, null,
+                null, null, null, null, null, null);
+
+        [Fact]
+        public void AnImportWhoseTaskCannotBeCreatedLeavesNoPendingFlagBehind()
+        {
+            bool pending = false;
+            var organizations = Stand<IOrganizationController>((name, args) =>
+            {
+                if (name == nameof(IOrganizationController.UpdateOrganizationO365Settings))
+                    pending = ((OrganizationO365Settings)args[1]).AADUsersImportPending;
+                return name switch
+                {
+                    nameof(IOrganizationController.GetOrganizationO365Settings) => new OrganizationO365Settings { AADUsersImportPending = pending },
+                    nameof(IOrganizationController.GetOrganization) => new Organization { PackageId = 7, Name = "Contoso" },
+                    _ => null,
+                };
+            });
+            var security = new SecurityContext(new HttpContextAccessor(), null, null, null, null, null);
+            security.Initialize(userId: SecurityContext.AdminId);
+            var users = Stand<IUserController>((name, args) => new UserInfoInternal { Email = "admin@contoso.test" });
+            var scheduler = Stand<ISchedulerController>((name, args) => throw new InvalidOperationException("schedule not stored"));
+            var controller = Controller(organizations, security, users, scheduler);
+
+            Assert.Throws<InvalidOperationException>(() => controller.RunImportAADUsersTask(5, new List<ExchangeAccount>(), 1, 1, new UserInfo(), false));
+            Assert.False(pending);
+            // The next request tries to schedule again instead of being refused with -2201.
+            Assert.Throws<InvalidOperationException>(() => controller.RunImportAADUsersTask(5, new List<ExchangeAccount>(), 1, 1, new UserInfo(), false));
         }
     }
 }

@@ -49,64 +49,73 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
             }
 
             // The flag is stored before the task is created, so a second call arriving meanwhile
-            // sees it and gets -2201. If task creation throws, the flag stays set, because nothing
-            // here clears it.
+            // sees it and gets -2201. If the organization, the initiator or the task creation
+            // throws, the flag is cleared again before the exception goes on.
             organizationO365Settings.AADUsersImportPending = true;
             _organizationController.Value.UpdateOrganizationO365Settings(itemId, organizationO365Settings);
-            Organization organization = _organizationController.Value.GetOrganization(itemId);
+            try
+            {
+                Organization organization = _organizationController.Value.GetOrganization(itemId);
 
-            // Only principal name and display name of each account are serialized into the task
-            // parameters; any other account fields do not reach the task.
-            return _schedulerController.Value.CreateOneTimeTask(organization.PackageId, "SCHEDULE_TASK_IMPORT_AZURE_AD_USERS", "Import AAD Users. Organization '" + organization.Name + "'",
-                new ScheduleTaskParameterInfo[]
-                {
-                    new ScheduleTaskParameterInfo
+                // Only principal name and display name of each account are serialized into the task
+                // parameters; any other account fields do not reach the task.
+                return _schedulerController.Value.CreateOneTimeTask(organization.PackageId, "SCHEDULE_TASK_IMPORT_AZURE_AD_USERS", "Import AAD Users. Organization '" + organization.Name + "'",
+                    new ScheduleTaskParameterInfo[]
                     {
-                        DataType = ScheduleTaskParameterType.String,
-                        ParameterId = "EXCHANE_ACCOUNTS_SERIALIZED",
-                        ParameterValue = JsonConvert.SerializeObject(accounts.Select(a => new AzureADImportedUser()
+                        new ScheduleTaskParameterInfo
                         {
-                            UserPrincipalName = a.UserPrincipalName,
-                            DisplayName = a.DisplayName
-                        }).ToArray())
-                    },
-                    new ScheduleTaskParameterInfo
-                    {
-                        DataType = ScheduleTaskParameterType.String,
-                        ParameterId = "INITIATOR_EMAIL",
-                        ParameterValue = _userController.Value.GetUserInternally(_securityContext.User.UserId).Email
-                    },
-                    new ScheduleTaskParameterInfo
-                    {
-                        DataType = ScheduleTaskParameterType.Integer,
-                        ParameterId = "ITEM_ID",
-                        ParameterValue = itemId.ToString()
-                    },
-                    new ScheduleTaskParameterInfo
-                    {
-                        DataType = ScheduleTaskParameterType.Integer,
-                        ParameterId = "LOCATION_ID",
-                        ParameterValue = locationId.ToString()
-                    },
-                    new ScheduleTaskParameterInfo
-                    {
-                        DataType = ScheduleTaskParameterType.Integer,
-                        ParameterId = "SERVICE_LEVEL_ID",
-                        ParameterValue = serviceLevelId.ToString()
-                    },
-                    new ScheduleTaskParameterInfo
-                    {
-                        DataType = ScheduleTaskParameterType.Integer,
-                        ParameterId = "SELECTED_USER_ID",
-                        ParameterValue = selectedUser.Id.ToString()
-                    },
-                    new ScheduleTaskParameterInfo
-                    {
-                        DataType = ScheduleTaskParameterType.Boolean,
-                        ParameterId = "FORCE_RESET_PASSWORD",
-                        ParameterValue = forceResetPassword.ToString()
-                    }
-                }, Int32.MaxValue);
+                            DataType = ScheduleTaskParameterType.String,
+                            ParameterId = "EXCHANE_ACCOUNTS_SERIALIZED",
+                            ParameterValue = JsonConvert.SerializeObject(accounts.Select(a => new AzureADImportedUser()
+                            {
+                                UserPrincipalName = a.UserPrincipalName,
+                                DisplayName = a.DisplayName
+                            }).ToArray())
+                        },
+                        new ScheduleTaskParameterInfo
+                        {
+                            DataType = ScheduleTaskParameterType.String,
+                            ParameterId = "INITIATOR_EMAIL",
+                            ParameterValue = _userController.Value.GetUserInternally(_securityContext.User.UserId).Email
+                        },
+                        new ScheduleTaskParameterInfo
+                        {
+                            DataType = ScheduleTaskParameterType.Integer,
+                            ParameterId = "ITEM_ID",
+                            ParameterValue = itemId.ToString()
+                        },
+                        new ScheduleTaskParameterInfo
+                        {
+                            DataType = ScheduleTaskParameterType.Integer,
+                            ParameterId = "LOCATION_ID",
+                            ParameterValue = locationId.ToString()
+                        },
+                        new ScheduleTaskParameterInfo
+                        {
+                            DataType = ScheduleTaskParameterType.Integer,
+                            ParameterId = "SERVICE_LEVEL_ID",
+                            ParameterValue = serviceLevelId.ToString()
+                        },
+                        new ScheduleTaskParameterInfo
+                        {
+                            DataType = ScheduleTaskParameterType.Integer,
+                            ParameterId = "SELECTED_USER_ID",
+                            ParameterValue = selectedUser.Id.ToString()
+                        },
+                        new ScheduleTaskParameterInfo
+                        {
+                            DataType = ScheduleTaskParameterType.Boolean,
+                            ParameterId = "FORCE_RESET_PASSWORD",
+                            ParameterValue = forceResetPassword.ToString()
+                        }
+                    }, Int32.MaxValue);
+            }
+            catch
+            {
+                organizationO365Settings.AADUsersImportPending = false;
+                _organizationController.Value.UpdateOrganizationO365Settings(itemId, organizationO365Settings);
+                throw;
+            }
         }
 
         /// <summary>

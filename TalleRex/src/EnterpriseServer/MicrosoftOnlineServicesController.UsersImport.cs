@@ -326,59 +326,68 @@ namespace TalleRex.EnterpriseServer
             {
                 return -2201;
             }
-            // The flag is saved before the task is created, so a failure while scheduling leaves
-            // it set.
+            // The flag is saved before the task is created; a failure while scheduling clears it
+            // again before the exception goes on.
             o365settings.AADUsersImportPending = true;
             _organizationController.Value.UpdateOrganizationO365Settings(itemId, o365settings);
 
-            var organization = _organizationController.Value.GetOrganization(itemId, false);
-            return _schedulerTaskHelper.Value.CreateOneTimeTask(organization.PackageId, "SCHEDULE_TASK_IMPORT_AZURE_AD_USERS", $"Import AAD Users. Organization '{organization.Name}'", new ScheduleTaskParameterInfo[]
-                {
-                    new ScheduleTaskParameterInfo
+            try
+            {
+                var organization = _organizationController.Value.GetOrganization(itemId, false);
+                return _schedulerTaskHelper.Value.CreateOneTimeTask(organization.PackageId, "SCHEDULE_TASK_IMPORT_AZURE_AD_USERS", $"Import AAD Users. Organization '{organization.Name}'", new ScheduleTaskParameterInfo[]
                     {
-                        // Only the user principal name and display name of each account are passed
-                        // on. Other ExchangeAccount fields, such as TwoFactorProvider, are not
-                        // available to the scheduled import.
-                        DataType = ScheduleTaskParameterType.String,
-                        ParameterId = "EXCHANE_ACCOUNTS_SERIALIZED",
-                        ParameterValue = JsonConvert.SerializeObject(accounts.Select(a => new AzureADImportedUser
+                        new ScheduleTaskParameterInfo
                         {
-                            UserPrincipalName = a.UserPrincipalName,
-                            DisplayName = a.DisplayName
-                        }).ToArray())
+                            // Only the user principal name and display name of each account are passed
+                            // on. Other ExchangeAccount fields, such as TwoFactorProvider, are not
+                            // available to the scheduled import.
+                            DataType = ScheduleTaskParameterType.String,
+                            ParameterId = "EXCHANE_ACCOUNTS_SERIALIZED",
+                            ParameterValue = JsonConvert.SerializeObject(accounts.Select(a => new AzureADImportedUser
+                            {
+                                UserPrincipalName = a.UserPrincipalName,
+                                DisplayName = a.DisplayName
+                            }).ToArray())
+                        },
+                        new ScheduleTaskParameterInfo
+                        {
+                            DataType = ScheduleTaskParameterType.String,
+                            ParameterId = "INITIATOR_EMAIL",
+                            ParameterValue = _userController.Value.GetUserInternally(_securityContext.Value.User.UserId).Email
+                        },
+                        new ScheduleTaskParameterInfo
+                        {
+                            DataType = ScheduleTaskParameterType.Int,
+                            ParameterId = "ITEM_ID",
+                            ParameterValue = itemId.ToString()
+                        },
+                        new ScheduleTaskParameterInfo
+                        {
+                            DataType = ScheduleTaskParameterType.Int,
+                            ParameterId = "LOCATION_ID",
+                            ParameterValue = locationId.ToString()
+                        },
+                        new ScheduleTaskParameterInfo
+                        {
+                            DataType = ScheduleTaskParameterType.Int,
+                            ParameterId = "SERVICE_LEVEL_ID",
+                            ParameterValue = serviceLevelId.ToString()
+                        },
+                        new ScheduleTaskParameterInfo
+                        {
+                            DataType = ScheduleTaskParameterType.Int,
+                            ParameterId = "SELECTED_USER_ID",
+                            ParameterValue = selectedUser.Id.ToString()
+                        }
                     },
-                    new ScheduleTaskParameterInfo
-                    {
-                        DataType = ScheduleTaskParameterType.String,
-                        ParameterId = "INITIATOR_EMAIL",
-                        ParameterValue = _userController.Value.GetUserInternally(_securityContext.Value.User.UserId).Email
-                    },
-                    new ScheduleTaskParameterInfo
-                    {
-                        DataType = ScheduleTaskParameterType.Int,
-                        ParameterId = "ITEM_ID",
-                        ParameterValue = itemId.ToString()
-                    },
-                    new ScheduleTaskParameterInfo
-                    {
-                        DataType = ScheduleTaskParameterType.Int,
-                        ParameterId = "LOCATION_ID",
-                        ParameterValue = locationId.ToString()
-                    },
-                    new ScheduleTaskParameterInfo
-                    {
-                        DataType = ScheduleTaskParameterType.Int,
-                        ParameterId = "SERVICE_LEVEL_ID",
-                        ParameterValue = serviceLevelId.ToString()
-                    },
-                    new ScheduleTaskParameterInfo
-                    {
-                        DataType = ScheduleTaskParameterType.Int,
-                        ParameterId = "SELECTED_USER_ID",
-                        ParameterValue = selectedUser.Id.ToString()
-                    }
-                },
-                int.MaxValue);
+                    int.MaxValue);
+            }
+            catch
+            {
+                o365settings.AADUsersImportPending = false;
+                _organizationController.Value.UpdateOrganizationO365Settings(itemId, o365settings);
+                throw;
+            }
         }
 
         public O365ContractsResult GetResellerFreeContracts(int itemId)

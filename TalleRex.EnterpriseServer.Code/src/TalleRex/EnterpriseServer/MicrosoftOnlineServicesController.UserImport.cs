@@ -371,7 +371,7 @@ namespace TalleRex.EnterpriseServer
 		{
 			OrganizationO365Settings o365Settings = OrganizationController.GetOrganizationO365Settings(itemId);
 			// This flag stops a second import from being queued while one is pending. It is set
-			// before the task is created, so if creating the task throws, the flag stays set.
+			// before the task is created; if creating the task throws, it is cleared again.
 			if (o365Settings.AADUsersImportPending)
 			{
 				return -2201;
@@ -379,50 +379,59 @@ namespace TalleRex.EnterpriseServer
 			o365Settings.AADUsersImportPending = true;
 			OrganizationController.UpdateOrganizationO365Settings(itemId, o365Settings);
 
-			// Get organization
-			Organization org = OrganizationController.GetOrganization(itemId, false);
+			try
+			{
+				// Get organization
+				Organization org = OrganizationController.GetOrganization(itemId, false);
 
-			return SchedulerTaskHelper.CreateOneTimeTask(org.PackageId, "SCHEDULE_TASK_IMPORT_AZURE_AD_USERS",
-				$"Import AAD Users. Organization '{org.Name}'",
-				new[]
-				{
-					new ScheduleTaskParameterInfo
+				return SchedulerTaskHelper.CreateOneTimeTask(org.PackageId, "SCHEDULE_TASK_IMPORT_AZURE_AD_USERS",
+					$"Import AAD Users. Organization '{org.Name}'",
+					new[]
 					{
-						DataType = ScheduleTaskParameterType.String,
-						ParameterId = "EXCHANE_ACCOUNTS_SERIALIZED",
-						ParameterValue = JsonConvert.SerializeObject(accounts.Select(a => new AzureADImportedUser() { UserPrincipalName = a.UserPrincipalName, DisplayName = a.DisplayName }).ToArray())
-					},
-					new ScheduleTaskParameterInfo
-					{
-						DataType = ScheduleTaskParameterType.String,
-						ParameterId = "INITIATOR_EMAIL",
-						ParameterValue = UserController.GetUserInternally(SecurityContext.User.UserId).Email
-					},
-					new ScheduleTaskParameterInfo
-					{
-						DataType = ScheduleTaskParameterType.Int,
-						ParameterId = "ITEM_ID",
-						ParameterValue = itemId.ToString()
-					},
-					new ScheduleTaskParameterInfo
-					{
-						DataType = ScheduleTaskParameterType.Int,
-						ParameterId = "LOCATION_ID",
-						ParameterValue = locationId.ToString()
-					},
-					new ScheduleTaskParameterInfo
-					{
-						DataType = ScheduleTaskParameterType.Int,
-						ParameterId = "SERVICE_LEVEL_ID",
-						ParameterValue = serviceLevelId.ToString()
-					},
-					new ScheduleTaskParameterInfo
-					{
-						DataType = ScheduleTaskParameterType.Int,
-						ParameterId = "SELECTED_USER_ID",
-						ParameterValue = selectedUser.Id.ToString()
-					}
-				}, int.MaxValue);
+						new ScheduleTaskParameterInfo
+						{
+							DataType = ScheduleTaskParameterType.String,
+							ParameterId = "EXCHANE_ACCOUNTS_SERIALIZED",
+							ParameterValue = JsonConvert.SerializeObject(accounts.Select(a => new AzureADImportedUser() { UserPrincipalName = a.UserPrincipalName, DisplayName = a.DisplayName }).ToArray())
+						},
+						new ScheduleTaskParameterInfo
+						{
+							DataType = ScheduleTaskParameterType.String,
+							ParameterId = "INITIATOR_EMAIL",
+							ParameterValue = UserController.GetUserInternally(SecurityContext.User.UserId).Email
+						},
+						new ScheduleTaskParameterInfo
+						{
+							DataType = ScheduleTaskParameterType.Int,
+							ParameterId = "ITEM_ID",
+							ParameterValue = itemId.ToString()
+						},
+						new ScheduleTaskParameterInfo
+						{
+							DataType = ScheduleTaskParameterType.Int,
+							ParameterId = "LOCATION_ID",
+							ParameterValue = locationId.ToString()
+						},
+						new ScheduleTaskParameterInfo
+						{
+							DataType = ScheduleTaskParameterType.Int,
+							ParameterId = "SERVICE_LEVEL_ID",
+							ParameterValue = serviceLevelId.ToString()
+						},
+						new ScheduleTaskParameterInfo
+						{
+							DataType = ScheduleTaskParameterType.Int,
+							ParameterId = "SELECTED_USER_ID",
+							ParameterValue = selectedUser.Id.ToString()
+						}
+					}, int.MaxValue);
+			}
+			catch
+			{
+				o365Settings.AADUsersImportPending = false;
+				OrganizationController.UpdateOrganizationO365Settings(itemId, o365Settings);
+				throw;
+			}
 		}
 
 		public static O365ContractsResult GetResellerFreeContracts(int itemId)
