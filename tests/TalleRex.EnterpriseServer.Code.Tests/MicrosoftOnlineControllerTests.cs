@@ -1,11 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Collections.Specialized;
+using System.Data;
+using System.Data.Common;
 using System.Reflection;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Diagnostics;
 using NodaTime;
 using TalleRex.Base.Defer;
+using TalleRex.EnterpriseServer.Base.Servers;
 using TalleRex.EnterpriseServer.Base.Users;
 using TalleRex.EnterpriseServer.Code.Common;
 using TalleRex.EnterpriseServer.Code.Data;
@@ -16,6 +21,7 @@ using TalleRex.EnterpriseServer.Code.Servers;
 using TalleRex.EnterpriseServer.Code.Tasks;
 using TalleRex.EnterpriseServer.Code.Users;
 using TalleRex.Providers.Base.HostedSolution;
+using TalleRex.Providers.Base.ResultObjects;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.Data.Entity.Entities;
 using TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices;
@@ -175,6 +181,76 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.False(pending);
             // The next request tries to schedule again instead of being refused with -2201.
             Assert.Throws<InvalidOperationException>(() => controller.RunImportAADUsersTask(5, new List<ExchangeAccount>(), 1, 1, new UserInfo(), false));
+        }
+
+        private sealed class Clock : IClock
+        {
+            public Instant Now;
+            public Instant GetCurrentInstant() => Now;
+        }
+
+        // The sync state as EnterpriseServerContext would read and write it, without a database: no stored row, and the
+        // TimeOfLastSync of each save is kept.
+        private sealed class SyncResultStore : IDbContextFactory, IDbConnectionInterceptor, IDbCommandInterceptor, ISaveChangesInterceptor
+        {
+            public readonly List<DateTime> Saved = new List<DateTime>();
+
+            public EnterpriseServerContext Create() => new EnterpriseServerContext(new DbContextOptionsBuilder<EnterpriseServerContext>()
+                .UseSqlServer("Server=127.0.0.1,1;Database=none").AddInterceptors(this).Options);
+
+            public InterceptionResult ConnectionOpening(DbConnection connection, ConnectionEventData eventData, InterceptionResult result) =>
+                InterceptionResult.Suppress();
+
+            public InterceptionResult<DbDataReader> ReaderExecuting(DbCommand command, CommandEventData eventData, InterceptionResult<DbDataReader> result) =>
+                InterceptionResult<DbDataReader>.SuppressWithResult(new DataTable().CreateDataReader());
+
+            public InterceptionResult<int> SavingChanges(DbContextEventData eventData, InterceptionResult<int> result)
+            {
+                Saved.AddRange(eventData.Context.ChangeTracker.Entries<AzureUsersSyncResultEntity>().Select(e => e.Entity.TimeOfLastSync));
+                return InterceptionResult<int>.SuppressWithResult(1);
+            }
+        }
+
+        [Fact]
+        public void TheUsersSyncSavesTheTimeFromBeforeItReadTheUsers()
+        {
+            var clock = new Clock { Now = Instant.FromUtc(2026, 3, 1, 10, 0) };
+            var started = clock.Now.ToDateTimeOffset().LocalDateTime;
+            using var agent = new HttpStandIn(r => (200, "{\"Users\":[],\"DeltaLink\":\"next\"}"));
+            var organizations = Stand<IOrganizationController>((name, args) =>
+            {
+                if (name == nameof(IOrganizationController.GetOrganizationUsersWhenChanged))
+                {
+                    // A user changed while the AD users are read is not among them, so the saved time must not pass it.
+                    clock.Now += Duration.FromMinutes(1);
+                    return new TalleRex.Providers.HostedSolution.OrganizationUserWhenChanged[0];
+                }
+                return name switch
+                {
+                    nameof(IOrganizationController.GetOrganization) => new Organization { PackageId = 7, Name = "Contoso" },
+                    nameof(IOrganizationController.GetOrganizationO365Settings) => new OrganizationO365Settings { TenantId = Guid.NewGuid(), AppPermissionsReadOnly = true },
+                    _ => null,
+                };
+            });
+            var servers = Stand<IServerController>((name, args) => name switch
+            {
+                nameof(IServerController.GetServiceInfo) => new ServiceInfo { ServiceId = 9, ServerId = 3, ProviderId = 5 },
+                nameof(IServerController.GetServerByIdInternal) => new ServerInfo { ServerId = 3, ServerUrl = agent.BaseUrl },
+                nameof(IServerController.GetServiceSettings) => new StringDictionary(),
+                nameof(IServerController.GetProvider) => new ProviderInfo(),
+                _ => null,
+            });
+            var packages = Stand<IPackageController>((name, args) => 9);
+            var utils = Stand<IMicrosoftOnlineServiceUtils>((name, args) => null);
+            var tasks = Stand<ITaskManager>((name, args) => args.Length > 2 && args[2] is Func<ResultObject, ResultObject> action ? action(new ResultObject { IsSuccess = true }) : null);
+            var store = new SyncResultStore();
+
+            var result = Controller(organizations, servers: servers, packages: packages, utils: utils, tasks: tasks, db: store, clock: clock)
+                .SynchronizeAzureUsersAttributes(5);
+
+            Assert.True(result.IsSuccess, string.Join("; ", result.ErrorCodes));
+            Assert.NotEmpty(store.Saved);
+            Assert.All(store.Saved, saved => Assert.Equal(started, saved));
         }
     }
 }

@@ -49,11 +49,11 @@ namespace TalleRex.EnterpriseServer.Code.MicrosoftOnlineServices
 					// last sync.
 					var lastSyncTime = syncResult?.TimeOfLastSync ?? DateTime.MinValue;
 
-					var syncInfo = PrepareUsersListsForSyncing(itemId, aadUsersPriority, syncResult, mos, settings, out var aadUsers, out var adUsers, db);
-
-					// Taken after the user lists are built and before either direction runs, so
-					// changes made during this sync fall after the saved time.
+					// Taken before the user lists are fetched, so a change made while they are
+					// fetched or synced falls after the saved time and is picked up next time.
 					var syncTime = _clock.GetCurrentInstant().ToDateTimeOffset().LocalDateTime;
+
+					var syncInfo = PrepareUsersListsForSyncing(itemId, aadUsersPriority, syncResult, mos, settings, out var aadUsers, out var adUsers, db);
 
 					if (aadUsers.Any())
 					{

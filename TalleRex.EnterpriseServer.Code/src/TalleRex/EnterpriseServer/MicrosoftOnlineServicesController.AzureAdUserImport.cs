@@ -54,12 +54,13 @@ namespace TalleRex.EnterpriseServer
                     IEnumerable<Providers.MicrosoftOnlineServices.AzureAD.User> aadUsers;
                     List<OrganizationUserWhenChanged> adUsers;
                     string currentDeltaLink;
+
+                    // Taken before both change lists are gathered. Saved with the sync result, it
+                    // marks where this pass started for the next run.
+                    DateTime currentLocalTime = DateTime.Now;
+
                     PrepareUsersListsForSyncing(
                         itemId, aadUsersPriority, lastSyncResult, mosProxy, o365Settings, out aadUsers, out adUsers, out currentDeltaLink);
-
-                    // Taken after both change lists are gathered and before any update. Saved with
-                    // the sync result, it marks where this pass started for the next run.
-                    DateTime currentLocalTime = DateTime.Now;
 
                     // Sync from AAD to AD
                     if (aadUsers.Any())
