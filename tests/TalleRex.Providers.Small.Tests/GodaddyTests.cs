@@ -52,10 +52,12 @@ namespace TalleRex.Providers.Small.Tests
             Assert.Contains("MISMATCH_FORMAT: email", ex.Message);
         }
 
-        [Fact]
-        public void AMissingDomainReadsAsNull()
+        [Theory]
+        [InlineData("")]
+        [InlineData("{\"code\":\"NOT_FOUND\",\"message\":\"The given domain is not registered\"}")]
+        public void AMissingDomainReadsAsNull(string body)
         {
-            replies.Enqueue((404, ""));
+            replies.Enqueue((404, body));
 
             Assert.Null(provider.GetRegistredDomain("s1", "nowhere.example"));
             Assert.Equal("s1", registrar.Requests.Single().Headers["X-Shopper-Id"]);
