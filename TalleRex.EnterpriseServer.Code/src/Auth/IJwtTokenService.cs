@@ -11,7 +11,8 @@ namespace TalleRex.EnterpriseServer.Code.Auth
 		string GenerateRefreshToken();
 
 		/// <summary>
-		/// Returns null when the token does not validate.
+		/// Throws when the token does not validate (SecurityTokenExpiredException for an expired
+		/// token) instead of returning null.
 		/// </summary>
 		ClaimsPrincipal? ValidateToken(string token);
 
