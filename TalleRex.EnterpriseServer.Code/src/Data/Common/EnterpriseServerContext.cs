@@ -57,8 +57,8 @@ namespace TalleRex.EnterpriseServer.Code.Data.Common
         }
 
         /// <summary>
-        /// With this constructor _connectionString stays null, yet OnConfiguring still calls
-        /// UseSqlServer with it, so the options passed in must already carry a provider.
+        /// With this constructor _connectionString stays null, so the options passed in must
+        /// already carry a provider; OnConfiguring then leaves them as they are.
         /// </summary>
         public EnterpriseServerContext(DbContextOptions<EnterpriseServerContext> options) : base(options)
         {
@@ -70,7 +70,8 @@ namespace TalleRex.EnterpriseServer.Code.Data.Common
         /// </summary>
         protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
         {
-            optionsBuilder.UseSqlServer(_connectionString);
+            if (!optionsBuilder.IsConfigured)
+                optionsBuilder.UseSqlServer(_connectionString);
         }
 
         /// <summary>
