@@ -495,10 +495,9 @@ public class DocumentIndexingController : IDocumentIndexingController
         }
 
         DocumentIndexingResult result = new();
-        // Without forceReindex, an unchanged document that is already Indexed is skipped, so this
-        // call has no effect on it.
+        // forceReindex indexes it again even when it is unchanged and already Indexed.
         await IndexSingleDocumentAsync(userId, user.Username, teamSettings, teamName, channelName,
-            document, result, cancellationToken);
+            document, result, cancellationToken, forceReindex: true);
     }
 
     /// <summary>
