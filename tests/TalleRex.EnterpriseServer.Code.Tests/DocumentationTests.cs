@@ -1,16 +1,27 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
+using Azure;
+using Azure.Core.Pipeline;
+using Azure.Search.Documents;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using Microsoft.EntityFrameworkCore;
 using TalleRex.EnterpriseServer.Base.AssetManager;
 using TalleRex.EnterpriseServer.Code.AssetManager;
+using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
+using TalleRex.EnterpriseServer.Code.DocumentIndexing.Interfaces;
 using TalleRex.EnterpriseServer.Code.DocumentIndexing.Services;
 using TalleRex.EnterpriseServer.Code.Documentation.Access;
+using TalleRex.EnterpriseServer.Code.Tasks;
 using Xunit;
 
 namespace TalleRex.EnterpriseServer.Code.Tests
@@ -91,6 +102,46 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var text = await new DocumentContentExtractor().ExtractTextAsync(stream.ToArray(), null, "report.xlsx");
 
             Assert.Equal("Quarterly | 42", text.Trim());
+        }
+
+        // The vector and the hybrid search send the query's embedding against the index's vector field.
+        [Fact]
+        public async Task SearchesSendTheQueryEmbedding()
+        {
+            var bodies = new List<string>();
+            var search = new SearchClient(new Uri("https://search.test"), "documents", new AzureKeyCredential("key"),
+                new SearchClientOptions { Transport = new HttpClientTransport(new HttpClient(new Recording(bodies))) });
+            var index = DispatchProxy.Create<IDocumentIndexClient, SchedulerTasks2Tests.Answering>();
+            ((SchedulerTasks2Tests.Answering)(object)index).Answer = (name, _) => name == nameof(IDocumentIndexClient.GetClient) ? search : null;
+            var embeddings = DispatchProxy.Create<IEmbeddingService, SchedulerTasks2Tests.Answering>();
+            ((SchedulerTasks2Tests.Answering)(object)embeddings).Answer = (name, _) => name == nameof(IEmbeddingService.GenerateEmbeddings) ? Task.FromResult(new List<float> { 0.5f, 0.25f }) : null;
+            var connector = new DocumentIndexConnector(index, embeddings, DispatchProxy.Create<ITaskManager, SchedulerTasks2Tests.Answering>());
+
+            await connector.VectorSearchAsync("quarterly report", 5, 3);
+            await connector.SemanticHybridSearchAsync("quarterly report", 5, 3);
+
+            Assert.Equal(2, bodies.Count);
+            Assert.All(bodies, body =>
+            {
+                Assert.Contains("\"vectorQueries\"", body);
+                Assert.Contains("\"ContentEmbedding\"", body);
+                Assert.Contains("0.25", body);
+            });
+        }
+
+        private sealed class Recording : HttpMessageHandler
+        {
+            private readonly List<string> _bodies;
+            public Recording(List<string> bodies) => _bodies = bodies;
+
+            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                _bodies.Add(await request.Content!.ReadAsStringAsync(cancellationToken));
+                return new HttpResponseMessage(HttpStatusCode.OK)
+                {
+                    Content = new StringContent("{\"value\":[]}", Encoding.UTF8, "application/json")
+                };
+            }
         }
     }
 }

@@ -215,6 +215,10 @@ namespace TalleRex.EnterpriseServer.Code.DocumentIndexing.Services
 
                 var searchOptions = new SearchOptions()
                 {
+                    VectorSearch = new()
+                    {
+                        Queries = { new VectorizedQuery(queryVectorEmbedding.ToArray()) { KNearestNeighborsCount = topNItems, Fields = { nameof(DocumentIndex.ContentEmbedding) } } }
+                    },
                     SemanticSearch = new SemanticSearchOptions()
                     {
                         SemanticConfigurationName = "document-semantic-config",
@@ -274,6 +278,10 @@ namespace TalleRex.EnterpriseServer.Code.DocumentIndexing.Services
 
                 var searchOptions = new SearchOptions()
                 {
+                    VectorSearch = new()
+                    {
+                        Queries = { new VectorizedQuery(queryVectorEmbedding.ToArray()) { KNearestNeighborsCount = topNItems, Fields = { nameof(DocumentIndex.ContentEmbedding) } } }
+                    },
                     Filter = filterExpression,
                     Size = topNItems,
                     Select = {
@@ -289,8 +297,8 @@ namespace TalleRex.EnterpriseServer.Code.DocumentIndexing.Services
                 };
 
                 var client = _indexClient.GetClient();
-                // A null search text with only a filter returns filtered matches in no relevance
-                // order. The embedding computed above is not attached to these options.
+                // Null search text makes this a pure vector query ranked by similarity to the
+                // query embedding.
                 var response = await client.SearchAsync<DocumentIndex>(null, searchOptions);
 
                 await foreach (var result in response.Value.GetResultsAsync())
