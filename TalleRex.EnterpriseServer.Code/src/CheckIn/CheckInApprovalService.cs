@@ -154,12 +154,15 @@ public partial class CheckInApprovalService : ICheckInApprovalService
                     x.TimeEntryPointId != null && (x.DailyGroupId == headRequestId || x.WeeklyGroupId == headRequestId))
                 .ToListAsync();
         
+        // A head request has no time entry point; the employee is the one its children's entries belong to.
+        var employee = requests.First().TimeEntryPoint.TimeEntry.TimeEntryUser.User;
+
         return new CheckInApprovalRequestDetail
         {
-            EmployeeName = $"{head.TimeEntryPoint.TimeEntry.TimeEntryUser.User.FirstName} {head.TimeEntryPoint.TimeEntry.TimeEntryUser.User.LastName}",
-            EmployeePosition = head.TimeEntryPoint.TimeEntry.TimeEntryUser.User.Title,
-            EmployeeProfileImageUrl = head.TimeEntryPoint.TimeEntry.TimeEntryUser.User.ProfileImage?.ImageUrl ?? $"{WebServer.URL}/images/user_noavatar.png",
-            EmployeePhone = head.TimeEntryPoint.TimeEntry.TimeEntryUser.User.PhoneNumber,
+            EmployeeName = $"{employee.FirstName} {employee.LastName}",
+            EmployeePosition = employee.Title,
+            EmployeeProfileImageUrl = employee.ProfileImage?.ImageUrl ?? $"{WebServer.URL}/images/user_noavatar.png",
+            EmployeePhone = employee.PhoneNumber,
             Date = head.CreatedAt,
             Child = requests.Select(x => new CheckInApprovalRequestDetailChild()
             {
