@@ -54,6 +54,21 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             }
         }
 
+        // The same template with its winget task scheduled weekly on Thursdays.
+        public class TemplateWithWeeklyWinget : TemplateWithTwoDevices
+        {
+            protected override object Invoke(global::System.Reflection.MethodInfo method, object[] args)
+            {
+                var result = base.Invoke(method, args);
+                if (result is WinAgentSettings template)
+                    template[WinAgentSettingsKey.WingetSettings].Set(new WingetSettings
+                    {
+                        TaskSchedule = new TaskSchedule { ScheduleType = TaskScheduleType.Weekly, DayOfWeek = DayOfWeek.Thursday }
+                    });
+                return result;
+            }
+        }
+
         private static ITaskManager TaskManager()
         {
             var services = new ServiceCollection();
@@ -82,6 +97,18 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             Assert.Contains("Online", text);
             Assert.Contains("pc-silent", text);
             Assert.Contains("Orphaned", text);
+        }
+
+        [Fact]
+        public async Task AWeeklyScheduleShowsItsDayOfWeek()
+        {
+            var manager = new DevicesTemplateReportManager(
+                global::System.Reflection.DispatchProxy.Create<IWindowsAgentController, TemplateWithWeeklyWinget>(), TaskManager());
+
+            using var zip = new ZipArchive(new MemoryStream(await manager.GetReportData(7, 5)));
+            var text = string.Concat(zip.Entries.Where(e => e.FullName.EndsWith(".xml"))
+                .Select(e => new StreamReader(e.Open()).ReadToEnd()));
+            Assert.Contains("Thursday", text);
         }
     }
 }

@@ -393,7 +393,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Managers
             }
             else if (settings.ScheduleType == TaskScheduleType.Weekly)
             {
-                PopulateColumns(columns, string.Empty, Localize("DayOfWeek"), settings.ScheduleType.ToString());
+                PopulateColumns(columns, string.Empty, Localize("DayOfWeek"), settings.DayOfWeek.ToString());
             }
 
             PopulateColumns(columns, string.Empty, Localize("StartTime"), settings.StartTime?.ToShortTimeString() ?? string.Empty);
