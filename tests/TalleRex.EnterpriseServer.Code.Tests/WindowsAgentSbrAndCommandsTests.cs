@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Data;
 using System.Threading.Tasks;
@@ -175,6 +176,23 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var created = await Assert.ThrowsAnyAsync<Exception>(() =>
                 controller.CreateIntuneAgentlessDeviceProfile(new IntuneAgentlessDeviceProfile { Name = "Laptops", OrgItemId = 7 }));
             Assert.StartsWith("User Id 5", created.Message);
+        }
+
+        [Fact]
+        public async Task A_defender_recommendation_carries_its_product_name()
+        {
+            var data = global::System.Reflection.DispatchProxy.Create<IDataProvider, SchedulerTasks2Tests.Answering>();
+            ((SchedulerTasks2Tests.Answering)(object)data).Answer = (name, args) => name == nameof(IDataProvider.GetDefenderTopRecommendations)
+                ? new List<DefenderTopRecommendation> { new() { VulnerabilityId = "CVE-2024-0001", ProductName = "chrome", RecommendationName = "Update Chrome" } }
+                : null;
+            var security = new SecurityContext(new HttpContextAccessor(), data, null, null, null, null);
+            security.Initialize(user: new UserInfo { UserId = 1, Role = UserRole.Administrator, Status = UserStatus.Active });
+            var controller = new WindowsAgentController(security, null, null, null, null, null, null, null, null, null, null, null, null,
+                TaskManager(), null, null, null, new NoDatabase(), data, null, null, null, null, null, null, null, null, null, null, null,
+                null, null, null, null);
+
+            var recommendation = Assert.Single(await controller.GetDefenderRecommendations(7, 10));
+            Assert.Equal("chrome", recommendation.ProductName);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         /// </summary>
         int[] GetAllPackageServiceIdDynamic(int packageId, string groupName);
 
-        /// <summary>The organization's top open Defender recommendations (procedure GetDefenderTopRecommendations, Migration 5039).</summary>
+        /// <summary>The organization's top open Defender recommendations (procedure GetDefenderTopRecommendations, Migration 5039 and 5055).</summary>
         List<DefenderTopRecommendation> GetDefenderTopRecommendations(int orgItemId, int count, int timeoutSeconds);
 
         /// <summary>The organization's Log Analytics workspaces (table AzureLogAnalyticsWorkspaces; no procedure reads it).</summary>
@@ -27,6 +27,7 @@ namespace TalleRex.EnterpriseServer.Code.Data
         public double ExposureImpact { get; set; }
         public int Severity { get; set; }
         public string RecommendationName { get; set; }
+        public string ProductName { get; set; }
         public long TotalMachineCount { get; set; }
     }
 }

@@ -420,7 +420,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
 					select new DefenderRecommendationInfo
 					{
 						ExposedMachinesCount = r.ExposedMachinesCount,
-						ProductName = r.VulnerabilityId,
+						ProductName = r.ProductName,
 						ExposureImpact = r.ExposureImpact,
 						SeverityScore = (double)r.Severity,
 						RecommendationName = r.RecommendationName,
