@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Common;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -14,9 +15,11 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Diagnostics;
 using TalleRex.EnterpriseServer.Base.AssetManager;
 using TalleRex.EnterpriseServer.Code.AssetManager;
 using TalleRex.EnterpriseServer.Code.ConnectWise.Interfaces;
+using TalleRex.EnterpriseServer.Code.Data;
 using TalleRex.EnterpriseServer.Code.Data.Entity;
 using TalleRex.EnterpriseServer.Code.DocumentIndexing.Interfaces;
 using TalleRex.EnterpriseServer.Code.DocumentIndexing.Services;
@@ -50,6 +53,36 @@ namespace TalleRex.EnterpriseServer.Code.Tests
 
             // No filter, or an empty one, leaves the query as it was.
             Assert.Equal(ctx.AssetManagerAssets.ToQueryString(), ctx.AssetManagerAssets.ApplyAssetFilter(new AssetFilter()).ToQueryString());
+        }
+
+        // A context whose connection is never opened: each command's parameter values are kept and the command then fails.
+        private class CommandsKept : DbCommandInterceptor, IDbConnectionInterceptor, IDbContextFactory
+        {
+            public readonly List<object> ParameterValues = new();
+
+            public InterceptionResult ConnectionOpening(DbConnection connection, ConnectionEventData eventData, InterceptionResult result)
+                => InterceptionResult.Suppress();
+
+            public override InterceptionResult<DbDataReader> ReaderExecuting(DbCommand command, CommandEventData eventData, InterceptionResult<DbDataReader> result)
+            {
+                ParameterValues.AddRange(command.Parameters.Cast<DbParameter>().Select(p => p.Value));
+                throw new InvalidOperationException("no database");
+            }
+
+            public EnterpriseServerContext Create() => new EnterpriseServerContext(new DbContextOptionsBuilder<EnterpriseServerContext>()
+                .UseSqlServer("Server=localhost;Database=EnterpriseServer;TrustServerCertificate=true").AddInterceptors(this).Options);
+        }
+
+        [Fact]
+        public async Task AssetsWithTagsAreNarrowedToTheFilteredAssetType()
+        {
+            var database = new CommandsKept();
+            var controller = new AssetManagerController(database, null, null, null);
+
+            await Assert.ThrowsAnyAsync<InvalidOperationException>(() =>
+                controller.GetAssetsWithTags(5, null, null, new AssetFilter { SelectedTypeId = 3 }));
+
+            Assert.Contains(3, database.ParameterValues);
         }
 
         [Fact]

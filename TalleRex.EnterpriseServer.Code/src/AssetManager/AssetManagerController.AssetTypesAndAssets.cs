@@ -145,6 +145,8 @@ public partial class AssetManagerController : IAssetManagerController
         if (isActive != null)
             query = query.Where(x => x.IsActive == isActive);
 
+        query = query.ApplyAssetFilter(assetTypesFilter);
+
         var list = await EsMapper.ToAssetManagerAssetsAsync(dbContext, query.ToList(), fillUserAccess);
 
         // A null tag filter is treated the same as an empty one, meaning no tag filtering.
