@@ -54,6 +54,18 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             }
         }
 
+        // The same template with Autopatch updates (3); its RemoteApp folder keeps its default name.
+        public class TemplateWithAutopatchUpdates : TemplateWithTwoDevices
+        {
+            protected override object Invoke(global::System.Reflection.MethodInfo method, object[] args)
+            {
+                var result = base.Invoke(method, args);
+                if (result is WinAgentSettings template)
+                    template[WinAgentSettingsKey.CloudUpdateMode].Value = "3";
+                return result;
+            }
+        }
+
         // The same template with its winget task scheduled weekly on Thursdays.
         public class TemplateWithWeeklyWinget : TemplateWithTwoDevices
         {
@@ -109,6 +121,19 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             var text = string.Concat(zip.Entries.Where(e => e.FullName.EndsWith(".xml"))
                 .Select(e => new StreamReader(e.Open()).ReadToEnd()));
             Assert.Contains("Thursday", text);
+        }
+
+        [Fact]
+        public async Task TextAndEnumSettingsShowTheirValues()
+        {
+            var manager = new DevicesTemplateReportManager(
+                global::System.Reflection.DispatchProxy.Create<IWindowsAgentController, TemplateWithAutopatchUpdates>(), TaskManager());
+
+            using var zip = new ZipArchive(new MemoryStream(await manager.GetReportData(7, 5)));
+            var text = string.Concat(zip.Entries.Where(e => e.FullName.EndsWith(".xml"))
+                .Select(e => new StreamReader(e.Open()).ReadToEnd()));
+            Assert.Contains("Sytera", text);
+            Assert.Contains("Autopatch", text);
         }
     }
 }

@@ -360,7 +360,7 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Managers
 
                 // A stored boolean is shown as Enabled/Disabled. Any other value goes through
                 // GetValue, which may map an integer to an enum name.
-                PopulateColumns(columns, GetSectionName(property), Localize(property.Name), valueItem.BoolValue.HasValue ? BoolToString(valueItem.BoolValue.Value) : GetValue(valueItem.Value, property));
+                PopulateColumns(columns, GetSectionName(property), Localize(property.Name), bool.TryParse(valueItem.Value, out bool flag) ? BoolToString(flag) : GetValue(valueItem.Value, property));
             }
 
             // These four blocks append to the same three columns after the reflected rows. Each
@@ -535,10 +535,9 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Managers
         }
 
         /// <summary>
-        /// An integer value is mapped to an enum member by position in GetEnumValues, not by
-        /// numeric value. For an enum declared as { A = 0, B = 5 }, stored "1" shows "B".
-        /// Non-numeric text, an out-of-range index or a property without the enum attribute returns
-        /// the raw string.
+        /// An integer value is mapped to the enum member with that numeric value, as the settings
+        /// store enums. Non-numeric text, a number no member has or a property without the enum
+        /// attribute returns the raw string.
         /// </summary>
         private string GetValue(string value, PropertyInfo property)
         {
@@ -564,11 +563,9 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent.Managers
                 return value;
             }
 
-            Array values = attribute.EnumType.GetEnumValues();
-
-            if (values.Length > result)
+            if (Enum.IsDefined(attribute.EnumType, result))
             {
-                return values.GetValue(result)?.ToString() ?? value;
+                return Enum.ToObject(attribute.EnumType, result).ToString();
             }
 
             return value;
