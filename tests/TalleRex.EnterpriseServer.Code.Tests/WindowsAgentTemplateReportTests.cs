@@ -54,29 +54,21 @@ namespace TalleRex.EnterpriseServer.Code.Tests
             }
         }
 
-        // The same template with Autopatch updates (3); its RemoteApp folder keeps its default name.
-        public class TemplateWithAutopatchUpdates : TemplateWithTwoDevices
+        // The same template with Autopatch updates (3) and its winget task scheduled weekly on Thursdays; its RemoteApp
+        // folder keeps its default name.
+        public class TemplateWithAutopatchAndWeeklyWinget : TemplateWithTwoDevices
         {
             protected override object Invoke(global::System.Reflection.MethodInfo method, object[] args)
             {
                 var result = base.Invoke(method, args);
                 if (result is WinAgentSettings template)
+                {
                     template[WinAgentSettingsKey.CloudUpdateMode].Value = "3";
-                return result;
-            }
-        }
-
-        // The same template with its winget task scheduled weekly on Thursdays.
-        public class TemplateWithWeeklyWinget : TemplateWithTwoDevices
-        {
-            protected override object Invoke(global::System.Reflection.MethodInfo method, object[] args)
-            {
-                var result = base.Invoke(method, args);
-                if (result is WinAgentSettings template)
                     template[WinAgentSettingsKey.WingetSettings].Set(new WingetSettings
                     {
                         TaskSchedule = new TaskSchedule { ScheduleType = TaskScheduleType.Weekly, DayOfWeek = DayOfWeek.Thursday }
                     });
+                }
                 return result;
             }
         }
@@ -112,28 +104,17 @@ namespace TalleRex.EnterpriseServer.Code.Tests
         }
 
         [Fact]
-        public async Task AWeeklyScheduleShowsItsDayOfWeek()
+        public async Task TheDeviceProfileShowsTheConfiguredValues()
         {
             var manager = new DevicesTemplateReportManager(
-                global::System.Reflection.DispatchProxy.Create<IWindowsAgentController, TemplateWithWeeklyWinget>(), TaskManager());
-
-            using var zip = new ZipArchive(new MemoryStream(await manager.GetReportData(7, 5)));
-            var text = string.Concat(zip.Entries.Where(e => e.FullName.EndsWith(".xml"))
-                .Select(e => new StreamReader(e.Open()).ReadToEnd()));
-            Assert.Contains("Thursday", text);
-        }
-
-        [Fact]
-        public async Task TextAndEnumSettingsShowTheirValues()
-        {
-            var manager = new DevicesTemplateReportManager(
-                global::System.Reflection.DispatchProxy.Create<IWindowsAgentController, TemplateWithAutopatchUpdates>(), TaskManager());
+                global::System.Reflection.DispatchProxy.Create<IWindowsAgentController, TemplateWithAutopatchAndWeeklyWinget>(), TaskManager());
 
             using var zip = new ZipArchive(new MemoryStream(await manager.GetReportData(7, 5)));
             var text = string.Concat(zip.Entries.Where(e => e.FullName.EndsWith(".xml"))
                 .Select(e => new StreamReader(e.Open()).ReadToEnd()));
             Assert.Contains("Sytera", text);
             Assert.Contains("Autopatch", text);
+            Assert.Contains("Thursday", text);
         }
     }
 }
