@@ -183,8 +183,12 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             // When there is no search term, the count and the page run against the database query.
             int total = query.Count();
 
-            // The orderBy argument is not applied, so rows come in the order the query returns
-            // them.
+            // Sorted by name, as .IntuneComplianceProfilesPaged's copy does; only a second word
+            // other than "ASC" sorts descending, so a null or one-word orderBy sorts ascending.
+            var orderWords = orderBy?.Split(' ', StringSplitOptions.RemoveEmptyEntries) ?? Array.Empty<string>();
+            query = orderWords.Length < 2 || orderWords[1].Equals("ASC", StringComparison.InvariantCultureIgnoreCase)
+                ? query.OrderBy(e => e.Name) : query.OrderByDescending(e => e.Name);
+
             var pageEntities = query.Skip(normalizedPageIndex * normalizedPageSize)
                 .Take(normalizedPageSize).ToList();
 
@@ -233,6 +237,11 @@ namespace TalleRex.EnterpriseServer.Code.WindowsAgent
             }
 
             int total = query.Count();
+
+            // Sorted by name in the same way, as .IntuneCompliance's copy does.
+            var orderWords = orderBy?.Split(' ', StringSplitOptions.RemoveEmptyEntries) ?? Array.Empty<string>();
+            query = orderWords.Length < 2 || orderWords[1].Equals("ASC", StringComparison.InvariantCultureIgnoreCase)
+                ? query.OrderBy(e => e.Name) : query.OrderByDescending(e => e.Name);
 
             var pageEntities = query.Skip(normalizedPageIndex * normalizedPageSize)
                 .Take(normalizedPageSize).ToList();
