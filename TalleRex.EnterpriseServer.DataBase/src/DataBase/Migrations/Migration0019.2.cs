@@ -36,9 +36,9 @@ WHERE
 exec dbo.CloseCYNEDEXKey;";
                     // Values are passed as parameters, not joined into the SQL text.
                     cmd.Parameters.Add(
-                        new System.Data.SqlClient.SqlParameter {ParameterName = "@name", Value = key.Name});
+                        new Microsoft.Data.SqlClient.SqlParameter {ParameterName = "@name", Value = key.Name});
                     cmd.Parameters.Add(
-                        new System.Data.SqlClient.SqlParameter
+                        new Microsoft.Data.SqlClient.SqlParameter
                             {ParameterName = "@defaultValue", Value = key.DefaultValue});
                     cmd.ExecuteNonQuery();
                 });
