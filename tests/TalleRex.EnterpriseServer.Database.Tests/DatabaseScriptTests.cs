@@ -163,6 +163,22 @@ namespace TalleRex.EnterpriseServer.Database.Tests
             Assert.Empty(open);
         }
 
+        /// <summary>
+        /// The scheduler writes back through UpdateSchedule the schedule that GetNextSchedule read (Scheduler.RunSchedule):
+        /// the last GetNextSchedule the migrations make returns each column that the last UpdateSchedule sets.
+        /// </summary>
+        [Fact]
+        public void GetNextScheduleReturnsEveryColumnUpdateScheduleWrites()
+        {
+            var last = MigrationSql.Collect().SelectMany(s => s.Operations)
+                .Where(o => o.Kind == SqlObjectKind.Procedure && o.Action is SqlAction.Create or SqlAction.Alter or SqlAction.CreateOrAlter)
+                .GroupBy(o => o.Name, StringComparer.OrdinalIgnoreCase).ToDictionary(g => g.Key, g => g.Last().Text, StringComparer.OrdinalIgnoreCase);
+            var set = Regex.Match(last["UpdateSchedule"], @"UPDATE Schedule\s+SET(.*?)WHERE", RegexOptions.Singleline | RegexOptions.IgnoreCase).Groups[1].Value;
+            var columns = Regex.Matches(set, @"(\w+)\s*=\s*@").Select(m => m.Groups[1].Value).ToList();
+            Assert.Contains("NextRun", columns);
+            Assert.Empty(columns.Where(c => !Regex.IsMatch(last["GetNextSchedule"], @"\bS\." + c + @"\b", RegexOptions.IgnoreCase)));
+        }
+
         static string Callers(IEnumerable<ProcedureCall> calls) =>
             string.Join(", ", calls.Select(c => $"{c.CallerName} ({RelativePath(c.File)})").Distinct());
 

@@ -69,6 +69,8 @@ SELECT TOP 1
 	S.PriorityID,
 	S.MaxExecutionTime,
 	S.WeekMonthDay,
+	S.MonthDay,
+	S.WeekDays,
 	1 AS StatusID,
 	S.MinimumRecordSeverityForSave
 FROM Schedule AS S
