@@ -28,11 +28,11 @@ AS
 BEGIN
  	 DELETE FROM [dbo].[TaggedItems]
 	 WHERE LinkedItemId = @Id
-	 AND LinkedItemType = 1 
+	 AND LinkedItemType = 2 
 
 	 DELETE FROM [dbo].[AccessItems]
 	 WHERE LinkedItemId = @Id
-	 AND LinkedItemType = 1 
+	 AND LinkedItemType = 2 
 
 	 DELETE FROM [dbo].[PasswordsLog]
 	 WHERE PasswordId = @Id
