@@ -90,8 +90,8 @@ public partial class EcommerceDataProvider : DataProviderBase
                 subscriptionId,
                 userId,
                 price,
-                initiatorId,
-                createDate,
+                CreatedByUserId = initiatorId,
+                CreatedOn = createDate,
                 valueType
             };
             const string command = "EcSubscriptionOverriddenPrice";

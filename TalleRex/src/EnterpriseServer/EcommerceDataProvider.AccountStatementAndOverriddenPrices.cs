@@ -210,7 +210,7 @@ namespace TalleRex.EnterpriseServer
             // is recorded as a row with null price.
             if (actualoverriddenPrice != price)
             {
-                new SqlCommandBuilder(new { subscriptionId, userId, price, actionBy, actionDate, valueType })
+                new SqlCommandBuilder(new { subscriptionId, userId, price, CreatedByUserId = actionBy, CreatedOn = actionDate, valueType })
                     .GetInsertCommand("EcSubscriptionOverriddenPrice", new[] { "Id" })
                     .ExecuteNonQuery(ConnectionString, trans);
             }

@@ -132,7 +132,7 @@ namespace TalleRex.EnterpriseServer
         /// <summary>
         /// Appends a history row only when the value differs from the current one, so repeated
         /// saves of the same price add nothing. Saving null over an existing value inserts a null
-        /// row, which clears the override. OwnerId is the calling user, not userId.
+        /// row, which clears the override. CreatedByUserId is the calling user, not userId.
         /// </summary>
         public void SetOverriddenPrice(int userId, int subscriptionId, decimal? price, ProductPriceValueType valueType, SqlTransaction trans)
         {
@@ -149,8 +149,8 @@ namespace TalleRex.EnterpriseServer
                         SubscriptionId = subscriptionId,
                         UserId = userId,
                         Price = price,
-                        OwnerId = ownerId,
-                        DateModified = dateModified,
+                        CreatedByUserId = ownerId,
+                        CreatedOn = dateModified,
                         ValueType = valueType
                     })
                     .GetInsertCommand("EcSubscriptionOverriddenPrice")
