@@ -100,8 +100,11 @@ namespace TalleRex.Portal.Tests
             }
             var tests = typeof(HostedPortal).Assembly.Location;
             File.Copy(tests, Path.Combine(_app, "bin", Path.GetFileName(tests)));
+            // The first request compiles the site's pages and controls, which on a busy machine takes longer than
+            // ASP.NET's request limit (110 s), and an aborted request would hand back a page cut short.
             File.WriteAllText(Path.Combine(_app, "web.config"),
-                File.ReadAllText(Path.Combine(portal, "web.config")).Replace("http://127.0.0.1:9002", Server.Url));
+                File.ReadAllText(Path.Combine(portal, "web.config")).Replace("http://127.0.0.1:9002", Server.Url)
+                    .Replace("<httpRuntime ", "<httpRuntime executionTimeout=\"3600\" "));
             Host = (PostHost)ApplicationHost.CreateApplicationHost(typeof(PostHost), "/", _app);
         }
 
