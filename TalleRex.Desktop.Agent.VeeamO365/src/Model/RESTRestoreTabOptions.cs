@@ -32,9 +32,10 @@ namespace TalleRex.Desktop.Agent.VeeamO365.Model
             this.RestoreChangedTabs = restoreChangedTabs ?? throw new InvalidDataException("restoreChangedTabs is a required property for RESTRestoreTabOptions and cannot be null");
             // to ensure "restoreMissingTabs" is required (not null)
             this.RestoreMissingTabs = restoreMissingTabs ?? throw new InvalidDataException("restoreMissingTabs is a required property for RESTRestoreTabOptions and cannot be null");
-            // Only the two tab flags are required; all authentication fields may stay null and are
-            // then omitted from serialized output.
-            this.UserCode = userCode;
+            // to ensure "userCode" is required (not null)
+            this.UserCode = userCode ?? throw new InvalidDataException("userCode is a required property for RESTRestoreTabOptions and cannot be null");
+            // The other authentication fields may stay null and are then omitted from serialized
+            // output.
             this.ApplicationId = applicationId;
             this.ApplicationCertificate = applicationCertificate;
             this.ApplicationCertificatePassword = applicationCertificatePassword;
@@ -237,8 +238,8 @@ namespace TalleRex.Desktop.Agent.VeeamO365.Model
         /// <returns>Validation Result</returns>
         IEnumerable<System.ComponentModel.DataAnnotations.ValidationResult> IValidatableObject.Validate(ValidationContext validationContext)
         {
-            // Yields nothing, so DataAnnotations validation never reports a missing flag; only the
-            // constructor enforces the two required properties.
+            // Yields nothing, so DataAnnotations validation never reports a missing flag or user
+            // code; only the constructor enforces the three required properties.
             yield break;
         }
     }
