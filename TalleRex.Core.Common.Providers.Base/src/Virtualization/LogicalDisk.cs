@@ -16,11 +16,11 @@ namespace TalleRex.Core.Common.Providers.Base.Virtualization
         /// <summary>
         /// Free space of volume in bytes.
         /// </summary>
-        public int FreeSpace { get; set; }
+        public long FreeSpace { get; set; }
 
         /// <summary>
         /// Size of volume in bytes.
         /// </summary>
-        public int Size { get; set; }
+        public long Size { get; set; }
     }
 }
