@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using FluentMigrator;
 using FluentMigrator.Expressions;
 using FluentMigrator.Infrastructure;
 using FluentMigrator.Runner.Generators.SqlServer;
 using Microsoft.Extensions.DependencyInjection;
+using TalleRex.EnterpriseServer.Base.Documentation.TaggedItems;
 using TalleRex.EnterpriseServer.DataBase.Migrations;
 using Xunit;
 
@@ -52,6 +54,21 @@ namespace TalleRex.EnterpriseServer.Database.Tests
             Assert.Contains("ALTER TABLE [dbo].[WinAgentSettings] ADD CONSTRAINT [FK_WinAgentSettings_ItemId] FOREIGN KEY ([ItemId]) REFERENCES [dbo].[ServiceItems] ([ItemId]) ON DELETE CASCADE", sql[1]);
             Assert.Equal("EXEC dbo.DropFk @table='WinAgentSettingsValues', @column='SettingId';", sql[2]);
             Assert.Contains("FOREIGN KEY ([SettingId]) REFERENCES [dbo].[WinAgentSettings] ([Id]) ON DELETE CASCADE", sql[3]);
+        }
+
+        [Fact]
+        public void Migration2249_ReadsTheCreatorsOfEachItemTypeFromItsOwnTable()
+        {
+            var sql = Up(new Migration2249(), new Tables()).OfType<ExecuteSqlStatementExpression>().Single().SqlStatement;
+            var tables = Regex.Matches(sql, @"SELECT (\d+), n\.ID[^\n]*\s+FROM (\w+) n")
+                .ToDictionary(m => (LinkedItemType)int.Parse(m.Groups[1].Value), m => m.Groups[2].Value);
+
+            Assert.Equal(new Dictionary<LinkedItemType, string>
+            {
+                [LinkedItemType.Note] = "Notes",
+                [LinkedItemType.Password] = "Passwords",
+                [LinkedItemType.Certificate] = "Certificates",
+            }, tables);
         }
 
         [Fact]

@@ -38,7 +38,7 @@ GO
 INSERT INTO [dbo].[AccessItems]
            ([LinkedItemType],[LinkedItemId],[CreatedDate],[AccessStatus],[AccessUserId],[Comment],[UpdatedBy],[UpdatedDate],[SettedAccessAvailable],[ViewAvaialbleHours])    
 SELECT 5, n.ID, n.CreatedDate, 2, CreatedBy, '', 1, n.CreatedDate, GetDate(), 99999
-FROM Passwords n
+FROM Certificates n
 LEFT JOIN AccessItems ai ON ai.LinkedItemId=n.ID AND ai.LinkedItemType=5 AND ai.AccessUserId = n.CreatedBy
 WHERE ai.ID IS NULL AND n.CreatedBy <>1 AND n.IsPrivate=1
 GO
