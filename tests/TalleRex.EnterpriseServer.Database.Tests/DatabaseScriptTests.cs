@@ -179,6 +179,27 @@ namespace TalleRex.EnterpriseServer.Database.Tests
             Assert.Empty(columns.Where(c => !Regex.IsMatch(last["GetNextSchedule"], @"\bS\." + c + @"\b", RegexOptions.IgnoreCase)));
         }
 
+        /// <summary>
+        /// The organization settings records the migrations insert (Azure and Microsoft 365 security) are stored through the
+        /// function the last UpdateOrganizationSettings stores the settings with, which keeps the text as it is where no key
+        /// encrypts it; GetOrganizationSettings reads them back through NewBigFieldDecrypt.
+        /// </summary>
+        [Fact]
+        public void MigrationsStoreNewOrganizationSettingsAsUpdateOrganizationSettingsDoes()
+        {
+            var statements = MigrationSql.Collect();
+            var writer = statements.SelectMany(s => s.Operations)
+                .Last(o => o.Kind == SqlObjectKind.Procedure && o.Action is SqlAction.Create or SqlAction.Alter or SqlAction.CreateOrAlter
+                    && string.Equals(o.Name, "UpdateOrganizationSettings", StringComparison.OrdinalIgnoreCase)).Text;
+            var store = Regex.Match(writer, @"SET \[Xml\] = dbo\.(\w+)\(@Xml\)").Groups[1].Value;
+            var inserts = statements.Where(s => s.Sql != null)
+                .SelectMany(s => Regex.Matches(s.Sql, @"INSERT INTO \[dbo\]\.\[ExchangeOrganizationSettings\][^;]*?SELECT ItemID, '(\w+)', dbo\.(\w+)\(")
+                    .Select(m => $"{s.Migration} {m.Groups[1].Value}: {m.Groups[2].Value}")).ToList();
+
+            Assert.Equal("NewBigFieldEncrypt", store);
+            Assert.Equal(new[] { "Migration3288 AzureSecuritySettings: " + store, "Migration3290 Microsoft365SecuritySettings: " + store }, inserts);
+        }
+
         static string Callers(IEnumerable<ProcedureCall> calls) =>
             string.Join(", ", calls.Select(c => $"{c.CallerName} ({RelativePath(c.File)})").Distinct());
 

@@ -4,8 +4,9 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
 {
     /// <summary>
     /// Copies the EMS, ConnectWise and diagnostic elements out of each organization's
-    /// GeneralSettings into a new encrypted AzureSecuritySettings record. GeneralSettings is read
-    /// but never changed, so the copied elements stay there as well.
+    /// GeneralSettings into a new AzureSecuritySettings record, stored through NewBigFieldEncrypt
+    /// as UpdateOrganizationSettings stores it. GeneralSettings is read but never changed, so the
+    /// copied elements stay there as well.
     /// </summary>
     [Migration(3288, "#5905: Migrate EMS and ConnectWise settings to Azure Security")]
     public class Migration3288 : Migration
@@ -90,7 +91,7 @@ INSERT INTO [dbo].[ExchangeOrganizationSettings]
 ([ItemID]
 ,[SettingsName]
 ,[Xml])
-SELECT ItemID, 'AzureSecuritySettings', dbo.CYNEDEXEncryptBigString(AzureSettingsValue) COLLATE Latin1_General_CI_AS FROM @TempTable t1
+SELECT ItemID, 'AzureSecuritySettings', dbo.NewBigFieldEncrypt(AzureSettingsValue) COLLATE Latin1_General_CI_AS FROM @TempTable t1
 WHERE NOT EXISTS (SELECT * FROM [dbo].[ExchangeOrganizationSettings] t2 WHERE t1.ItemID = t2.ItemID AND t2.SettingsName = 'AzureSecuritySettings')
 
 EXEC CloseCYNEDEXKey");

@@ -52,7 +52,7 @@ INSERT INTO [dbo].[ExchangeOrganizationSettings]
 ([ItemID]
 ,[SettingsName]
 ,[Xml])
-SELECT ItemID, 'Microsoft365SecuritySettings', dbo.CYNEDEXEncryptBigString(Microsoft365SecuritySettingsValue) COLLATE Latin1_General_CI_AS FROM @TempTable t1
+SELECT ItemID, 'Microsoft365SecuritySettings', dbo.NewBigFieldEncrypt(Microsoft365SecuritySettingsValue) COLLATE Latin1_General_CI_AS FROM @TempTable t1
 WHERE NOT EXISTS (SELECT * FROM [dbo].[ExchangeOrganizationSettings] t2 WHERE t1.ItemID = t2.ItemID AND t2.SettingsName = 'Microsoft365SecuritySettings')
 
 EXEC CloseCYNEDEXKey");
