@@ -12,8 +12,8 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
         public override void Up()
         {
             // The foreign key is added through sp_executesql because RequestReviewedBy does not
-            // exist when the batch is compiled. ON DELETE CASCADE removes the access items
-            // reviewed by a user when that user is deleted.
+            // exist when the batch is compiled. ON DELETE SET NULL clears the reviewer of the
+            // access items a user reviewed when that user is deleted; the items stay.
             Execute.Sql(@"
 IF NOT EXISTS(SELECT 1 FROM sys.columns WHERE Name = N'RequestReason' AND Object_ID = Object_ID(N'dbo.AccessItems'))
 BEGIN
@@ -22,7 +22,7 @@ END
 IF NOT EXISTS(SELECT 1 FROM sys.columns WHERE Name = N'RequestReviewedBy' AND Object_ID = Object_ID(N'dbo.AccessItems'))
 BEGIN
 	ALTER TABLE [dbo].[AccessItems]	ADD RequestReviewedBy int NULL;
-	exec sp_executesql N'ALTER TABLE [AccessItems] ADD FOREIGN KEY (RequestReviewedBy) REFERENCES Users(UserId) ON DELETE CASCADE';
+	exec sp_executesql N'ALTER TABLE [AccessItems] ADD FOREIGN KEY (RequestReviewedBy) REFERENCES Users(UserId) ON DELETE SET NULL';
 END
 IF NOT EXISTS(SELECT 1 FROM sys.columns WHERE Name = N'RequestReviewedResult' AND Object_ID = Object_ID(N'dbo.AccessItems'))
 BEGIN
