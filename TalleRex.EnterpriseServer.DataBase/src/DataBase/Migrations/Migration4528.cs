@@ -9,8 +9,8 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
     public class Migration4528 : Migration
     {
         /// <summary>
-        /// The new column is NOT NULL and has no default. Adding it succeeds only while
-        /// CreateUserRules has no rows.
+        /// The new column is NOT NULL with a default of 0, which the rules already in
+        /// CreateUserRules take, so adding it succeeds when the table has rows.
         /// </summary>
         public override void Up()
         {
@@ -18,7 +18,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
             Execute.Sql(@"
 IF NOT EXISTS (SELECT * FROM information_schema.columns WHERE TABLE_NAME = 'CreateUserRules' AND COLUMN_NAME='OrgItemId')
 BEGIN
-	ALTER TABLE [dbo].[CreateUserRules] ADD OrgItemId int NOT NULL;
+	ALTER TABLE [dbo].[CreateUserRules] ADD OrgItemId int NOT NULL DEFAULT 0;
 
 	CREATE INDEX IX_CreateUserRules_OrgItemId on CreateUserRules (OrgItemId);
 END
