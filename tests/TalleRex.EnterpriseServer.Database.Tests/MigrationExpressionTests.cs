@@ -72,6 +72,16 @@ namespace TalleRex.EnterpriseServer.Database.Tests
         }
 
         [Fact]
+        public void Migration4643_RollbackSkipsTheColumns4644sRollbackDropped()
+        {
+            var context = new MigrationContext(new Tables("Schedule", "SchedulerInstances"), new ServiceCollection().BuildServiceProvider(), "Server=(none)");
+            new Migration4643().GetDownExpressions(context);
+
+            // The schema holds none of the four columns, as after 4644's rollback.
+            Assert.Empty(context.Expressions.OfType<DeleteColumnExpression>());
+        }
+
+        [Fact]
         public void Migration4354_CreatesOnlyTheMissingHistoryTables()
         {
             var created = Up(new Migration4354(), new Tables("CheckInHistory")).OfType<CreateTableExpression>().ToList();

@@ -31,15 +31,31 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
         }
 
         /// <summary>
-        /// Drops every column without checking whether this migration created it, so rolling back
-        /// also removes columns added before it ran.
+        /// Drops each column that is still there, without checking whether this migration created
+        /// it, so rolling back also removes columns added before it ran. A column that 4644's
+        /// rollback has already dropped is skipped.
         /// </summary>
         public override void Down()
         {
-            Delete.Column("ScheduleGrabbedAt").FromTable("Schedule");
-            Delete.Column("LastHeartbeat").FromTable("SchedulerInstances");
-            Delete.Column("IsMaster").FromTable("SchedulerInstances");
-            Delete.Column("MasterLeaseExpiry").FromTable("SchedulerInstances");
+            if (Schema.Table("Schedule").Column("ScheduleGrabbedAt").Exists())
+            {
+                Delete.Column("ScheduleGrabbedAt").FromTable("Schedule");
+            }
+
+            if (Schema.Table("SchedulerInstances").Column("LastHeartbeat").Exists())
+            {
+                Delete.Column("LastHeartbeat").FromTable("SchedulerInstances");
+            }
+
+            if (Schema.Table("SchedulerInstances").Column("IsMaster").Exists())
+            {
+                Delete.Column("IsMaster").FromTable("SchedulerInstances");
+            }
+
+            if (Schema.Table("SchedulerInstances").Column("MasterLeaseExpiry").Exists())
+            {
+                Delete.Column("MasterLeaseExpiry").FromTable("SchedulerInstances");
+            }
         }
     }
 }

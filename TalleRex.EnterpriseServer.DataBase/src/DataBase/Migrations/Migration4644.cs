@@ -33,8 +33,7 @@ namespace TalleRex.EnterpriseServer.DataBase.Migrations
         }
 
         /// <summary>
-        /// Drops the same columns as 4643's rollback; after both run, a second rollback will fail
-        /// because the columns are already gone.
+        /// Drops the same columns as 4643's rollback, which then skips the columns already gone.
         /// </summary>
         public override void Down()
         {
