@@ -164,6 +164,21 @@ namespace TalleRex.EnterpriseServer.Database.Tests
         }
 
         /// <summary>
+        /// Each definition the migrations run of GetPasswordById joins TaggedItems by LinkedItemType 2 (Password) as well as
+        /// by id, so the tags of a note or another item with the same id do not come back as the password's.
+        /// </summary>
+        [Fact]
+        public void GetPasswordByIdReturnsOnlyThePasswordsTags()
+        {
+            var join = new Regex(@"ON n\.ID = ti\.LinkedItemId\s+AND ti\.LinkedItemType\s*=\s*2", RegexOptions.IgnoreCase);
+            var definitions = MigrationSql.Collect().SelectMany(s => s.Operations.Select(o => (s.Migration, o)))
+                .Where(x => x.o.Kind == SqlObjectKind.Procedure && x.o.Action is SqlAction.Create or SqlAction.Alter or SqlAction.CreateOrAlter && string.Equals(x.o.Name, "GetPasswordById", StringComparison.OrdinalIgnoreCase))
+                .ToList();
+            Assert.NotEmpty(definitions);
+            Assert.Empty(definitions.Where(x => !join.IsMatch(x.o.Text)).Select(x => x.Migration));
+        }
+
+        /// <summary>
         /// The scheduler writes back through UpdateSchedule the schedule that GetNextSchedule read (Scheduler.RunSchedule):
         /// the last GetNextSchedule the migrations make returns each column that the last UpdateSchedule sets.
         /// </summary>

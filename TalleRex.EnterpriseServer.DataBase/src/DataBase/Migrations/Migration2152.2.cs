@@ -269,7 +269,7 @@ BEGIN
 	 N.UpdatedBy
 	 FROM [dbo].[Passwords] n
 	 LEFT OUTER JOIN [dbo].[TaggedItems] ti
-	 ON n.ID = ti.LinkedItemId
+	 ON n.ID = ti.LinkedItemId AND ti.LinkedItemType = 2
 	 INNER JOIN UsersDecrypted U 
 	 ON U.UserID = n.UserId
 	 WHERE n.ID = @Id

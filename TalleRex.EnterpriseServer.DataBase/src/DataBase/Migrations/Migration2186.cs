@@ -41,7 +41,7 @@ BEGIN
 	 ISNULL(dbo.CYNEDEXDecryptString(Version), Version) as Version
 	 FROM [dbo].[Passwords] n
 	 LEFT OUTER JOIN [dbo].[TaggedItems] ti
-	 ON n.ID = ti.LinkedItemId
+	 ON n.ID = ti.LinkedItemId AND ti.LinkedItemType = 2
 	 INNER JOIN UsersDecrypted U 
 	 ON U.UserID = n.UserId
 	 WHERE n.ID = @Id
