@@ -156,8 +156,8 @@ namespace TalleRex.EnterpriseServer.Database.Tests
             const string nameOnly = @"(NOT )?LIKE '%\[\^A-Za-z0-9_\.\]%'";
             var sort = new Regex(@"QUOTENAME\((PARSENAME\()?@Sort|@SortName " + nameOnly, RegexOptions.IgnoreCase);
             var filter = new Regex(@"QUOTENAME\((PARSENAME\()?@FilterColumn|@FilterColumn " + nameOnly, RegexOptions.IgnoreCase);
-            var open = MigrationSql.Collect().SelectMany(s => s.Operations.Select(o => (s.Migration, o)))
-                .Where(x => x.o.Kind == SqlObjectKind.Procedure && x.o.Action is SqlAction.Create or SqlAction.Alter or SqlAction.CreateOrAlter && procedures.Contains(x.o.Name, StringComparer.OrdinalIgnoreCase))
+            var open = ProcedureDefinitions(MigrationSql.Collect())
+                .Where(x => procedures.Contains(x.o.Name, StringComparer.OrdinalIgnoreCase))
                 .Where(x => !sort.IsMatch(x.o.Text) || !filter.IsMatch(x.o.Text))
                 .Select(x => $"{x.Migration}: {x.o.Name}").ToList();
             Assert.Empty(open);
@@ -171,8 +171,8 @@ namespace TalleRex.EnterpriseServer.Database.Tests
         public void GetPasswordByIdReturnsOnlyThePasswordsTags()
         {
             var join = new Regex(@"ON n\.ID = ti\.LinkedItemId\s+AND ti\.LinkedItemType\s*=\s*2", RegexOptions.IgnoreCase);
-            var definitions = MigrationSql.Collect().SelectMany(s => s.Operations.Select(o => (s.Migration, o)))
-                .Where(x => x.o.Kind == SqlObjectKind.Procedure && x.o.Action is SqlAction.Create or SqlAction.Alter or SqlAction.CreateOrAlter && string.Equals(x.o.Name, "GetPasswordById", StringComparison.OrdinalIgnoreCase))
+            var definitions = ProcedureDefinitions(MigrationSql.Collect())
+                .Where(x => string.Equals(x.o.Name, "GetPasswordById", StringComparison.OrdinalIgnoreCase))
                 .ToList();
             Assert.NotEmpty(definitions);
             Assert.Empty(definitions.Where(x => !join.IsMatch(x.o.Text)).Select(x => x.Migration));
@@ -185,9 +185,8 @@ namespace TalleRex.EnterpriseServer.Database.Tests
         [Fact]
         public void GetNextScheduleReturnsEveryColumnUpdateScheduleWrites()
         {
-            var last = MigrationSql.Collect().SelectMany(s => s.Operations)
-                .Where(o => o.Kind == SqlObjectKind.Procedure && o.Action is SqlAction.Create or SqlAction.Alter or SqlAction.CreateOrAlter)
-                .GroupBy(o => o.Name, StringComparer.OrdinalIgnoreCase).ToDictionary(g => g.Key, g => g.Last().Text, StringComparer.OrdinalIgnoreCase);
+            var last = ProcedureDefinitions(MigrationSql.Collect())
+                .GroupBy(x => x.o.Name, StringComparer.OrdinalIgnoreCase).ToDictionary(g => g.Key, g => g.Last().o.Text, StringComparer.OrdinalIgnoreCase);
             var set = Regex.Match(last["UpdateSchedule"], @"UPDATE Schedule\s+SET(.*?)WHERE", RegexOptions.Singleline | RegexOptions.IgnoreCase).Groups[1].Value;
             var columns = Regex.Matches(set, @"(\w+)\s*=\s*@").Select(m => m.Groups[1].Value).ToList();
             Assert.Contains("NextRun", columns);
@@ -203,9 +202,8 @@ namespace TalleRex.EnterpriseServer.Database.Tests
         public void MigrationsStoreNewOrganizationSettingsAsUpdateOrganizationSettingsDoes()
         {
             var statements = MigrationSql.Collect();
-            var writer = statements.SelectMany(s => s.Operations)
-                .Last(o => o.Kind == SqlObjectKind.Procedure && o.Action is SqlAction.Create or SqlAction.Alter or SqlAction.CreateOrAlter
-                    && string.Equals(o.Name, "UpdateOrganizationSettings", StringComparison.OrdinalIgnoreCase)).Text;
+            var writer = ProcedureDefinitions(statements)
+                .Last(x => string.Equals(x.o.Name, "UpdateOrganizationSettings", StringComparison.OrdinalIgnoreCase)).o.Text;
             var store = Regex.Match(writer, @"SET \[Xml\] = dbo\.(\w+)\(@Xml\)").Groups[1].Value;
             var inserts = statements.Where(s => s.Sql != null)
                 .SelectMany(s => Regex.Matches(s.Sql, @"INSERT INTO \[dbo\]\.\[ExchangeOrganizationSettings\][^;]*?SELECT ItemID, '(\w+)', dbo\.(\w+)\(")
@@ -214,6 +212,10 @@ namespace TalleRex.EnterpriseServer.Database.Tests
             Assert.Equal("NewBigFieldEncrypt", store);
             Assert.Equal(new[] { "Migration3288 AzureSecuritySettings: " + store, "Migration3290 Microsoft365SecuritySettings: " + store }, inserts);
         }
+
+        /// <summary>Each procedure definition (CREATE, ALTER or CREATE OR ALTER) of the statements, in their order.</summary>
+        static IEnumerable<(string Migration, SqlOperation o)> ProcedureDefinitions(IEnumerable<MigrationStatement> statements) =>
+            statements.SelectMany(s => s.Operations.Where(o => o.Kind == SqlObjectKind.Procedure && o.Action is SqlAction.Create or SqlAction.Alter or SqlAction.CreateOrAlter).Select(o => (s.Migration, o)));
 
         static string Callers(IEnumerable<ProcedureCall> calls) =>
             string.Join(", ", calls.Select(c => $"{c.CallerName} ({RelativePath(c.File)})").Distinct());

@@ -34,9 +34,12 @@ namespace TalleRex.EnterpriseServer.Database.Tests
             public bool DefaultValueExists(string schemaName, string tableName, string columnName, object defaultValue) => false;
         }
 
+        static MigrationContext Context(IQuerySchema schema) =>
+            new MigrationContext(schema, new ServiceCollection().BuildServiceProvider(), "Server=(none)");
+
         static ICollection<IMigrationExpression> Up(IMigration migration, IQuerySchema schema)
         {
-            var context = new MigrationContext(schema, new ServiceCollection().BuildServiceProvider(), "Server=(none)");
+            var context = Context(schema);
             migration.GetUpExpressions(context);
             return context.Expressions;
         }
@@ -74,7 +77,7 @@ namespace TalleRex.EnterpriseServer.Database.Tests
         [Fact]
         public void Migration4643_RollbackSkipsTheColumns4644sRollbackDropped()
         {
-            var context = new MigrationContext(new Tables("Schedule", "SchedulerInstances"), new ServiceCollection().BuildServiceProvider(), "Server=(none)");
+            var context = Context(new Tables("Schedule", "SchedulerInstances"));
             new Migration4643().GetDownExpressions(context);
 
             // The schema holds none of the four columns, as after 4644's rollback.
